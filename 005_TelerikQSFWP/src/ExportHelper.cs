@@ -1,0 +1,35 @@
+using System.Windows.Media.Imaging;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace Telerik.QSF.WP
+{
+    internal static class ExportHelper
+    {
+        internal static Size GetImageSize(FrameworkElement element)
+        {
+            return new Size(element.ActualWidth, element.ActualHeight);
+        }
+
+        internal static BitmapSource GetElementImage(FrameworkElement element)
+        {
+            BitmapSource bmp = ExportHelper.GetBitmapSource(element);
+            return bmp;
+        }
+
+        /// <summary>
+        /// Snapshot at the current ActualWidth and ActualHeight, truncated to ints; before layout
+        /// these are 0, so the bitmap is empty.
+        /// </summary>
+        private static BitmapSource GetBitmapSource(FrameworkElement element)
+		{
+		    Size imageSize = ExportHelper.GetImageSize(element);
+            WriteableBitmap bitmap = new WriteableBitmap((int)imageSize.Width, (int)imageSize.Height);
+            // A null transform renders the element at its own origin.
+            bitmap.Render(element, null);
+            bitmap.Invalidate();
+
+		    return bitmap;
+		}
+    }
+}

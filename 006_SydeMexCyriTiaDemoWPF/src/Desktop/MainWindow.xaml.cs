@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Win32;
+
+using SydeMex.CyriTia.Data;
+using SydeMex.CyriTia.Query;
+using SydeMex.CyriTia.WPF.Grid;
+using SydeMex.CyriTia.WPF.Desktop;
+using SydeMex.CyriTia.WPF.Chart;
+using ScrollBarVisibility = SydeMex.CyriTia.WPF.Desktop.ScrollBarVisibility;
+
+namespace SydeMex.CyriTia.Demo.WPF.Desktop
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Default constructor
+        /// </summary>
+        public MainWindow()
+        {
+            // Builds the window from its markup; it must run before any named element from the
+            // layout is used, or those fields are still null.
+            InitializeComponent();
+        }
+    }
+}

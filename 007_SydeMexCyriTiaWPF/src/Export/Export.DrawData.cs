@@ -1,0 +1,141 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.ComponentModel.Design.Serialization;
+
+namespace SydeMex.CyriTia.WPF.Export {
+  internal class TDrawData<T> : TDrawDataBase where T : ISettings {
+#region TFieldBox
+   private T FCCS;
+   internal T CCS {
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+     get { return this.FCCS; }
+   }
+#endregion
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    protected TDrawData(T ACCS, TDrawDataChangeAble ADrawDataChangeAble):base() {
+      this.FCCS = ACCS;      
+      this.DrawDataChangeble = ADrawDataChangeAble;
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void Refresh(Object sender, EventArgs e) {      
+      // Refresh is a no-op when no changeable state was created.
+      if(DrawDataChangeble != null) {
+         DrawDataChangeble.SettingChanged(sender, e);
+      }      
+    }
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    override protected void Close() {      
+      base.Close();
+      // The settings reference is cleared after the base close, so base cleanup still sees CCS.
+      this.FCCS = default(T);
+    }  
+  }
+
+  /// <summary>
+  /// Cell variant: by default it creates a TDrawDataChangeAbleCell for the given settings.
+  /// </summary>
+  internal class TDrawData : TDrawData<ISettings>{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawData(ISettings ACCS):this(ACCS,true){      
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawData(ISettings ACCS, bool ACreateDrawData):base(ACCS, null){
+      if (ACreateDrawData) {
+        this.DrawDataChangeble = new TDrawDataChangeAbleCell(ACCS);
+      }
+    }
+  }
+  
+  internal class TDrawDataChangeAbleAdvanced : TDrawDataChangeAble<ISettings> {
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawDataChangeAbleAdvanced(ISettings AT):base(AT){ }
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public override object Clone(bool ResetToDefault) {      
+      TDrawDataChangeAbleAdvanced DCA = new TDrawDataChangeAbleAdvanced(this.CCS);      
+      // The source is captured before any reset, and the reset applies to this instance, not the
+      // new clone; the clone is then loaded from the source after ResetToDefault has taken effect.
+      IDrawData SourceDrawData = (object)this as IDrawData;
+      if (ResetToDefault) {        
+        this.ResetChanges();
+      }      
+      TDrawDataChangeAble.LoadToClone(DCA, SourceDrawData);
+      return DCA;
+    }        
+  }
+
+  internal class TDrawDataAdvanced : TDrawData<ISettings>{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawDataAdvanced(ISettings ACCS):this(ACCS,true){}
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawDataAdvanced(ISettings ACCS, bool ACreateDrawData):base(ACCS, null){
+      if (ACreateDrawData) {
+        this.DrawDataChangeble = new TDrawDataChangeAbleAdvanced(ACCS);
+      }
+    }
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public TDrawDataAdvanced(ISettings ACCS, TDrawDataChangeAbleAdvanced ADrawChangable):base(ACCS, ADrawChangable){}
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    protected override void DoAfterTextChanged() {
+      // Text changes on the advanced variant trigger a single string refresh.
+      RefreshStringOnce();
+    }
+  }
+
+   internal class TDrawDataRefreshable: IDrawAvaliable  {
+     private System.Drawing.Rectangle _Rectangle;
+     private IDrawData _DrawData;
+     public ISettings _Settings;
+     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+     public TDrawDataRefreshable(ISettings ASettings, IOLAPSettingsBase AOLAPSettingsBase) {
+       _Settings = ASettings;
+       if (AOLAPSettingsBase != null) {
+         // Removing the handler before adding it keeps one subscription per instance, so repeated
+         // construction against the same settings object does not make Invalide run twice per
+         // change.
+         AOLAPSettingsBase.OnChanged -= this.Invalide;
+         AOLAPSettingsBase.OnChanged += this.Invalide;
+       }
+     }
+     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+     public void Invalidate() {
+       // The rectangle is saved before the drawing data is dropped, so the next instance built by
+       // DrawData keeps the same bounds.
+       if (_DrawData != null) {
+         _Rectangle = _DrawData.Rect;
+       }
+       _DrawData = null;
+     }     
+     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+     private void Invalide(Object sender, EventArgs e) {
+       Invalidate();
+     }
+     public IDrawData DrawData {
+       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+       get {        
+         // Drawing data is rebuilt lazily from the current settings on first access after
+         // Invalidate; until then nothing is created.
+         if (_DrawData == null) {
+           _DrawData = new TDrawDataAdvanced(_Settings);
+           _DrawData.Rect = _Rectangle;
+         }
+         return _DrawData;        
+       }
+     }
+     public ISettings Settings {
+       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+       get {
+         return _Settings;
+       }
+       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+       set {
+         _Settings = value;
+       }
+     }
+   }
+
+}

@@ -1,0 +1,26 @@
+using System.Windows.Forms;
+using SydeMex.CyriTia.Common;
+using SydeMex.CyriTia.WPF;
+using DataColumn = SydeMex.CyriTia.WPF.DataColumn;
+using DataRelation = SydeMex.CyriTia.WPF.DataRelation;
+
+namespace SydeMex.CyriTia.WinForms
+{
+    /// <summary>
+    /// Base for containers placed in an advanced panel; it adds only the Manager accessor.
+    /// </summary>
+    internal abstract class TAPChildOfAdvancedPanel : TAPContainer
+    {
+        public TAPChildOfAdvancedPanel()
+        {
+        }
+
+        internal TPivotManager Manager
+        {
+            get
+            {
+               return null;
+            }
+        }
+    }
+}

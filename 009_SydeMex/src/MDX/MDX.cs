@@ -1,0 +1,18 @@
+using System;
+
+namespace MDX
+{
+  /// <summary>
+  /// Defines whether part of MDX is statement, expression or script.
+  /// </summary>
+  internal enum MDXConstruct { Unknown, Expression, Statement, Script }
+
+  /// <summary>
+  /// Defines MDX data type
+  /// </summary>
+  public enum MDXDataType { Unknown, Number, String, Member, Tuple, Set, Level, Hierarchy, Dimension, Missing, Flag };
+
+  // MDX function classification
+
+  internal enum MDXFuncCategoryName { Navigation, Metadata, Other, Set, Statistical, String, Time, UI, Value };
+}

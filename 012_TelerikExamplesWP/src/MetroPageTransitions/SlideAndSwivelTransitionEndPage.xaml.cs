@@ -1,0 +1,23 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Phone.Controls;
+using Telerik.QSF.WP;
+
+namespace MetroPageTransitions
+{
+    public partial class SlideAndSwivelTransitionEndPage : PhoneApplicationPage
+    {
+
+        public SlideAndSwivelTransitionEndPage()
+        {
+            InitializeComponent();
+        }
+
+        private void Cancel_Click(object sender, EventArgs e)
+        {
+            // Cancel leaves the end page and goes back to the current example.
+            MainViewModel.Instance.NavigateToCurrentExample();
+        }
+    }
+}
