@@ -149,7 +149,7 @@ namespace Microsoft.File.Adapter
         public static readonly string SQLScript = " EXEC master..xp_cmdshell 'BCP {0} in {1} -c -t \"{2}\" {3} -T {4} {5} -m {6} {7}'";
 
         /// BCP Command
-        public static readonly string SQLCommand = "{0} in {1} -t \"{2}\" {3} -S {4}  -c -T {5} {6} -m {8} {9}";
+        public static readonly string SQLCommand = "{0} in {1} -t \"{2}\" {3} -S {4}  -c -T {5} {6} -m {7} {8}";
         #endregion
 
 
