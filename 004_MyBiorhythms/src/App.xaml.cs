@@ -18,7 +18,7 @@ namespace MyBiorhythms
         public App()
         {
             // 未捕获异常的处理
-            UnhandledException += Application_UnhandledException;
+            DispatcherUnhandledException += Application_UnhandledException;
 
             InitializeComponent();
 
@@ -67,7 +67,7 @@ namespace MyBiorhythms
         }
 
         // 出现未处理的异常时执行
-        private void Application_UnhandledException(object sender, ApplicationUnhandledExceptionEventArgs e)
+        private void Application_UnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             if (Debugger.IsAttached)
             {
@@ -95,8 +95,8 @@ namespace MyBiorhythms
         {
             // RootVisual is set only after the first navigation, so the frame is shown with its
             // first page already loaded.
-            if (RootVisual != RootFrame)
-                RootVisual = RootFrame;
+            if (this.RootVisual != RootFrame)
+                this.RootVisual = RootFrame;
 
             // Unhooked after the first use, because later navigations need no change to the root.
             RootFrame.Navigated -= CompleteInitializePhoneApplication;

@@ -8,7 +8,6 @@ using Microsoft.Phone.Controls;
 using System.Windows.Navigation;
 using MyBiorhythms.Utils;
 using Visifire.Charts;
-using Microsoft.Phone.Tasks;
 
 
 namespace MyBiorhythms
@@ -150,6 +149,7 @@ namespace MyBiorhythms
             AppSettingHelper.UserBirthday = (Convert.ToDateTime( pickerUserBirthday.Value)).ToString("yyyy-MM-dd");
             // Returns to pivot item 0 after saving.
             pivotMain.SelectedIndex = 0;
+            this.ShowChart(); // on the phone, closing the picker page re-ran OnNavigatedTo
         }
 
         private void btnSearch_Click(object sender, RoutedEventArgs e)

@@ -1,0 +1,16 @@
+// Stand-in for the Windows Phone platform (Microsoft.Phone.Shell): a button of the application
+// bar; it keeps its icon URI and is shown by its text.
+using System;
+
+namespace Microsoft.Phone.Shell
+{
+    public partial class ApplicationBarIconButton : ApplicationBarMenuItem
+    {
+        public ApplicationBarIconButton(Uri iconUri)
+        {
+            IconUri = iconUri;
+        }
+
+        public Uri IconUri { get; set; }
+    }
+}
