@@ -840,7 +840,7 @@ namespace Visifire.Gauges
 
         /// <summary>
         /// Compares enum member names, so GaugeType and ScaleRepresentations must use identical
-        /// names for matching kinds, e.g. Radial.
+        /// names for matching kinds, e.g. Circular (GaugeType.Radial is GaugeTypes.Circular).
         /// </summary>
         internal bool ValidateParent()
         {

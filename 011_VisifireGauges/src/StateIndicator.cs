@@ -10,6 +10,7 @@ using System.Windows.Data;
 using System.ComponentModel;
 using Visifire.Commons;
 using Visifire.Commons.Converters;
+using CornerRadiusConverter = Visifire.Commons.Converters.CornerRadiusConverter;
 
 namespace Visifire.Gauges
 {

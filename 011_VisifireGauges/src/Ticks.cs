@@ -194,7 +194,7 @@ namespace Visifire.Gauges
         /// </summary>
         protected Shape GetShape()
         {
-            // Stays null for a Shapes value that has no case below. XamlReader.Load would then get
+            // Stays null for a Shapes value that has no case below. XamlReader.Parse would then get
             // null.
             string xaml = null;
 
@@ -227,7 +227,7 @@ namespace Visifire.Gauges
             }
 
             // The parsed element is cast with "as", so markup that is not a Shape yields null.
-            return XamlReader.Load(xaml) as Shape;
+            return XamlReader.Parse(xaml) as Shape;
         }
 
         /// <summary>
@@ -240,12 +240,12 @@ namespace Visifire.Gauges
             Binding binding = new Binding("Background");
             binding.Source = this;
             binding.Mode = BindingMode.TwoWay;
-            element.SetBinding(Shape.FillProperty, binding);
+            element.SetBinding(System.Windows.Shapes.Shape.FillProperty, binding);
 
             binding = new Binding("BorderBrush");
             binding.Source = this;
             binding.Mode = BindingMode.TwoWay;
-            element.SetBinding(Shape.StrokeProperty, binding);
+            element.SetBinding(System.Windows.Shapes.Shape.StrokeProperty, binding);
 
             binding = new Binding("BorderThickness");
             binding.Source = this;
@@ -256,7 +256,7 @@ namespace Visifire.Gauges
             converter.Convert(BorderThickness, null, null, CultureInfo.InvariantCulture);
             binding.Converter = converter;
             binding.Mode = BindingMode.TwoWay;
-            element.SetBinding(Shape.StrokeThicknessProperty, binding);
+            element.SetBinding(System.Windows.Shapes.Shape.StrokeThicknessProperty, binding);
         }
 
         #endregion Protected methods

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GaugeExample
+{
+    public partial class App : Application
+    {
+    }
+}
