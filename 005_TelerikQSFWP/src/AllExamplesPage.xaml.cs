@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Telerik.Windows.Controls;
 using Microsoft.Phone.Shell;    
 using System.Windows.Media.Animation;
-using Telerik.Windows.Media.Animations;
 
 namespace Telerik.QSF.WP
 {

@@ -140,7 +140,7 @@ namespace Telerik.QSF.WP
             {
                 // Decided on the first delta whose container is the scroller; if the code cannot
                 // scroll in the drag direction, the pivot keeps the swipe.
-                this.allowPivotHandling = !this.CanScrollHorizontally(e.DeltaManipulation.Translation);
+                this.allowPivotHandling = !this.CanScrollHorizontally((Point)e.DeltaManipulation.Translation);
 
                 if (this.host != null && !this.allowPivotHandling)
                 {

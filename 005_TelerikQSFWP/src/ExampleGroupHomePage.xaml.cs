@@ -4,9 +4,6 @@ using System.Windows.Controls;
 using Telerik.QSF.WP;
 using Microsoft.Phone.Shell;
 using System.Windows.Media.Animation;
-using Telerik.Windows.Media.Animations;
-using Microsoft.Phone.Net.NetworkInformation;
-using Microsoft.Phone.Tasks;
 using Telerik.Windows.Controls;
 using Microsoft.Phone.Controls;
 

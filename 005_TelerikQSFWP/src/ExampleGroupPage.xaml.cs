@@ -9,15 +9,10 @@ using System.IO.IsolatedStorage;
 using System.Collections.Generic;
 using System.Windows.Threading;
 using Microsoft.Phone.Shell;
-using Microsoft.Phone.Tasks;
-using Microsoft.Phone.Info;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Media.Imaging;
 using System.ComponentModel;
 using Telerik.QSF.WP;
 using System.Windows.Media.Animation;
-using Telerik.Windows.Media.Animations;
-using Telerik.Windows.Media.Transitions;
 using System.Windows.Markup;
 using Microsoft.Phone.Controls;
 
@@ -88,7 +83,7 @@ namespace Telerik.QSF.WP
 		{
 			base.OnNavigatedTo(e);
 
-            if (!System.ComponentModel.DesignerProperties.IsInDesignTool)
+            if (!System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {
                 this.ExamplesHost.Title = MainViewModel.Instance.SelectedExamples.HeaderText.ToUpper();
             }

@@ -24,6 +24,8 @@ namespace Telerik.QSF.WP
         public ExampleListBoxItem()
         {
             this.Loaded += new RoutedEventHandler(this.OnLoaded);
+            // WPF raises manipulation events for touch only; a mouse click reaches OnClick here.
+            this.MouseLeftButtonUp += (sender, e) => this.OnClick();
         }
 
         /// <summary>

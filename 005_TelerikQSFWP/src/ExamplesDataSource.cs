@@ -315,8 +315,7 @@ namespace Telerik.QSF.WP
         #region IList Members
 
         /// <summary>
-        /// Only indexer reads and Count work; every other IList member throws, so binding must not
-        /// call them.
+        /// Read-only: the members that change the list throw.
         /// </summary>
         int System.Collections.IList.Add(object value)
         {
@@ -330,12 +329,12 @@ namespace Telerik.QSF.WP
 
         bool System.Collections.IList.Contains(object value)
         {
-            throw new NotSupportedException();
+            return this.dataSource.Contains(value as ExampleViewModel);
         }
 
         int System.Collections.IList.IndexOf(object value)
         {
-            throw new NotSupportedException();
+            return this.dataSource.IndexOf(value as ExampleViewModel);
         }
 
         void System.Collections.IList.Insert(int index, object value)
@@ -345,12 +344,12 @@ namespace Telerik.QSF.WP
 
         bool System.Collections.IList.IsFixedSize
         {
-            get { throw new NotSupportedException(); }
+            get { return true; }
         }
 
         bool System.Collections.IList.IsReadOnly
         {
-            get { throw new NotSupportedException(); }
+            get { return true; }
         }
 
         void System.Collections.IList.Remove(object value)
@@ -395,12 +394,9 @@ namespace Telerik.QSF.WP
             get { throw new NotSupportedException(); }
         }        
 
-        /// <summary>
-        /// Enumeration throws, so foreach or LINQ over this source fails.
-        /// </summary>
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            throw new NotSupportedException();
+            return this.dataSource.GetEnumerator();
         }
         #endregion
     }

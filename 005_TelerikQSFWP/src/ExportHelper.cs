@@ -24,10 +24,8 @@ namespace Telerik.QSF.WP
         private static BitmapSource GetBitmapSource(FrameworkElement element)
 		{
 		    Size imageSize = ExportHelper.GetImageSize(element);
-            WriteableBitmap bitmap = new WriteableBitmap((int)imageSize.Width, (int)imageSize.Height);
-            // A null transform renders the element at its own origin.
-            bitmap.Render(element, null);
-            bitmap.Invalidate();
+            RenderTargetBitmap bitmap = new RenderTargetBitmap((int)imageSize.Width, (int)imageSize.Height, 96, 96, System.Windows.Media.PixelFormats.Pbgra32);
+            bitmap.Render(element);
 
 		    return bitmap;
 		}

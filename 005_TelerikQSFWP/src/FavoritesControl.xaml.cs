@@ -28,7 +28,7 @@ namespace Telerik.QSF.WP
         private void BindFavorites()
         {
             // Nothing is bound in the designer.
-            if (DesignerProperties.IsInDesignTool)
+            if (DesignerProperties.GetIsInDesignMode(this))
             {
                 return;
             }
@@ -68,7 +68,7 @@ namespace Telerik.QSF.WP
         /// </summary>
         private void listFavorites_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (!DesignerProperties.IsInDesignTool)
+            if (!DesignerProperties.GetIsInDesignMode(this))
             {
                 MainViewModel.Instance.CurrentPage.SetValue(Telerik.Windows.Controls.RadTileAnimation.ContainerToAnimateProperty, this.listFavorites);
             }

@@ -7,10 +7,8 @@ namespace Telerik.QSF.WP
     using System.IO.IsolatedStorage;
     using System.Reflection;
     using System.Windows;
-    using Telerik.QSF.Common;
     using Telerik.Windows;
     using Telerik.Windows.Controls;
-    using Telerik.Windows.Controls.Primitives;
 
     using Microsoft.Phone.Controls;
     using Microsoft.Phone.Shell;
@@ -604,7 +602,7 @@ namespace Telerik.QSF.WP
         private void LoadSettings()
         {
             this.Log("LoadSettings start");
-            using (IsolatedStorageFile file = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile file = IsolatedStorageFile.GetUserStoreForAssembly())
             {
                 if (!file.FileExists(SettingsFileName))
                 {
@@ -686,7 +684,7 @@ namespace Telerik.QSF.WP
 
                 this.appSettings.LastSavedVersion = this.version;
 
-                using (IsolatedStorageFile file = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile file = IsolatedStorageFile.GetUserStoreForAssembly())
                 {
                     using (Stream stream = file.OpenFile(SettingsFileName, FileMode.Create))
                     {

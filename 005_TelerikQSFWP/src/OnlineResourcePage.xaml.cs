@@ -1,5 +1,4 @@
 using Telerik.QSF;
-using Telerik.QSF.Controls;
 using Telerik.QSF.WP;
 using System;
 using Microsoft.Phone.Controls;

@@ -10,8 +10,6 @@ using System.Windows.Media;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using Telerik.Windows;
-using Microsoft.Phone.Info;
-using Microsoft.Phone.Tasks;
 using System.IO.IsolatedStorage;
 using Telerik.Windows.Controls;
 using System.ComponentModel;
@@ -54,7 +52,7 @@ namespace Telerik.QSF.WP
             // Every page binds to the shared MainViewModel unless a subclass overrides this.
             this.DataContext = MainViewModel.Instance;
 
-            if (!DesignerProperties.IsInDesignTool)
+            if (!DesignerProperties.GetIsInDesignMode(this))
             {
                 // Runs from the base constructor, so overrides of AppBarButtons and AppMenuItems
                 // must not rely on fields set by subclass constructors.
@@ -146,7 +144,7 @@ namespace Telerik.QSF.WP
         {
             this.isLoaded = true;
 
-            if (!DesignerProperties.IsInDesignTool)
+            if (!DesignerProperties.GetIsInDesignMode(this))
             {
                 // The handler is subscribed on Loaded and removed on Unloaded, so only loaded
                 // pages change the frame background.
@@ -158,7 +156,7 @@ namespace Telerik.QSF.WP
         {
             this.isLoaded = false;
 
-            if (!DesignerProperties.IsInDesignTool)
+            if (!DesignerProperties.GetIsInDesignMode(this))
             {
                 MainViewModel.Instance.MainFrame.Navigating -= this.OnMainFrameNavigating;
             }

@@ -1,5 +1,4 @@
 using Telerik.QSF;
-using Telerik.QSF.Controls;
 using Telerik.QSF.WP;
 using Telerik.Windows.Controls;
 using System.Windows;
