@@ -4,22 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using SydeMex.CyriTia.WPF.Core;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.Core;
-using SydeMex.CyriTia.Common;
-using SydeMex.CyriTia.WPF.Dialogs;
 using System.Collections;
 using System.Windows.Interop;
-using SydeMex.CyriTia.Drawing;
 using System.Data.OleDb;
 using Microsoft.VisualBasic;
 using System.Windows.Threading;
-using SydeMex.CyriTia.WPF.GridsStuff;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
-using SydeMex.CyriTia.WPF.GridFwk;
 
 namespace SydeMex.CyriTia.WPF {
     public class RadarUtilsWPF {

@@ -1,7 +1,6 @@
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
-using SydeMex.CyriTia.Helpers;
 
 namespace SydeMex.CyriTia.WPF
 {

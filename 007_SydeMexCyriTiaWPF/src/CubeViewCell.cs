@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Media;
 using System.Windows;
-using SydeMex.CyriTia.Helpers;
 
 namespace SydeMex.CyriTia.WPF
 {

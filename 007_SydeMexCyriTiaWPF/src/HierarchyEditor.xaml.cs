@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SydeMex.CyriTia.Common;
 using System.Windows;
 using SydeMex.CyriTia.WPF.Common;
 using System.Windows.Controls;
-using SydeMex.CyriTia.ADOHelper;
 namespace SydeMex.CyriTia.WPF
 {
     #region HierarchyEditor

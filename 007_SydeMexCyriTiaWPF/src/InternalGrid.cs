@@ -13,7 +13,6 @@ using SydeMex.CyriTia.WPF.Common;
 using System.Text;
 using System.IO;
 using SydeMex.CyriTia;
-using SydeMex.CyriTia.WPF.Print;
 
 namespace SydeMex.CyriTia.WPF
 {

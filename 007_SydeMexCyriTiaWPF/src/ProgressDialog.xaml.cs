@@ -1,14 +1,9 @@
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using SydeMex.CyriTia.WPF.Core;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.WPF.Dialogs;
-using SydeMex.CyriTia.WPF.ArrangementGrid;
 using System.Windows.Interop;
-using SydeMex.CyriTia.WPF.GridsStuff;
 using System.Runtime.CompilerServices;
-using SydeMex.CyriTia.WPF.GridFwk;
 
 namespace SydeMex.CyriTia.WPF
 {

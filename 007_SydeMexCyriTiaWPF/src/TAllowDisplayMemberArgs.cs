@@ -1,5 +1,4 @@
 using System;
-using SydeMex.CyriTia.Interop;
 using System.Windows;
 using System.IO.IsolatedStorage;
 using System.Windows.Controls.Primitives;

@@ -3,7 +3,6 @@ namespace SydeMex.CyriTia.WPF
 	using System;
 	using System.Drawing;
 	using SydeMex.CyriTia.WPF.Export;
-	using SydeMex.CyriTia.Helpers;
 	using System.ComponentModel;
 	using System.Drawing.Design;
 	using System.Runtime.CompilerServices;

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using SydeMex.CyriTia.WPF.Export;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.WPF.Export.GridG;
 using System.IO;
 
 namespace SydeMex.CyriTia.WPF
@@ -421,8 +420,8 @@ namespace SydeMex.CyriTia.WPF
                 for (int j1 = r.Top; j1 < r.Bottom; j1++)
                 {
                     ICell Cell1 = OLAPExport.ICells[i, j1];
-                    TCell Cell = GridG.InstanceFabrica.GetCell(Cells2D, this, Cell1, i, j1, p.X, p.Y);
-                    Cells.Add(Cell);
+                    TCell Cell2 = GridG.InstanceFabrica.GetCell(Cells2D, this, Cell1, i, j1, p.X, p.Y);
+                    Cells.Add(Cell2);
                 }
                 Cells2D.Add(Cells);
             }

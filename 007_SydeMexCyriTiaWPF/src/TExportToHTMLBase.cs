@@ -11,7 +11,6 @@ using System.Runtime.CompilerServices;
 
 using SydeMex.CyriTia.WPF.Export;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.WPF.Metrics;
 
 
 using SydeMex.Common;

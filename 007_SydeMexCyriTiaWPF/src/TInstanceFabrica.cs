@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using System.Windows;
 using SydeMex.CyriTia.WPF.Common;
 using System.Drawing;
-using SydeMex.CyriTia.Grid;
 using pdfLib;
 using System.Runtime.CompilerServices;
 

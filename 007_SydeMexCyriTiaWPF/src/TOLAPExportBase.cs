@@ -16,7 +16,6 @@ using DataPlugins = SydeMex.SydeMex.DataPlugins;
 
 using Med  = SydeMex.CyriTia.WPF.Med;
 using Eval = SydeMex.CyriTia;
-using Common = SydeMex.CyriTia.WPF.Common;
 using SydeMex.CyriTia;
 
 using SydeMex.CyriTia.WPF.Export;

@@ -23,9 +23,6 @@ using SydeMex.CyriTia.WPF.Common;
 using System.Windows.Media.Animation;
 
 using SydeMex.CyriTia.WPF.Export;
-using SydeMex.CyriTia.MSAS;
-using SydeMex.CyriTia.WPF.Common.Editors;
-using SydeMex.CyriTia.Events;
 
 namespace SydeMex.CyriTia.WPF
 {

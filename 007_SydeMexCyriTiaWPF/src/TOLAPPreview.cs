@@ -6,7 +6,7 @@ using System.IO;
 using System.Drawing.Printing;
 using SydeMex.CyriTia.WPF.Export;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.WPF.Generic;
+using SydeMex.CyriTia.WinForms.Common;
 using System.Drawing;
 
 namespace SydeMex.CyriTia.WPF
@@ -1086,7 +1086,7 @@ namespace SydeMex.CyriTia.WPF
         /// Вывод предпросмотра в отдельном окне
         /// </summary>
         /// <param name="olapExport">OLAP export</param>
-        public static void Show(Export.TOLAPExportBase olapExport)
+        public static void Show(TOLAPExportBase olapExport)
         {
             TOLAPPreview p = new TOLAPPreview(olapExport);
             p.ShowDialog();

@@ -1,4 +1,3 @@
-using SydeMex.CyriTia.Grids;
 using System.Windows;
 using System.Windows.Controls;
 

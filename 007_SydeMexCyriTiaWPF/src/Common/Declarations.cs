@@ -5,7 +5,6 @@ using System.Security;
 using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.Serialization.Formatters.Binary;
-using SydeMex.CyriTia.WPF.Data;
 using System.IO;
 namespace SydeMex.CyriTia.WPF.Common
 {
@@ -33,7 +32,13 @@ public enum TGridEventType
     geValueSortingChanged = 13,
     geCancelHistory = 14,
     geChangeCubeStructure = 15,
-    geCellSetModeChanged = 16
+    geCellSetModeChanged = 16,
+    geEndInitLayout = 17,
+    geStructureChanged = geChangeCubeStructure,
+    oeGridStructureChanged = geChangeCubeStructure,
+    geFilterChanged = geFilterAction,
+    etCubeStateChanged = geActiveChanged,
+    etRefreshDone = geEndUpdate
 }
 /// <summary>
 /// Available appearance for hierarchy
@@ -58,7 +63,12 @@ public enum THierarchyDataType
     htNumbers = 1,
     htStrings = 2,
     htDates = 3,
-    htMeasures = 4
+    htMeasures = 4,
+    dtNumeric = htNumbers,
+    dtString = htStrings,
+    dtTime = htDates,
+    hdtTime = htDates,
+    dtUnknown = htCommon
 }
 /// <summary>
 /// Provides data on hierarchy origin
@@ -72,7 +82,16 @@ public enum THierarchyOrigin
     hoAttribute = 1,
     hoParentChild = 2,
     hoUserDefined = 3,
-    hoNamedSet = 4
+    hoNamedSet = 4,
+    hoHierarchy = 5,
+    hoModifiedByUser = 6,
+    hoUDderivedAttributes = 7,
+    hoAttr_param = 8,
+    FactTable = 9,
+    hoEmpty = hoUnknown,
+    itAttribute = hoAttribute,
+    itParentChild = hoParentChild,
+    itUserDefined = hoUserDefined
 }
 /// <summary>
 /// Describes hierarchy state.
@@ -89,7 +108,8 @@ public enum THierarchyState
     hsNone = 0x0,
     hsInitialized = 0x1,
     hsActive = 0x2,
-    hsActiveExpanded = 0x4
+    hsActiveExpanded = 0x4,
+    tpsCalculatedMeasure = 0x8
 }
 /// <summary>
 /// Types of intelligence measure
@@ -162,7 +182,36 @@ public enum TLayoutArea
     /// <remarks>
     /// This is the same as <b>lrPage</b>
     /// </remarks>
-    laPage
+    laPage,
+    laAll,
+    laDimGroup,
+    gaRowsAndColumns,
+    Fixed,
+    PivotTable,
+    ChartLayout,
+    XAxisLayout,
+    laRows = laRow,
+    Rows = laRow,
+    RowArea = laRow,
+    la_Rows = laRow,
+    gaRows = laRow,
+    ChartRows = laRow,
+    laColumns = laColumn,
+    laCol = laColumn,
+    Columns = laColumn,
+    ColumnArea = laColumn,
+    la_Columns = laColumn,
+    gaColumns = laColumn,
+    laPages = laPage,
+    la_Pages = laPage,
+    gaPages = laPage,
+    ColorLayout = laColor,
+    gaColors = laColor,
+    SizeLayout = laSize,
+    ShapeLayout = laShape,
+    Details = laDetails,
+    None = laNone,
+    laMeasures = laValues
 }
 public enum TMeasureFilterRestriction
 {
@@ -170,7 +219,9 @@ public enum TMeasureFilterRestriction
     /// mfrFactTable is 0 and so the default restriction.
     /// </summary>
     mfrFactTable,
-    mfrAggregatedValues
+    mfrAggregatedValues,
+    OnMeasureSource = mfrFactTable,
+    View = mfrAggregatedValues
 }
 /// <summary>
 /// Specifies position of the measures on the axis.
@@ -231,7 +282,12 @@ public enum TMemberType
     mtCalculated,
     mtMeasure,
     mtGroup,
-    mtMeasureMode
+    mtMeasureMode,
+    mtSummary,
+    mtOther,
+    Measure = mtMeasure,
+    mt_Calculated = mtCalculated,
+    mtRegular = mtCommon
 }
 /// <summary>
 /// Specifies members sorting mode in hierarchy editor.
@@ -243,7 +299,8 @@ public enum TMembersSortType
     /// </summary>
     msTypeRelated,
     msNameAsc,
-    msNameDesc
+    msNameDesc,
+    SortDescending = msNameDesc
 }
 public enum TMembersWithData
 {
@@ -293,7 +350,21 @@ public enum TOLAPFilterCondition
     /// This value shows the first 10 members when the <b>ShowTopLevelFilter</b> or <b>ShowLevelFilter</b> properties are set to true.<br></br>
     /// This value is not valid for the <b>Filter</b> property in measures.
     /// </remarks>
-    fcFirstTen = 201
+    fcFirstTen = 201,
+    Equal = fcEqual,
+    NotEqual = fcNotEqual,
+    StartsWith = fcStartsWith,
+    DoesNotStartWith = fcNotStartsWith,
+    EndsWith = fcEndsWith,
+    DoesNotEndWith = fcNotEndsWith,
+    Contains = fcContains,
+    DoesNotContain = fcNotContains,
+    Less = fcLess,
+    GreaterOrEqual = fcNotLess,
+    Greater = fcGreater,
+    LessOrEqual = fcNotGreater,
+    Between = fcBetween,
+    NotBetween = fcNotBetween
 }
 /// <summary>
 /// The filter types that can be applied.
@@ -312,7 +383,10 @@ public enum TOLAPFilterType
     /// <summary>
     /// Filter type date
     /// </summary>
-    ftOnDate
+    ftOnDate,
+    ftMeasure = ftOnValue,
+    Member = ftOnCaption,
+    Date = ftOnDate
 }
 /// <summary>
 /// Provides data on the possible drill actions for corresponding members
@@ -328,7 +402,12 @@ public enum TPossibleDrillActions
     esCollapsed = 0x1,
     esParentChild = 0x2,
     esNextLevel = 0x4,
-    esNextHierarchy = 0x8
+    esNextHierarchy = 0x8,
+    MemberUp = 0x10,
+    InPlace = esCollapsed,
+    LevelDown = esNextLevel,
+    daDrilldown = esNextLevel,
+    expandNextLevel = esNextLevel
 }
 internal enum TSessionKey
 {
@@ -364,7 +443,10 @@ public enum TStreamContent
     /// All (7) is CubeData | GridState | GridAppearance (1 | 2 | 4). A new content flag such as 8
     /// is not covered by All unless its value is also added here.
     /// </summary>
-    All = 7
+    All = 7,
+    scCube = CubeData,
+    scPivot = GridState | GridAppearance,
+    scAll = All
 }
 /// <summary>
 /// Button type for toolBox
@@ -448,7 +530,10 @@ public enum TTotalAppearance
     /// </summary>
     taFirst,
     taLast,
-    taInvisible
+    taInvisible,
+    taBefore = taFirst,
+    taAfter = taLast,
+    taNone = taInvisible
 }
 public enum TValueSortingDirection
 {
@@ -456,7 +541,9 @@ public enum TValueSortingDirection
     /// sdAscending is 0, so an unset direction reads as ascending.
     /// </summary>
     sdAscending,
-    sdDescending
+    sdDescending,
+    vsdAscending = sdAscending,
+    vsdDescending = sdDescending
 }
 /// <summary>
 /// The byte backing limits codes to 0 through 255, and 0 through 23 are used. Null is 0, so
@@ -990,7 +1077,87 @@ internal enum Tags
     /// tgDummy ends in 00 like an opening tag. Its value lies above every record block declared
     /// before it, whose highest end tag is 0x6DFF.
     /// </summary>
-    tgDummy = 0xFF00
+    tgDummy = 0xFF00,
+    Array = tgList,
+    Count = tgList_Count,
+    Item = tgList_Item,
+    EOF = tgList_EOT,
+    rsIList = tgList,
+    rsCapacity = tgList_Count,
+    rsIStreamedObject = tgList_Item,
+    rsIListEnd = tgList_EOT,
+    tsBeginOfList = tgList,
+    tsXMLCount = tgList_Count,
+    tsStreamedObject = tgList_Item,
+    tsEndOfList = tgList_EOT,
+    EndOfList = tgList_EOT,
+    LineDataType = 0xA0A,
+    OriginalLineDataType = 0xA0B,
+    BeginObject = tgDataColumn,
+    DataType = tgDataColumn_DataType,
+    ColumnName = tgDataColumn_ColumnName,
+    Caption = tgDataColumn_Caption,
+    SourceColumnName = tgDataColumn_SourceColumnName,
+    SourceColumnFormat = tgDataColumn_SourceColumnFormat,
+    Calculated = tgDataColumn_Calculated,
+    Size = tgDataColumn_Size,
+    BIType = tgDataColumn_BIType,
+    IsBLOB = tgDataColumn_IsBLOB,
+    EndObject = tgDataColumn_EOT,
+    tsIndexItem = tgDataIndex,
+    tsIndexName = tgDataIndex_IndexName,
+    tsIndexOrdinal = tgDataIndex_Ordinal,
+    tsIndexKeyColumn = tgDataIndex_KeyColumn,
+    tsIndexDataStream = tgDataIndex_Stream,
+    tsEndOfIndexItem = tgDataIndex_EOT,
+    rsRelation = tgDataRelation,
+    rsRelationName = tgDataRelation_RelationName,
+    rsChildTableName = tgDataRelation_ChildTable,
+    rsParentTableName = tgDataRelation_ParentTable,
+    rsChildColumns = tgDataRelation_ChildColumns,
+    rsParentColumns = tgDataRelation_ParentColumns,
+    rsRelationEnd = tgDataRelation_EOT,
+    tsTable = tgDataTable,
+    tsTableName = tgDataTable_TableName,
+    tsOriginalTableName = tgDataTable_OriginalTable,
+    tsColumns = tgDataTable_Columns,
+    tsIndexes = tgDataTable_Indexes,
+    tsSelfRelationColumn = tgDataTable_SelfRelationColumn,
+    tsDbStreamSize = tgDataTable_DbStreamSize,
+    tsExportData = tgDataTable_IncludeStreams,
+    tsDbStream = tgDataTable_DbStream,
+    tsMemoStream = tgDataTable_MemoStream,
+    tsUsedInCube = tgDataTable_UsedInCube,
+    tsAdditionalLevelCount = tgDataTable_LevelsCount,
+    tsEnd = tgDataTable_EOT,
+    TDataSet = tgDataSet,
+    TDataSet_fTables = tgDataSet_Tables,
+    TDataSet_fRelations = tgDataSet_Relations,
+    tsBeginOfWorkingDirectory = tgWorkingDirectory,
+    tsUseSystemTemp = tgWorkingDirectory_UseSystemTemp,
+    tsCustomDirectory = tgWorkingDirectory_CustomDirectory,
+    tsRandomDirectory = tgWorkingDirectory_RandomDirectory,
+    tsEndOfWorkingDirectory = tgWorkingDirectory_EOT,
+    start = 0x00,
+    end = tgLast,
+    facttable = tgInternalFactTable,
+    recordCount = tgInternalFactTable_RecordCount,
+    levelCount = tgInternalFactTable_LevelCount,
+    measureCount = tgInternalFactTable_MeasureCount,
+    factTableItem = tgInternalFactTable_Row,
+    dateCount = tgInternalFactTable_DateCount,
+    tgOLAPCubeDataPerm = tgPermanentCubeData,
+    tgOLAPCubeDataPerm_Name = tgPermanentCubeData_Guid,
+    tgOLAPCubeDataPerm_DataSet = tgPermanentCubeData_Dataset,
+    tgOLAPCubeDataPerm_InternalFactTable = tgPermanentCubeData_InternalFactTable,
+    tgOLAPCubeDataPerm_FactTableName = tgPermanentCubeData_FactTableName,
+    tgOLAPCubeDataPerm_EOT = tgPermanentCubeData_EOT,
+    tgOLAPCubeDataVar = tgVariableCubeData,
+    tgOLAPCubeDataVar_Dimensions = tgVariableCubeData_Dimensions,
+    tgOLAPCubeDataVar_Measures = tgVariableCubeData_Measures,
+    tgOLAPCubeDataVar_LevelsList = tgVariableCubeData_LevelsList,
+    tgOLAPCubeDataVar_Active = tgVariableCubeData_Active,
+    tgOLAPCubeDataVar_EOT = tgVariableCubeData_EOT
 }
 /// <summary>
 /// This enumeration specifies showed windows in the OLAPGrid.

@@ -302,7 +302,15 @@ namespace SydeMex.CyriTia.WPF.Export
         gzCellColumn = 4,
         gzCellRow = 5,
         gzCellLevel = 6,
-        gzNone = 7
+        gzNone = 7,
+        MeasuresHeader = 8,
+        HeaderUpLeft = 9,
+        HeaderUpRight = 10,
+        RowLeftHeader = 11,
+        RowRightHeader = 12,
+        ColumnHeaderRight = 13,
+        GridAll = 14,
+        Unknown = gzNone
     }
 }
 ///////////////////////////////////////////////////////

@@ -3,7 +3,8 @@ using System.Runtime.CompilerServices;
 
 namespace SydeMex.CyriTia.WPF.Export
 {
-    using Forms;
+    using System.Windows.Forms;
+    using SydeMex.CyriTia.WinForms.Common;
     using System;
     using System.Drawing;
 
@@ -15,6 +16,8 @@ namespace SydeMex.CyriTia.WPF.Export
     internal class TDrawDataBase : ISettings, IDrawData, IDisposable, ISettingsColor, IEventCleaner,
                                    ISettingsText, ISettingsSizing
     {
+        public Action<object> EventHandlerRemover { get; set; }
+
         #region FListStyle
         private TDrawDataChangeAble _DrawDataChangeble;
         [MethodImpl(MethodImplOptions.NoInlining)]

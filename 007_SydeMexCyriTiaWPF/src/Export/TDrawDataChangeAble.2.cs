@@ -3,8 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Drawing;
 using System.Windows.Forms;
 using SydeMex.CyriTia.WPF;
-using SydeMex.CyriTia.WPF.Grid;
-using SydeMex.CyriTia.WPF.Chart;
 using DrawingFontStyle=System.Drawing.FontStyle;
 using DrawingFont=System.Drawing.Font;
 using FontFamily=System.Windows.Media.FontFamily;

@@ -1,5 +1,5 @@
 using SydeMex.Common;
-using SydeMex.CyriTia.Common;
+using SydeMex.CyriTia.WinForms.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -135,6 +135,8 @@ namespace SydeMex.CyriTia.WPF.Export
         #endregion
 
         #region IEventCleaner members
+        public Action<object> EventHandlerRemover { get; set; }
+
         /// <summary>
         /// These are explicit accessors over the private delegate th, so OnChangedIsNULL can check
         /// whether anyone is subscribed.
@@ -425,7 +427,7 @@ namespace SydeMex.CyriTia.WPF.Export
         /// This is set only by Dispose. Close alone leaves it false.
         /// </summary>
         private bool _IsDisposed = false;
-        internal bool IsDisposed
+        public bool IsDisposed
         {
             get { return _IsDisposed; }
         }

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 using SydeMex.CyriTia.WPF.Export;
 using SydeMex.CyriTia.WPF.Common;
-using SydeMex.CyriTia.Grid;
 
 namespace SydeMex.CyriTia.WPF.Export
 {
@@ -21,6 +20,15 @@ namespace SydeMex.CyriTia.WPF.Export
         [MethodImpl(MethodImplOptions.NoInlining)]
         public TGradientEditor()
         {
+        }
+
+        /// <summary>The markers the editor shows.</summary>
+        internal readonly System.Collections.Generic.List<TMarker> Markers = new System.Collections.Generic.List<TMarker>();
+
+        /// <summary>How many markers stand at the given position (0 and 1 are the ends).</summary>
+        internal int GetCountMarkerWithPos(float position)
+        {
+            return Markers.FindAll(m => m.Position == position).Count;
         }
     }
 }

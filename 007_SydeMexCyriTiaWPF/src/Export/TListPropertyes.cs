@@ -7,13 +7,8 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Design;
 using SydeMex.CyriTia;
 using SydeMex.CyriTia.WPF;
-using DataPlugins = SydeMex.SydeMex.DataPlugins;
-using SydeMex.SydeMex.Utils;
 using System.Collections.Generic;
 
-using TColCollectionItem = SydeMex.CyriTia.WPF.Med.TColCollectionItem;
-using TRowCollectionItem = SydeMex.CyriTia.WPF.Med.TRowCollectionItem;
-using StateRow = SydeMex.CyriTia.WPF.Med.StateRow;
 
     namespace SydeMex.CyriTia.WPF.Export
     {

@@ -8,7 +8,6 @@ namespace SydeMex.CyriTia.WPF.Export
 	using System.Xml;
 	using System.Xml.Schema;
 	using System.Xml.Serialization;
-	using SydeMex.CyriTia.Helpers;
 	
 	
 	/// <summary>A base class that stores settings records keyed by an enumeration value.</summary>

@@ -3,12 +3,8 @@ using System.Windows;
 using System.Xml.Serialization;
 using SydeMex.Common;
 using SydeMex.CyriTia.WPF.Common;
-using Core = SydeMex.CyriTia.Core;
-using Forms = SydeMex.CyriTia.Forms;
-using SydeMex.CyriTia.Grid;
 using Controls = System.Windows.Controls;
 using System.Windows.Controls;
-using pdfLib;
 using System.Runtime.CompilerServices;
 
 namespace SydeMex.CyriTia.WPF.Export

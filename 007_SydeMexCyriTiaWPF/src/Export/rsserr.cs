@@ -9,7 +9,8 @@ namespace SydeMex.CyriTia.WPF.Export
         gtUsual,
         gtToBottom,
         gtToRight,
-        gtCenterToEdge
+        gtCenterToEdge,
+        Color = gtUsual
     }
 
     [Description("The position of the image in the cell")]
@@ -102,7 +103,8 @@ namespace SydeMex.CyriTia.WPF.Export
     {
         Horizontal,
         ToBottom,
-        ToTop
+        ToTop,
+        ToHorizontal = Horizontal
     }
 
     public enum TWidthUnit
@@ -114,7 +116,8 @@ namespace SydeMex.CyriTia.WPF.Export
     public enum TGradientType
     {
         Continuous,
-        Discrete
+        Discrete,
+        gtLinear = Continuous
     }
 
     delegate bool TTweans<T>(T Item1, T Item2);

@@ -55,20 +55,6 @@ namespace SydeMex.CyriTia.WinForms.Common
         void Restored();
     }
 
-    internal interface IEventCleaner
-    {
-        Action<object> EventHandlerRemover { get; set; }
-    }
-
-    /// <summary>
-    /// IDisposable has no query for its state. IsDisposed lets callers test it before using the
-    /// object.
-    /// </summary>
-    internal interface IIsDisposable : IDisposable
-    {
-        bool IsDisposed { get; }
-    }
-
     internal interface IMinSizeable
     {
         /// <summary>

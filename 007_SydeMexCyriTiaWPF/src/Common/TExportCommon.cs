@@ -1,0 +1,52 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using SydeMex.CyriTia.WPF.Export;
+using Padding = System.Windows.Forms.Padding;
+
+namespace SydeMex.CyriTia.WPF
+{
+    /// <summary>Unit conversions of export pages. A dot is 1/72 inch (a PDF point).</summary>
+    internal static class TExportCommon
+    {
+        private const double DotsPerMM = 72 / 25.4;
+
+        internal static double UnitsToDot(double value, TMeasureUnits unit)
+        {
+            return unit == TMeasureUnits.muMM ? value * DotsPerMM : value;
+        }
+
+        internal static double DotToUnits(double value, TMeasureUnits unit)
+        {
+            return unit == TMeasureUnits.muMM ? value / DotsPerMM : value;
+        }
+
+        internal static Padding PaddingTo(Padding padding, TMeasureUnits from, TMeasureUnits to)
+        {
+            Func<int, int> c = v => (int)Math.Round(DotToUnits(UnitsToDot(v, from), to));
+            return new Padding(c(padding.Left), c(padding.Top), c(padding.Right), c(padding.Bottom));
+        }
+
+        /// <summary>Page margins in hundredths of an inch, as System.Drawing.Printing uses them.</summary>
+        internal static Margins MarginTo100Inches(Padding padding, TMeasureUnits unit)
+        {
+            Func<int, int> c = v => (int)Math.Round(UnitsToDot(v, unit) * 100 / 72);
+            return new Margins(c(padding.Left), c(padding.Right), c(padding.Top), c(padding.Bottom));
+        }
+
+        /// <summary>The page size in dots; landscape swaps width and height.</summary>
+        internal static Size PageTypeToSize(TPredefinedPageSize pageSize, TPageOrientation orientation)
+        {
+            Size s;
+            switch (pageSize)
+            {
+                case TPredefinedPageSize.csA3Page: s = new Size(842, 1191); break;
+                case TPredefinedPageSize.csA5Page: s = new Size(420, 595); break;
+                case TPredefinedPageSize.csLetterPage: s = new Size(612, 792); break;
+                case TPredefinedPageSize.csLegalPage: s = new Size(612, 1008); break;
+                default: s = new Size(595, 842); break;
+            }
+            return orientation == TPageOrientation.poLandscape ? new Size(s.Height, s.Width) : s;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.Desktop")]
+[assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.Grid")]
+[assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.Chart")]
+[assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.MSAS")]
+[assembly: InternalsVisibleTo("Tests")]
