@@ -26,14 +26,11 @@ namespace Designer.Wpf
             {
                 #region Options
                 //options.xml file must be placed in the same folder as this application
-                if (File.Exists("Options.xml"))
+                string optionsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Options.xml");
+                if (File.Exists(optionsFile))
                 {
-                    // Opened relative to the current working directory, which may differ from the
-                    // application folder.
-                    Stream stream = new FileStream("Options.xml", FileMode.Open);
-                    StiOptionsHelper.LoadOptions(stream);
-                    // Not reached if LoadOptions throws, so the stream is then left open.
-                    stream.Dispose();
+                    using (Stream stream = new FileStream(optionsFile, FileMode.Open))
+                        StiOptionsHelper.LoadOptions(stream);
                 }
                 #endregion
 

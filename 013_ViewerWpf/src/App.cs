@@ -42,13 +42,12 @@ namespace Viewer.Wpf
 
             try
             {
-                // The path is relative, so the options file is looked up in the current working
-                // directory, which is not necessarily the executable's folder.
-                if (File.Exists("OptionsHelper.xml"))
+                // The options file is looked up in the executable's folder.
+                string optionsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OptionsHelper.xml");
+                if (File.Exists(optionsFile))
                 {
-                    Stream str = new FileStream("OptionsHelper.xml", FileMode.Open);
-                    StiOptionsHelper.LoadOptions(str);
-                    str.Dispose();
+                    using (Stream str = new FileStream(optionsFile, FileMode.Open))
+                        StiOptionsHelper.LoadOptions(str);
                 }
 
                 // Only the first argument is used; any further arguments are ignored.

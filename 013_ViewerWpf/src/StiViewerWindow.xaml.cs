@@ -6,7 +6,6 @@ using System.IO;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Export;
 using Stimulsoft.Report.Wpf;
-using Stimulsoft.Report.Dialogs;
 using Stimulsoft.Report.Viewer;
 using Stimulsoft.Base;
 using Stimulsoft.Base.Controls;
@@ -179,8 +178,8 @@ namespace Viewer.Wpf
         /// <summary>
         /// UpdateLocalization, reached through SetLocalization, clears every language check mark.
         /// The clicked item is checked only afterwards, so it ends up as the only checked one. If
-        /// the file is rejected, SetLocalization returns without clearing, yet the item is still
-        /// checked here.
+        /// the file is rejected, SetLocalization returns without clearing, and the item stays
+        /// unchecked.
         /// </summary>
         private void OnSelectLanguageClick(object sender, RoutedEventArgs e)
         {
@@ -188,7 +187,7 @@ namespace Viewer.Wpf
 
             SetLocalization(menuItem.Tag as string);
             var menuItemSelectLanguage = sender as MenuItem;
-            menuItemSelectLanguage.IsChecked = true;
+            menuItemSelectLanguage.IsChecked = StiLocalization.Localization == ((menuItem.Tag as string) ?? string.Empty);
             Localize();
         }
         #endregion
@@ -224,15 +223,15 @@ namespace Viewer.Wpf
         }
 
         /// <summary>
-        /// This has the same body as cmExport_Click and calls the same Export method; only the menu
-        /// it is attached to differs.
+        /// This has the same body as cmExport_Click, except that the exported file is also sent by
+        /// e-mail.
         /// </summary>
         internal void cmSendEMail_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 var exportService = ((MenuItem)sender).Tag as StiExportService;
-                exportService.Export(viewer.Report, null, false, StiGuiMode.Wpf);
+                exportService.Export(viewer.Report, null, true, StiGuiMode.Wpf);
             }
             catch (IOException exc)
             {
