@@ -4,9 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 
-using Telerik.Examples.Controls;
-using Telerik.QSF.Common;
-using Telerik.QSF.Common.Data;
 using Telerik.QSF.WP;
 
 namespace Telerik.Examples.WP

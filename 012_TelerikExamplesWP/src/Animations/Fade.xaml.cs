@@ -15,6 +15,7 @@ namespace Telerik.Examples.WP.Animations
             InitializeComponent();
             List<EasingInfo> easings = EasingsProvider.GetEasings();
             easingPicker.ItemsSource = easings;
+            easingPicker.SelectedItem = easings[0];
         }
 
         private void btnAnimate_Click(object sender, RoutedEventArgs e)

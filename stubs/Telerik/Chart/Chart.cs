@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -419,7 +420,7 @@ namespace Telerik.Windows.Controls
             this.Zoom = new Size(1, 1);
         }
 
-        /// <summary>Makes this chart the owner of every series added to the collection.</summary>
+        /// <summary>Makes this chart the owner of every series added to the collection; the series share its DataContext.</summary>
         protected PresenterCollection<T> CreateSeriesCollection<T>() where T : ChartSeries
         {
             var series = new PresenterCollection<T>();
@@ -428,6 +429,11 @@ namespace Telerik.Windows.Controls
                 foreach (T item in series)
                 {
                     item.Chart = this;
+                    // Series are no children of the chart in WPF's trees: they take its DataContext through a binding.
+                    if (!BindingOperations.IsDataBound(item, DataContextProperty))
+                    {
+                        BindingOperations.SetBinding(item, DataContextProperty, new Binding("DataContext") { Source = this });
+                    }
                 }
             };
             return series;

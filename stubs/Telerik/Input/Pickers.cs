@@ -1,6 +1,6 @@
 // Stand-in for the phone control vendor library (Telerik.Windows.Controls.Input): date, time and time-span pickers. Each is a picker
 // box whose popup holds a plain WPF editor; a user's pick goes through ValueChanging (cancelable), is kept within MinValue/MaxValue
-// and then raises ValueChanged.
+// and then raises ValueChanged. The inline date and time selectors are a WPF calendar and a list of times.
 using System;
 using System.ComponentModel;
 using System.Globalization;
@@ -200,6 +200,24 @@ namespace Telerik.Windows.Controls
             RadTimeSpanPicker picker = (RadTimeSpanPicker)d;
             picker.Content = e.NewValue;
             picker.ValueChanged?.Invoke(picker, new ValueChangedEventArgs<object>(e.OldValue, e.NewValue));
+        }
+    }
+
+    /// <summary>Inline date selector: a WPF calendar; the selected date is the user's pick.</summary>
+    public class RadDateSelector : System.Windows.Controls.Calendar
+    {
+    }
+
+    /// <summary>Inline time selector: a list of the quarter hours of a day; the selected item is the user's pick.</summary>
+    public class RadTimeSelector : ListBox
+    {
+        public RadTimeSelector()
+        {
+            this.ItemStringFormat = "t";
+            for (int quarter = 0; quarter < 96; quarter++)
+            {
+                this.Items.Add(DateTime.Today.AddMinutes(15 * quarter));
+            }
         }
     }
 }

@@ -114,6 +114,8 @@ namespace Telerik.Windows.Controls
 
         public bool IsPullToRefreshLoading { get; private set; }
 
+        public bool IsAsyncBalanceEnabled { get; set; }
+
         public VirtualizationStrategyDefinition VirtualizationStrategyDefinition
         {
             get

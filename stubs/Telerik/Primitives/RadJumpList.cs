@@ -41,7 +41,6 @@ namespace Telerik.Windows.Controls
         public ObservableCollection<DataDescriptor> SortDescriptors { get; private set; }
         public IEnumerable GroupPickerItemsSource { get; set; }
         public GroupCheckMode GroupCheckMode { get; set; }
-        public bool IsAsyncBalanceEnabled { get; set; }
         public bool IsStickyHeaderEnabled { get; set; }
 
         /// <summary>The groups of the current items, ordered by key; empty without a group descriptor.</summary>

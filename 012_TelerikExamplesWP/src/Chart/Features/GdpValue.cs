@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using System.Xml.Serialization;
 
 namespace Telerik.Examples.WP.Chart.Features

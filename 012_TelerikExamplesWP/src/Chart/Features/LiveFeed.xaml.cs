@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Threading;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.ChartView;
 
 namespace Telerik.Examples.WP.Chart.Features
 {

@@ -1,4 +1,3 @@
-using Telerik.Examples.DataContext;
 using System.Windows.Controls;
 
 namespace Telerik.Examples.WP.RadDateTimePicker.RadTimePicker

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Telerik.Examples.DataContext;
 
 namespace Telerik.Examples.WP.RadDateTimePicker.RadTimePicker
 {
