@@ -14,7 +14,7 @@ using System.Windows;
 
 using DataPlugins = SydeMex.SydeMex.DataPlugins;
 
-using Med  = SydeMex.CyriTia.WPF.Med;
+using Med  = SydeMex.CyriTia.WPF;
 using Eval = SydeMex.CyriTia;
 using SydeMex.CyriTia;
 

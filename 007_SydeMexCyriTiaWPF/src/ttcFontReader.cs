@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using pdfLib;
 
 
 namespace SydeMex.CyriTia.WPF

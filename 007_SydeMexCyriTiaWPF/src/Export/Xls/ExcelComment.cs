@@ -1,0 +1,10 @@
+namespace SydeMex.CyriTia.WPF
+{
+    /// <summary>
+    /// A note attached to a cell.
+    /// </summary>
+    internal class ExcelComment
+    {
+        public string Text;
+    }
+}
