@@ -75,7 +75,7 @@ namespace SydeMex.CyriTia.WPF
 
 		#region Constructors
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal TGridEventArgs(TCustomOLAPGrid AGrid, TGridEventType AEventType, object[] AData)
+		internal TGridEventArgs(TCustomOLAPGrid AGrid, TGridEventType AEventType, params object[] AData)
 		{
 			
 			fGrid = AGrid;

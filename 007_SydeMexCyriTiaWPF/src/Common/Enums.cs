@@ -16,7 +16,7 @@ namespace SydeMex.CyriTia.WPF.Common
     {
         bimtNone, bimtYear, bimtHalfYear, bimtQuarter, bimtMonthNumber, bimtMonthShort, bimtMonthLong, bimtWeek,
         bimtWeekDayShort, bimtWeekDayLong, bimtMonthDay, bimtYearDay, bimtHour, bimtMinute, bimtSecond, mtAttribute,
-        bimBIMembersNone = bimtNone
+        bimBIMembersNone = bimtNone, _None = bimtNone
     }
 
     public enum TFunction { Sum, Count, DistinctCount, Min, Max, Avg, Median, StdDev, StdDevP, Var, VarP, Array, stCalculated, Stdev = StdDev, StdevP = StdDevP }

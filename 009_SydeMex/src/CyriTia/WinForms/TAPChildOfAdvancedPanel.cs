@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using SydeMex.CyriTia.Common;
 using SydeMex.CyriTia.WPF;
-using DataColumn = SydeMex.CyriTia.WPF.DataColumn;
-using DataRelation = SydeMex.CyriTia.WPF.DataRelation;
 
 namespace SydeMex.CyriTia.WinForms
 {

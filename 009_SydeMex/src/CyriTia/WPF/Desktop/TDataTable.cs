@@ -8,6 +8,7 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using SydeMex.CyriTia.WPF.Common;
+using TBIType = SydeMex.CyriTia.WPF.Common.TBIMembersType;
 
 namespace SydeMex.CyriTia.WPF.Desktop
 {

@@ -5,10 +5,8 @@ namespace SydeMex.CyriTia.WPF.Desktop
 
 	using System.Runtime.CompilerServices;
 	using System.Windows;
-	using System.Windows.Controls;
 	using System.Data.Entity;
 
-	using SydeMex.CyriTia.Layout; 
 
 	#endregion
 		#region Source from TableEvents.cs

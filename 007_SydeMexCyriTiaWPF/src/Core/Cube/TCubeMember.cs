@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+
+namespace SydeMex.CyriTia.WPF
+{
+    /// <summary>
+    /// A member of a cube level: one distinct key of the level's source column.
+    /// </summary>
+    public class TCubeMember
+    {
+        internal int FID;
+        internal string fKey;
+        internal string FDisplayName;
+        internal TCubeLevel FParentLevel;
+        internal TCubeMember FParent;
+        internal List<TCubeMember> FNextLevelChildren = new List<TCubeMember>();
+        /// <summary>True when no member of the next level has this one as parent.</summary>
+        internal bool fIsLeaf = true;
+        internal int FChildrenCount;
+
+        internal TCubeMember(TCubeLevel Level, int ID, string Key, string DisplayName, TCubeMember Parent)
+        {
+            FParentLevel = Level;
+            FID = ID;
+            fKey = Key;
+            FDisplayName = DisplayName;
+            FParent = Parent;
+            if (Parent != null)
+            {
+                Parent.FNextLevelChildren.Add(this);
+                Parent.fIsLeaf = false;
+                Parent.FChildrenCount = Parent.FNextLevelChildren.Count;
+            }
+        }
+
+        public int ID
+        {
+            get { return FID; }
+        }
+
+        public string DisplayName
+        {
+            get { return FDisplayName; }
+        }
+
+        /// <summary>The level's unique name followed by ".&amp;[key]".</summary>
+        public string UniqueName
+        {
+            get { return (FParent == null ? FParentLevel.UniqueName : FParent.UniqueName) + ".&[" + fKey + "]"; }
+        }
+
+        /// <summary>The date a date-part member was made from.</summary>
+        public DateTime BIDate { get; internal set; }
+
+        public TCubeLevel ParentLevel
+        {
+            get { return FParentLevel; }
+        }
+
+        public TCubeMember Parent
+        {
+            get { return FParent; }
+        }
+
+        public List<TCubeMember> NextLevelChildren
+        {
+            get { return FNextLevelChildren; }
+        }
+
+        public override string ToString()
+        {
+            return FDisplayName;
+        }
+    }
+}
