@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
+using System.Threading;
 using System.Xml.Linq;
+using Telerik.Examples.Data;
 using Telerik.Examples.WP.Chart;
 using Xunit;
 
@@ -61,6 +64,29 @@ namespace Tests.Phone012
             var keys = Load("Examples.xml").Elements("ExampleGroup")
                 .SelectMany(g => g.Elements("Example").Select(e => (string)g.Attribute("HeaderText") + "_" + (string)e.Attribute("HeaderText")));
             Assert.Empty(Load("WhatsIn.xml").Element("Examples").Elements("Example").Select(e => (string)e.Attribute("Key")).Except(keys));
+        }
+
+        [Fact]
+        public void PhotoServiceOutOfReachRaisesRequestFailed()
+        {
+            // The photo examples show their error state on RequestFailed; no page is delivered.
+            string address = FiveHundredPxAPI.PhotosAddress;
+            var failed = new ManualResetEventSlim();
+            bool delivered = false;
+            EventHandler onFailed = (sender, e) => failed.Set();
+            FiveHundredPxAPI.PhotosAddress = "http://photos.invalid/v1/photos";
+            FiveHundredPxAPI.RequestFailed += onFailed;
+            try
+            {
+                FiveHundredPxAPI.BeginGetPhotosByCategory("popular", 1, context => delivered = true);
+                Assert.True(failed.Wait(TimeSpan.FromSeconds(60)));
+                Assert.False(delivered);
+            }
+            finally
+            {
+                FiveHundredPxAPI.RequestFailed -= onFailed;
+                FiveHundredPxAPI.PhotosAddress = address;
+            }
         }
     }
 }

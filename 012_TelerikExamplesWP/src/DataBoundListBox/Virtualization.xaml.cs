@@ -32,7 +32,6 @@ namespace Telerik.Examples.WP.DataBoundListBox
 
             sessions.CollectionChanged += OnSessionsCollection_Changed;
             sessions.ItemsLoading += OnSessions_ItemsLoading;
-            sessionsSource.LoadCompleted += OnSessionsSource_LoadCompleted;
             
         }
 
@@ -91,7 +90,7 @@ namespace Telerik.Examples.WP.DataBoundListBox
                 {
                     this.radDataBoundListBox.ItemsSource = null;
                     this.radDataBoundListBox.EmptyContent = "No data to display";
-                    MessageBox.Show("No Internet connection. This example needs Internet access to function properly.");
+                    System.Windows.MessageBox.Show("No Internet connection. This example needs Internet access to function properly.");
                 });
                 return;
             }
@@ -101,15 +100,19 @@ namespace Telerik.Examples.WP.DataBoundListBox
             Uri sessionsUri = new Uri(string.Format(
                 "/Sessions?$skip={0}&$top={1}&$expand=Speakers&$orderby=StartTime",
                 startIndex, count), UriKind.Relative);
-            sessionsSource.LoadAsync(sessionsUri);
+            sessionsDataService.BeginExecute<VirtualDataMIX11.Session>(sessionsUri, r => this.Dispatcher.BeginInvoke(() => OnSessionsSource_LoadCompleted(r)), null);
         }
 
-        private void OnSessionsSource_LoadCompleted(
-          object sender, LoadCompletedEventArgs e)
+        private void OnSessionsSource_LoadCompleted(IAsyncResult result)
         {
-            if (e.Error != null)
+            QueryOperationResponse<VirtualDataMIX11.Session> response;
+            try
             {
-                MessageBox.Show("It seems that there is no Internet connection. This example needs to connect to the Internet in order to function properly.");
+                response = (QueryOperationResponse<VirtualDataMIX11.Session>)sessionsDataService.EndExecute<VirtualDataMIX11.Session>(result);
+            }
+            catch (Exception)
+            {
+                System.Windows.MessageBox.Show("It seems that there is no Internet connection. This example needs to connect to the Internet in order to function properly.");
                 return;
             }
 
@@ -117,11 +120,12 @@ namespace Telerik.Examples.WP.DataBoundListBox
             // The start index is read back from the request's $skip, so the loaded sessions fill
             // the slots that were asked for.
             int startIndex = GetStartIndexFromRequestUri(
-                e.QueryOperationResponse.Query.RequestUri);
+                response.Query.RequestUri);
 
+            sessionsSource.Load(response);
             sessions.LoadItems(startIndex, sessionsSource);
 
-            // Cleared after copying so the next LoadAsync result holds only its own page.
+            // Cleared after copying so the next request's result holds only its own page.
             sessionsSource.Clear();
         }
 

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using Telerik.Examples.WP.JumpList.Data;
 using Telerik.QSF.WP;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Primitives;
 using Telerik.Windows.Data;
 
 namespace Telerik.Examples.WP.JumpList

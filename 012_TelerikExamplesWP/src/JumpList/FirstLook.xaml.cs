@@ -13,7 +13,6 @@ using System.Xml;
 using System.Windows.Threading;
 using System.IO;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Primitives;
 using Telerik.Windows.Data;
 
 namespace Telerik.Examples.WP.JumpList

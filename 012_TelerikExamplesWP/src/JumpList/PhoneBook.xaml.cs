@@ -10,7 +10,6 @@ using Telerik.Windows.Controls;
 using System.Resources;
 using System.Windows.Resources;
 using System.IO;
-using Telerik.Windows.Controls.Primitives;
 using Telerik.Windows.Data;
 
 namespace Telerik.Examples.WP.JumpList

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls.Animation;
 using Telerik.Windows.Controls;
 
 namespace Telerik.Examples.WP.PhoneApplicationFrame

@@ -26,7 +26,7 @@ namespace Telerik.Examples.WP.RadWindow
         {
             // The translation of each event is added to the offsets, so a delta of (5, -3) moves
             // the window 5 right and 3 up.
-            Point delta = e.DeltaManipulation.Translation;
+            Point delta = (Point)e.DeltaManipulation.Translation;
             window.HorizontalOffset += delta.X;
             window.VerticalOffset += delta.Y;            
         }
@@ -41,7 +41,7 @@ namespace Telerik.Examples.WP.RadWindow
         void OnManipulationCompleted(object sender, ManipulationCompletedEventArgs e)
         {
              // no translation means a tap rather than a drag, so close the window
-            if (e.TotalManipulation.Translation == emptyPoint)
+            if ((Point)e.TotalManipulation.Translation == emptyPoint)
             {
                 window.IsOpen = false;
             }

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Telerik.Examples.Data;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
-using Telerik.Examples.WP.Common;
 
 namespace Telerik.Examples.WP.SlideView
 {

@@ -64,9 +64,9 @@ namespace Telerik.Examples.WP.Tooltip
             set { this.ms = value; }
         }
 
-        protected override void OnTap(GestureEventArgs e)
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
         {
-            base.OnTap(e);
+            base.OnMouseLeftButtonUp(e);
 
             // A tap during a run restarts it from the same From value, since the ends swap only on
             // completion.

@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using Telerik.Examples.WP.PhoneApplicationFrame;
 using Telerik.Windows.Controls;
 using System.Windows.Threading;
-using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Examples.WP.TransitionControl
 {

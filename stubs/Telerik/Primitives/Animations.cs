@@ -83,24 +83,25 @@ namespace Telerik.Windows.Controls
 
     public class RadAnimationGroup : RadAnimation
     {
-        public RadAnimationGroup()
-        {
-            this.Children = new Collection<RadAnimation>();
-        }
+        private Collection<RadAnimation> children = new Collection<RadAnimation>();
 
-        public Collection<RadAnimation> Children { get; private set; }
+        // Read-only, so that XAML fills it as a collection.
+        public Collection<RadAnimation> Children
+        {
+            get { return this.children; }
+        }
 
         public override RadAnimation Clone()
         {
             RadAnimationGroup copy = (RadAnimationGroup)base.Clone();
-            copy.Children = new Collection<RadAnimation>(this.Children.Select(child => child.Clone()).ToList());
+            copy.children = new Collection<RadAnimation>(this.Children.Select(child => child.Clone()).ToList());
             return copy;
         }
 
         public override RadAnimation CreateOpposite()
         {
             RadAnimationGroup copy = (RadAnimationGroup)base.Clone();
-            copy.Children = new Collection<RadAnimation>(this.Children.Select(child => child.CreateOpposite()).ToList());
+            copy.children = new Collection<RadAnimation>(this.Children.Select(child => child.CreateOpposite()).ToList());
             return copy;
         }
 

@@ -169,9 +169,16 @@ namespace Telerik.Windows.Controls
     /// <summary>Shows its items one after another.</summary>
     public class RadCycleHubTile : RadHubTileBase
     {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(RadCycleHubTile));
+
         private int index;
 
-        public IEnumerable ItemsSource { get; set; }
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)this.GetValue(ItemsSourceProperty); }
+            set { this.SetValue(ItemsSourceProperty, value); }
+        }
 
         protected override void Update()
         {
@@ -227,6 +234,17 @@ namespace Telerik.Windows.Controls
         }
 
         public bool IsPullToRefreshEnabled { get; set; }
+
+        // The stand-in does not animate: moving with or without animation is the same move.
+        public void MoveToNextItem(bool animate)
+        {
+            this.MoveToNextItem();
+        }
+
+        public void MoveToPreviousItem(bool animate)
+        {
+            this.MoveToPreviousItem();
+        }
 
         public void MoveToNextItem()
         {

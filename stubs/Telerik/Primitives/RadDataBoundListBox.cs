@@ -74,6 +74,7 @@ namespace Telerik.Windows.Controls
             this.CheckedItems = new ObservableCollection<object>();
             this.CheckedItems.CollectionChanged += this.OnCheckedItemsChanged;
             this.AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(this.OnScrollChanged));
+            this.Template = CreateTemplate();
         }
 
         public event EventHandler<IsCheckModeActiveChangedEventArgs> IsCheckModeActiveChanged;
@@ -211,12 +212,50 @@ namespace Telerik.Windows.Controls
             this.pullStart = null;
         }
 
+        /// <summary>The EmptyContent while there are no items, the items, then the list footer, in one scroll viewer.</summary>
+        private static ControlTemplate CreateTemplate()
+        {
+            var empty = new FrameworkElementFactory(typeof(ContentPresenter), "empty");
+            empty.SetValue(ContentPresenter.ContentProperty, new TemplateBindingExtension(EmptyContentProperty));
+            empty.SetValue(DockPanel.DockProperty, Dock.Top);
+            var footer = new FrameworkElementFactory(typeof(ContentPresenter));
+            footer.SetValue(ContentPresenter.ContentTemplateProperty, new TemplateBindingExtension(ListFooterTemplateProperty));
+            footer.SetValue(DockPanel.DockProperty, Dock.Bottom);
+            footer.AddHandler(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(OnFooterMouseUp));
+            var panel = new FrameworkElementFactory(typeof(DockPanel));
+            panel.AppendChild(empty);
+            panel.AppendChild(footer);
+            panel.AppendChild(new FrameworkElementFactory(typeof(ItemsPresenter)));
+            var scroll = new FrameworkElementFactory(typeof(ScrollViewer));
+            scroll.SetValue(ScrollViewer.HorizontalScrollBarVisibilityProperty, new TemplateBindingExtension(ScrollViewer.HorizontalScrollBarVisibilityProperty));
+            scroll.SetValue(ScrollViewer.VerticalScrollBarVisibilityProperty, new TemplateBindingExtension(ScrollViewer.VerticalScrollBarVisibilityProperty));
+            scroll.AppendChild(panel);
+            var template = new ControlTemplate(typeof(RadDataBoundListBox)) { VisualTree = scroll };
+            var hasItems = new Trigger { Property = HasItemsProperty, Value = true };
+            hasItems.Setters.Add(new Setter(UIElement.VisibilityProperty, Visibility.Collapsed, "empty"));
+            template.Triggers.Add(hasItems);
+            return template;
+        }
+
+        /// <summary>In manual on-demand mode, a tap on the footer asks for more data.</summary>
+        private static void OnFooterMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            RadDataBoundListBox list = (RadDataBoundListBox)((FrameworkElement)sender).TemplatedParent;
+            if (list.DataVirtualizationMode == DataVirtualizationMode.OnDemandManual)
+            {
+                list.DataRequested?.Invoke(list, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>In automatic mode, data is asked for while the end of the list is in view (an empty list included).</summary>
         private void OnScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             this.scroller = e.OriginalSource as ScrollViewer ?? this.scroller;
             DataVirtualizationMode mode = this.DataVirtualizationMode;
-            if ((mode == DataVirtualizationMode.Automatic || mode == DataVirtualizationMode.OnDemandAutomatic) &&
-                e.ExtentHeight > 0 && e.VerticalOffset + e.ViewportHeight >= e.ExtentHeight - 1)
+            bool horizontal = this.strategy is StackVirtualizationStrategyDefinition && this.strategy.Orientation == Orientation.Horizontal;
+            double viewport = horizontal ? e.ViewportWidth : e.ViewportHeight;
+            double end = horizontal ? e.HorizontalOffset + e.ViewportWidth - e.ExtentWidth : e.VerticalOffset + e.ViewportHeight - e.ExtentHeight;
+            if ((mode == DataVirtualizationMode.Automatic || mode == DataVirtualizationMode.OnDemandAutomatic) && viewport > 0 && end >= -1)
             {
                 this.DataRequested?.Invoke(this, EventArgs.Empty);
             }

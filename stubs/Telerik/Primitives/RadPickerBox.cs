@@ -26,7 +26,7 @@ namespace Telerik.Windows.Controls
 
         public event EventHandler<ApplicationBarButtonClickEventArgs> ButtonClick;
 
-        public Collection<ApplicationBarButton> Buttons { get; private set; }
+        public Collection<ApplicationBarButton> Buttons { get; }
 
         internal void OnButtonClick(ApplicationBarButton button)
         {

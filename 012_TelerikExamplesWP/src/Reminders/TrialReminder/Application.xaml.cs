@@ -8,7 +8,7 @@ namespace Telerik.Examples.WP.Reminders.TrialReminder
     public partial class Application 
     {
         public static readonly DependencyProperty UsagesAfterLastReminderProperty = DependencyProperty.Register(
-            "UsagesAfterLastReminder", typeof(int), typeof(Application), new PropertyMetadata(null));
+            "UsagesAfterLastReminder", typeof(int), typeof(Application), new PropertyMetadata(0));
         private RadTrialApplicationReminder reminder;
         public DateTime InstallationDate { get; set; }
         public int ApplicationRunsTotal { get; set; }

@@ -8,9 +8,9 @@ namespace Telerik.Examples.WP.Reminders.TrialReminder
     public partial class Feature
     {
         public static readonly DependencyProperty FreeTapsCountProperty = DependencyProperty.Register(
-            "FreeTapsCount", typeof(int), typeof(Feature), new PropertyMetadata(null));
+            "FreeTapsCount", typeof(int), typeof(Feature), new PropertyMetadata(0));
         public static readonly DependencyProperty FeatureUsagesProperty = DependencyProperty.Register(
-            "FeatureUsages", typeof(int), typeof(Feature), new PropertyMetadata(null));
+            "FeatureUsages", typeof(int), typeof(Feature), new PropertyMetadata(0));
         private RadTrialFeatureReminder featureReminder;
         public int FreeTapsCount
         {

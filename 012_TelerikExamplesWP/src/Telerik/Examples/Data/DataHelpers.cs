@@ -1,16 +1,9 @@
 namespace Telerik.Examples.Data
 {
-using System.Data.Services.Client;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Telerik.Netflix.Data;
 #if SILVERLIGHT
 using Microsoft.Data.OData.Atom;
 using Microsoft.Data.OData.Query;
 #endif
-using Telerik.Windows.Data.Product;
-using Telerik.Windows.Data.QueryOperations;
-using Telerik.Windows.Examples.Web;
 
     #region Contextes
 
