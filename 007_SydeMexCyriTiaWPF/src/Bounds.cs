@@ -192,7 +192,7 @@ namespace SydeMex.CyriTia.WPF
     base.OnBeginPrint(e);
     // Only pixel units at a resolution other than pr72 are scaled; the enum's integer value is
     // used as the resolution.
-    if (OLAPExport.Options.Unit==TOLAPExportUnit.euPixel)
+    if (OLAPExport.Options.Unit==Export.TMeasureUnits.muDot)
      if (_PrintResolution!=TPrintResolution.pr72)
       {
        int aRes=Convert.ToInt32(_PrintResolution);

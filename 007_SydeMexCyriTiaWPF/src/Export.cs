@@ -300,9 +300,7 @@ namespace SydeMex.CyriTia.WPF
             AddNew(RadarUtils.GetResStr("exprt_Text_Format"), "txt", TKey.ctTXT, null, true, typeof(TExportToText));
             AddNew(RadarUtils.GetResStr("exprt_Csv_Format"), "csv", TKey.ctCSV, null, true, typeof(TExportToCSV));
             AddNew(RadarUtils.GetResStr("exprt_Html_Format"), "html", TKey.ctHTML, null, false, typeof(TExportToHTMLBase));
-            // PDF has neither an ImageFormat nor a creator type, so ItsImage is false and
-            // TypeCreator is null. Callers must handle it on its own.
-            AddNew(RadarUtils.GetResStr("exprt_Pdf_Format"), "pdf", TKey.ctPDF, null, false, null);
+            AddNew(RadarUtils.GetResStr("exprt_Pdf_Format"), "pdf", TKey.ctPDF, null, false, typeof(TExportToPDF));
             AddNew(RadarUtils.GetResStr("exprt_Xls_Format"), "xls", TKey.ctXLS, null, false, typeof(TExportToXLS));
             AddNew(RadarUtils.GetResStr("exprt_Xml_Format"), "xml", TKey.ctXML, null, false, typeof(TExportToXML));
             // Icons can only be set after all AddNew calls, because the indexer throws for a key

@@ -27,7 +27,7 @@ namespace SydeMex.CyriTia.WPF
             base.Compose();
 
 			TExportOptions po = ExportMain.Options;
-			TPDFOptions lOpt = ExportMain.OLAPExport.OptionsPDF;
+			TFormatOptionsPDF lOpt = ExportMain.OLAPExport.OptionsPDF;
 
 			System.Windows.Forms.Padding paddingunit = (ExportMain.Options.PagePadding);
             System.Drawing.Size paperunit = ExportMain.Options.SizePageInPixels;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using DateTime = System.DateTime;
 using System.IO;
 using SydeMex.CyriTia.WPF.Export;
+using pdfLib;
 
 namespace SydeMex.CyriTia.WPF
 {
@@ -334,7 +335,7 @@ namespace SydeMex.CyriTia.WPF
             pdfPage pdfPage;
             foreach (TPage page in AComposition)
             {
-                pdfPage = _doc.addPage(OLAPExport.Options.PageSize, OLAPExport.Options.PageOrientation);
+                pdfPage = _doc.addPage(OLAPExport.Options.PageSize.Size, OLAPExport.Options.PageOrientation == TPageOrientation.poLandscape);
                 _ListPAGES.Add(pdfPage);
                 FPDFPageWidth = pdfPage.width;
                 FPDFPageHeight = pdfPage.height;
@@ -650,7 +651,7 @@ namespace SydeMex.CyriTia.WPF
                 return;
             }
             TCellView cview = ACell.View;
-            TCellValue cval = ACell.Cell;
+            ICell cval = ACell.Cell;
             IImagable img_cell = (ACell.Cell as IImagable);
             Image image = img_cell == null ? null : img_cell.Image;
             if (image != null)

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using SydeMex.CyriTia.WPF.Export;
-using SydeMex.CyriTia.WPF.Export.Pdf;
 
 namespace SydeMex.CyriTia.WPF
 {

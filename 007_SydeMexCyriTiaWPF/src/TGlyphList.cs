@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SydeMex.CyriTia.WPF.Export;
-using SydeMex.CyriTia.WPF.Export.Pdf;
 
 namespace SydeMex.CyriTia.WPF
 {

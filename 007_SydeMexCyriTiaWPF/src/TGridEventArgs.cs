@@ -21,7 +21,7 @@ namespace SydeMex.CyriTia.WPF
 		/// </summary>
 		private object[] fData;
 
-		private TOLAPGridGeneric grid;
+		private System.Windows.Controls.Control grid;
 
 		private SydeMex.CyriTia.WPF.Common.TGridEventType AEventType;
 
@@ -91,7 +91,7 @@ namespace SydeMex.CyriTia.WPF
 		/// constructor. Only EventType and Data come from the values passed in.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public TGridEventArgs(TOLAPGridGeneric grid, TGridEventType AEventType, object[] p)
+		public TGridEventArgs(System.Windows.Controls.Control grid, TGridEventType AEventType, object[] p)
 		{
 			this.grid = grid;
 			this.AEventType = AEventType;

@@ -12,7 +12,6 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
-using DataPlugins = SydeMex.SydeMex.DataPlugins;
 
 using Med  = SydeMex.CyriTia.WPF;
 using Eval = SydeMex.CyriTia;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using SydeMex.CyriTia.WPF.Export;
-using SydeMex.CyriTia.WPF.Export.Pdf;
 
 namespace SydeMex.CyriTia.WPF
 {

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Runtime.CompilerServices;
 using SydeMex.CyriTia.WPF.Export;
-using SydeMex.CyriTia.WPF.Export.Pdf;
 
 namespace SydeMex.CyriTia.WPF
 {

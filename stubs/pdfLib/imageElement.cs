@@ -15,6 +15,11 @@ namespace pdfLib
             _Rect = rect;
         }
 
+        public override void drawTo(Graphics g, int pageHeight)
+        {
+            g.DrawImage(_Image.image, _Rect.X, pageHeight - _Rect.Y - _Rect.Height, _Rect.Width, _Rect.Height);
+        }
+
         internal override void draw(XGraphics g, double pageHeight)
         {
             g.DrawImage(_Image.getImage(), _Rect.X, pageHeight - _Rect.Y - _Rect.Height, _Rect.Width, _Rect.Height);

@@ -25,6 +25,8 @@ namespace pdfLib
 
         public pdfFontDefinition fontDefinition { get; }
 
+        internal string name { get { return _Name; } }
+
         internal XFont getFont(int size)
         {
             XFont res;

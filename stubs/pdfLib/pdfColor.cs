@@ -8,9 +8,12 @@ namespace pdfLib
     {
         internal readonly XColor color;
 
+        public Color gdiColor { get; }
+
         public pdfColor(Color color)
         {
             this.color = XColor.FromArgb(color.A, color.R, color.G, color.B);
+            gdiColor = color;
         }
     }
 }

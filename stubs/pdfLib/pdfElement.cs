@@ -11,5 +11,10 @@ namespace pdfLib
         /// Draws on a top-down PDFsharp page; element coordinates are bottom-up.
         /// </summary>
         internal abstract void draw(XGraphics g, double pageHeight);
+
+        /// <summary>
+        /// Draws on a top-down GDI+ surface (in points) of a page pageHeight high: printing.
+        /// </summary>
+        public abstract void drawTo(System.Drawing.Graphics g, int pageHeight);
     }
 }

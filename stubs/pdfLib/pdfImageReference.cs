@@ -16,6 +16,8 @@ namespace pdfLib
             _Image = image;
         }
 
+        internal Image image { get { return _Image; } }
+
         internal XImage getImage()
         {
             if (_XImage == null)

@@ -39,6 +39,15 @@ namespace pdfLib
             return res;
         }
 
+        /// <summary>
+        /// Draws the page on a GDI+ surface whose unit is the point.
+        /// </summary>
+        public void drawTo(System.Drawing.Graphics g)
+        {
+            foreach (pdfElement e in _Elements)
+                e.drawTo(g, height);
+        }
+
         internal void draw(XGraphics g)
         {
             foreach (pdfElement e in _Elements)

@@ -1,4 +1,5 @@
 // Stand-in for pdfLib's text element: one line of text whose baseline starts at (x, y), PDF y growing upward.
+using System.Drawing;
 using PdfSharp.Drawing;
 
 namespace pdfLib
@@ -23,6 +24,15 @@ namespace pdfLib
             _X = x;
             _Y = y;
             _Color = color;
+        }
+
+        public override void drawTo(Graphics g, int pageHeight)
+        {
+            if (string.IsNullOrEmpty(_Text) || _FontSize <= 0)
+                return;
+            using (Font f = new Font(_Font.name, _FontSize, GraphicsUnit.Point))
+            using (SolidBrush b = new SolidBrush(_Color.gdiColor))
+                g.DrawString(_Text, f, b, _X, pageHeight - _Y - f.SizeInPoints);
         }
 
         internal override void draw(XGraphics g, double pageHeight)

@@ -49,11 +49,7 @@ namespace SydeMex.CyriTia.WPF
 
     public enum TPageOrientation { poPortrait, poLandscape }
 
-    public enum TPredefinedPageSize { csA4Page, csA3Page, csA5Page, csLetterPage, csLegalPage }
-
     public enum TCubeActionType { Url, DrillthroughMDX, DrillthroughModel }
-
-    public enum TOLAPExportUnit { euPixel }
 }
 
 namespace SydeMex.CyriTia.WPF.Export

@@ -14,13 +14,16 @@ namespace SydeMex.CyriTia.WPF.Common
         /// <summary>Product ID that the desktop cube (SydeMex.CyriTia.WPF.Desktop) reports.</summary>
         public const string rsWpfDesktop = "SydeMex.CyriTia.WPF.Desktop";
 
-        private static readonly ResourceManager fStrings =
-            new ResourceManager("SydeMex.CyriTia.WPF.Properties.Strings", typeof(RadarUtils).Assembly);
+        // Read straight from the manifest stream: a ResourceManager reads the assembly's attributes,
+        // and on Mono the WPF ThemeInfo attribute among them fails to load.
+        private static ResourceSet fStrings;
 
         /// <summary>The text of a key of the string table; an unknown key comes back as it is.</summary>
         public static string GetResStr(string key)
         {
-            return fStrings.GetString(key, CultureInfo.CurrentUICulture) ?? key;
+            if (fStrings == null)
+                fStrings = new ResourceSet(typeof(RadarUtils).Assembly.GetManifestResourceStream("SydeMex.CyriTia.WPF.Properties.Strings.resources"));
+            return fStrings.GetString(key) ?? key;
         }
 
         /// <summary>

@@ -37,15 +37,7 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>The page size in dots; landscape swaps width and height.</summary>
         internal static Size PageTypeToSize(TPredefinedPageSize pageSize, TPageOrientation orientation)
         {
-            Size s;
-            switch (pageSize)
-            {
-                case TPredefinedPageSize.csA3Page: s = new Size(842, 1191); break;
-                case TPredefinedPageSize.csA5Page: s = new Size(420, 595); break;
-                case TPredefinedPageSize.csLetterPage: s = new Size(612, 792); break;
-                case TPredefinedPageSize.csLegalPage: s = new Size(612, 1008); break;
-                default: s = new Size(595, 842); break;
-            }
+            Size s = pageSize.Size;
             return orientation == TPageOrientation.poLandscape ? new Size(s.Height, s.Width) : s;
         }
     }

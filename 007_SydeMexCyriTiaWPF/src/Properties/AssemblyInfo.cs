@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.Chart")]
 [assembly: InternalsVisibleTo("SydeMex.CyriTia.WPF.MSAS")]
 [assembly: InternalsVisibleTo("Tests")]
+
+[assembly: System.Windows.ThemeInfo(System.Windows.ResourceDictionaryLocation.None, System.Windows.ResourceDictionaryLocation.SourceAssembly)]

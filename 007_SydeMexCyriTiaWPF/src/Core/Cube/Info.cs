@@ -1,4 +1,5 @@
 using System;
+using SydeMex.CyriTia.WPF.Common;
 
 namespace SydeMex.CyriTia.WPF
 {
@@ -93,6 +94,59 @@ namespace SydeMex.CyriTia.WPF
             if (IsFloat(t)) return Convert.ToDouble(o);
             if (IsInteger(t)) return Convert.ToInt64(o);
             return o;
+        }
+
+        /// <summary>True when the value passes the measure filter's condition (numbers compared as numbers, other values as text).</summary>
+        public static bool MeetsMeasureFilter(object Value, Type DataType, TMeasureFilter Filter)
+        {
+            return MeetsCondition(Value, DataType, Filter.FilterCondition, Filter.FirstValue, Filter.SecondValue);
+        }
+
+        internal static bool MeetsCondition(object Value, Type DataType, TOLAPFilterCondition Condition, string First, string Second)
+        {
+            if (Value == null) return false;
+            int c1, c2 = 0;
+            if (IsNumeric(DataType ?? Value.GetType()) || Value is double)
+            {
+                double v = Convert.ToDouble(Value), a, b = 0;
+                if (!TryNumber(First, out a)) return true;
+                TryNumber(Second, out b);
+                c1 = v.CompareTo(a);
+                c2 = v.CompareTo(b);
+            }
+            else
+            {
+                string v = Convert.ToString(Value);
+                switch (Condition)
+                {
+                    case TOLAPFilterCondition.fcStartsWith: return v.StartsWith(First ?? "", StringComparison.CurrentCultureIgnoreCase);
+                    case TOLAPFilterCondition.fcNotStartsWith: return !v.StartsWith(First ?? "", StringComparison.CurrentCultureIgnoreCase);
+                    case TOLAPFilterCondition.fcEndsWith: return v.EndsWith(First ?? "", StringComparison.CurrentCultureIgnoreCase);
+                    case TOLAPFilterCondition.fcNotEndsWith: return !v.EndsWith(First ?? "", StringComparison.CurrentCultureIgnoreCase);
+                    case TOLAPFilterCondition.fcContains: return v.IndexOf(First ?? "", StringComparison.CurrentCultureIgnoreCase) >= 0;
+                    case TOLAPFilterCondition.fcNotContains: return v.IndexOf(First ?? "", StringComparison.CurrentCultureIgnoreCase) < 0;
+                }
+                c1 = string.Compare(v, First, StringComparison.CurrentCultureIgnoreCase);
+                c2 = string.Compare(v, Second, StringComparison.CurrentCultureIgnoreCase);
+            }
+            switch (Condition)
+            {
+                case TOLAPFilterCondition.fcEqual: return c1 == 0;
+                case TOLAPFilterCondition.fcNotEqual: return c1 != 0;
+                case TOLAPFilterCondition.fcLess: return c1 < 0;
+                case TOLAPFilterCondition.fcNotLess: return c1 >= 0;
+                case TOLAPFilterCondition.fcGreater: return c1 > 0;
+                case TOLAPFilterCondition.fcNotGreater: return c1 <= 0;
+                case TOLAPFilterCondition.fcBetween: return c1 >= 0 && c2 <= 0;
+                case TOLAPFilterCondition.fcNotBetween: return c1 < 0 || c2 > 0;
+                default: return true;
+            }
+        }
+
+        private static bool TryNumber(string s, out double d)
+        {
+            return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d)
+                || double.TryParse(s, out d);
         }
     }
 }

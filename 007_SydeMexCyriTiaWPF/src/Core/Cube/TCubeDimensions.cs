@@ -37,6 +37,14 @@ namespace SydeMex.CyriTia.WPF
             return null;
         }
 
+        /// <summary>The cube measure read from the column of the table (by source field, else display name), or null.</summary>
+        public TCubeMeasure FindByMeasure(string TableName, string ColumnName)
+        {
+            foreach (TCubeMeasure m in fCube.Measures)
+                if (m.DataTable == TableName && (string.IsNullOrEmpty(m.SourceField) ? m.DisplayName : m.SourceField) == ColumnName) return m;
+            return null;
+        }
+
         void IStreamedObject.WriteStream(BinaryWriter writer, object options)
         {
             TStreamUtils.WriteInt32(writer, Count);

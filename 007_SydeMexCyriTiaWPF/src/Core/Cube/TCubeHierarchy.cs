@@ -25,6 +25,8 @@ namespace SydeMex.CyriTia.WPF
         internal List<TCubeHierarchy> FChildrenList = new List<TCubeHierarchy>();
         internal TInfoAttributes FInfoAttributes = new TInfoAttributes();
         internal List<TCubeLevel> FLevels = new List<TCubeLevel>();
+        /// <summary>The MDX names of the levels, where a server cube gives them.</summary>
+        internal List<string> FMDXLevelNames = new List<string>();
 
         public TCubeHierarchy() { }
 

@@ -100,6 +100,11 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>True for a calculated measure: its Expression gives it, no column does.</summary>
         public bool CalculatedByRows { get; set; }
 
+        /// <summary>Key performance indicators come from server cubes; the image indexes pick the status and trend images (-1: none).</summary>
+        public bool IsKPI { get; set; }
+        public int KPIStatusImageIndex { get; set; } = -1;
+        public int KPITrendImageIndex { get; set; } = -1;
+
         public override string ToString()
         {
             return FDisplayName;

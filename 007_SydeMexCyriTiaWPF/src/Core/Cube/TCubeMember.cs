@@ -67,6 +67,22 @@ namespace SydeMex.CyriTia.WPF
             get { return FNextLevelChildren; }
         }
 
+        /// <summary>The grid member of this cube member on Level (a grid level of this member's cube level).</summary>
+        public TMember RetrieveGridMember(TLevel Level)
+        {
+            return Level.FMembers[FID];
+        }
+
+        /// <summary>The value of an info attribute of the member (its key when the cube reads no attribute values).</summary>
+        public string GetAttributeValue(string AttributeName)
+        {
+            string v;
+            return FAttributeValues != null && FAttributeValues.TryGetValue(AttributeName, out v) ? v : fKey;
+        }
+
+        /// <summary>Info attribute values by attribute display name, where the cube read them.</summary>
+        internal Dictionary<string, string> FAttributeValues;
+
         public override string ToString()
         {
             return FDisplayName;

@@ -28,7 +28,6 @@ namespace SydeMex.CyriTia.WPF.Desktop
 		}
 	}
 		
-#if GRID_MODEL // TOLAPLine and TOLAPMetaLine need the grid-side model (layer 3)
 		[Serializable]
 	public class TOLAPLine : TLine
 	{
@@ -889,7 +888,6 @@ namespace SydeMex.CyriTia.WPF.Desktop
 		}
 
 	}
-#endif
 
 	/// <summary>
 	/// One row of the internal fact table: its member per level, its raw measure values, and dates

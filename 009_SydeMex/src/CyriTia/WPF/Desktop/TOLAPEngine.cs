@@ -9,7 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using SydeMex.CyriTia.Common;
 using Common = SydeMex.CyriTia.WPF.Common;
 
 using SydeMex.CyriTia.WPF;
@@ -328,7 +327,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             // instead of aborting the rebuild.
             try
             {
-                Common.TCellSet cs = base.Grid.CellSet;
+                TCellSet cs = base.Grid.CellSet;
                 capacity = cs.ColumnCount * cs.RowCount;
             }
             catch
@@ -351,7 +350,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             }
             else
             {
-                List<TSortedColumnDataItem> InternalFactTableRowNos = ((TOLAPCube)FCube).GetMeasureData(ALine.Measure);
+                List<TSortedColumnDataItem> InternalFactTableRowNos = ((TOLAPCube)FCube).GetMeasureData(ALine.Measure.CubeMeasure);
                 // Median sorts the row list before merging so the values reach the line in sorted
                 // order.
                 if (ALine.Measure.AggregateFunction == Common.TFunction.Median)
@@ -418,7 +417,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override void Drillthrough(IList<ICubeAddress> addresses, IList<Common.TMeasure> measures, DataTable dataTable, int RowsToFetch, ICollection<String> columns, Common.TDrillThroughMethod DrillThroughMethod)
+        public override void Drillthrough(IList<ICubeAddress> addresses, IList<TMeasure> measures, DataTable dataTable, int RowsToFetch, ICollection<String> columns, Common.TDrillThroughMethod DrillThroughMethod)
         {
             switch (DrillThroughMethod)
             {

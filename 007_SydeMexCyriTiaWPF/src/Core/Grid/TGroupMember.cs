@@ -1,0 +1,50 @@
+using SydeMex.CyriTia.WPF.Common;
+
+namespace SydeMex.CyriTia.WPF
+{
+    /// <summary>A member that stands for the members moved into it: its values add theirs up.</summary>
+    public class TGroupMember : TCustomMember
+    {
+        internal TMembers FGroupedMembers = new TMembers();
+        internal bool FDeleteableByUser;
+
+        internal TGroupMember(TLevel ALevel, TMember AParent, string ADisplayName, string ADescription, TCustomMemberPosition APosition, bool ADeleteableByUser)
+            : base(ALevel, AParent, null)
+        {
+            FDisplayName = ADisplayName;
+            FDescription = ADescription ?? "";
+            FUniqueName = ALevel.UniqueName + ".[" + ADisplayName + "]";
+            fPosition = APosition;
+            FDeleteableByUser = ADeleteableByUser;
+        }
+
+        public override string DisplayName
+        {
+            get { return base.DisplayName; }
+            set
+            {
+                FDisplayName = value;
+                TCustomOLAPGrid g = FLevel.Grid;
+                if (g != null) g.EndChange(TGridEventType.geRebuildNodes);
+            }
+        }
+
+        public bool DeleteableByUser { get { return FDeleteableByUser; } }
+
+        /// <summary>The members this group holds.</summary>
+        public TMembers GroupedMembers { get { return FGroupedMembers; } }
+
+        public override TMemberType MemberType
+        {
+            get { return TMemberType.mtGroup; }
+        }
+
+        internal void AddGrouped(TMember m)
+        {
+            if (m == this || m is TGroupMember || FGroupedMembers.Contains(m)) return;
+            if (m.FGroup != null) m.FGroup.FGroupedMembers.Remove(m);
+            m.FGroup = this;
+            FGroupedMembers.Add(m);
+        }
+    }
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using SydeMex.CyriTia.WPF.Common;
+
+namespace SydeMex.CyriTia.WPF.MSAS
+{
+    /// <summary>
+    /// Builds the MDX text the server cube sends: the query for one line of cell values, the
+    /// query for one calculated cell, the drillthrough and the writeback statements. Names given
+    /// are server unique names; filters are the sets of visible members of filtered hierarchies,
+    /// applied as nested subcubes.
+    /// </summary>
+    public static class TMDXBuilder
+    {
+        /// <summary>"[name]", with closing brackets doubled.</summary>
+        public static string Bracket(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
+        }
+
+        /// <summary>"{a, b, c}"</summary>
+        public static string Set(IEnumerable<string> members)
+        {
+            return "{" + string.Join(", ", members) + "}";
+        }
+
+        /// <summary>The members of a level; only the given ones of it when there are some.</summary>
+        public static string LevelSet(string level, ICollection<string> members)
+        {
+            if (members == null || members.Count == 0) return level + ".Members";
+            return Set(members);
+        }
+
+        /// <summary>The cube, inside one subcube per filter set.</summary>
+        public static string From(string cube, IList<ICollection<string>> filters)
+        {
+            string s = Bracket(cube);
+            if (filters != null)
+                foreach (ICollection<string> f in filters)
+                    s = "(SELECT " + Set(f) + " ON COLUMNS FROM " + s + ")";
+            return s;
+        }
+
+        private static string Where(ICollection<string> tuple)
+        {
+            return tuple == null || tuple.Count == 0 ? "" : " WHERE (" + string.Join(", ", tuple) + ")";
+        }
+
+        /// <summary>
+        /// One line: the measure on columns, the non-empty cross join of the level sets on rows.
+        /// Without levels the measure's total is the only cell.
+        /// </summary>
+        public static string LineQuery(string cube, string measure, IList<string> levelSets, IList<ICollection<string>> filters)
+        {
+            StringBuilder sb = new StringBuilder("SELECT {" + measure + "} ON COLUMNS");
+            if (levelSets.Count > 0)
+                sb.Append(", NON EMPTY " + string.Join(" * ", levelSets.Select(s => "{" + s + "}")) + " ON ROWS");
+            sb.Append(" FROM " + From(cube, filters));
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// One cell of an MDX expression: the calculated member Name (a measure, or a member that
+        /// the tuple holds) defined by the expression, the measure Column on columns.
+        /// </summary>
+        public static string ExpressionQuery(string cube, string name, string expression, string column, ICollection<string> tuple, IList<ICollection<string>> filters)
+        {
+            return "WITH MEMBER " + name + " AS '" + expression.Replace("'", "''") + "' SELECT {" + column +
+                "} ON COLUMNS FROM " + From(cube, filters) + Where(tuple);
+        }
+
+        /// <summary>
+        /// The detail rows under one cell; MAXROWS only when rows is positive, RETURN only when
+        /// columns are named.
+        /// </summary>
+        public static string Drillthrough(string cube, ICollection<string> tuple, int rows, ICollection<string> columns)
+        {
+            StringBuilder sb = new StringBuilder("DRILLTHROUGH");
+            if (rows > 0) sb.Append(" MAXROWS " + rows);
+            sb.Append(" SELECT FROM " + Bracket(cube) + Where(tuple));
+            if (columns != null && columns.Count > 0) sb.Append(" RETURN " + string.Join(", ", columns));
+            return sb.ToString();
+        }
+
+        /// <summary>Writes a value into a cell, spread down to the leaves by the method.</summary>
+        public static string UpdateCube(string cube, ICollection<string> tuple, object value, TWritebackMethod method)
+        {
+            string v = value == null ? "NULL" : Convert.ToDouble(value).ToString("R", CultureInfo.InvariantCulture);
+            string use;
+            switch (method)
+            {
+                case TWritebackMethod.wmEqualIncrement: use = "USE_EQUAL_INCREMENT"; break;
+                case TWritebackMethod.wmWeightedAllocation: use = "USE_WEIGHTED_ALLOCATION"; break;
+                case TWritebackMethod.wmWeightedIncrement: use = "USE_WEIGHTED_INCREMENT"; break;
+                default: use = "USE_EQUAL_ALLOCATION"; break;
+            }
+            return "UPDATE CUBE " + Bracket(cube) + " SET (" + string.Join(", ", tuple) + ") = " + v + " " + use;
+        }
+    }
+}

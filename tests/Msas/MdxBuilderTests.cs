@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using SydeMex.CyriTia.WPF.Common;
+using SydeMex.CyriTia.WPF.MSAS;
+using Xunit;
+
+namespace Tests.Msas
+{
+    public class MdxBuilderTests
+    {
+        [Fact]
+        public void LineQueryCrossJoinsLevelSetsInsideFilterSubcubes()
+        {
+            string product = TMDXBuilder.LevelSet("[Product].[Product Family]", null);
+            string time = TMDXBuilder.LevelSet("[Time].[Quarter]", new[] { "[Time].[1997].[Q1]", "[Time].[1997].[Q2]" });
+            string mdx = TMDXBuilder.LineQuery("Warehouse and Sales", "[Measures].[Unit Sales]", new[] { product, time },
+                new List<ICollection<string>> { new[] { "[Store].[USA]", "[Store].[Mexico]" }, new[] { "[Gender].[F]" } });
+            Assert.Equal("SELECT {[Measures].[Unit Sales]} ON COLUMNS, NON EMPTY {[Product].[Product Family].Members} * " +
+                "{{[Time].[1997].[Q1], [Time].[1997].[Q2]}} ON ROWS FROM (SELECT {[Gender].[F]} ON COLUMNS FROM " +
+                "(SELECT {[Store].[USA], [Store].[Mexico]} ON COLUMNS FROM [Warehouse and Sales]))", mdx);
+        }
+
+        [Fact]
+        public void LineQueryWithoutLevelsAsksForTheTotalOnly()
+        {
+            Assert.Equal("SELECT {[Measures].[Profit]} ON COLUMNS FROM [Sales]",
+                TMDXBuilder.LineQuery("Sales", "[Measures].[Profit]", new string[0], new List<ICollection<string>>()));
+        }
+
+        [Fact]
+        public void ExpressionQueryDefinesTheMemberAndQuotesTheExpression()
+        {
+            string mdx = TMDXBuilder.ExpressionQuery("Sales", "[Time].[__Expression]", "[Time].[1997] - [Time].[1998] + 'x'",
+                "[Measures].[Unit Sales]", new[] { "[Store].[USA]", "[Time].[__Expression]" }, null);
+            Assert.Equal("WITH MEMBER [Time].[__Expression] AS '[Time].[1997] - [Time].[1998] + ''x''' " +
+                "SELECT {[Measures].[Unit Sales]} ON COLUMNS FROM [Sales] WHERE ([Store].[USA], [Time].[__Expression])", mdx);
+        }
+
+        [Fact]
+        public void DrillthroughLimitsRowsAndNamesColumns()
+        {
+            Assert.Equal("DRILLTHROUGH MAXROWS 100 SELECT FROM [Sales] WHERE ([Time].[1997], [Measures].[Unit Sales]) RETURN [$Time].[Year]",
+                TMDXBuilder.Drillthrough("Sales", new[] { "[Time].[1997]", "[Measures].[Unit Sales]" }, 100, new[] { "[$Time].[Year]" }));
+            Assert.Equal("DRILLTHROUGH SELECT FROM [Sales]", TMDXBuilder.Drillthrough("Sales", new string[0], 0, null));
+        }
+
+        [Fact]
+        public void UpdateCubeWritesTheValueInvariantWithTheMethod()
+        {
+            Assert.Equal("UPDATE CUBE [Budget] SET ([Time].[1997], [Measures].[Amount]) = 1234.5 USE_WEIGHTED_INCREMENT",
+                TMDXBuilder.UpdateCube("Budget", new[] { "[Time].[1997]", "[Measures].[Amount]" }, 1234.5m, TWritebackMethod.wmWeightedIncrement));
+        }
+
+        [Fact]
+        public void CubeNameWithBracketIsEscaped()
+        {
+            Assert.Equal("[a]]b]", TMDXBuilder.Bracket("a]b"));
+        }
+    }
+}
