@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
-using SydeMex.CyriTia.WPF.Grid.RadarColGrid;
 
 namespace SydeMex.CyriTia.WPF.Chart
 {

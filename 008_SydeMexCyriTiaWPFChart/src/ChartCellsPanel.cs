@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using SydeMex.CyriTia.WPF.Grid.RadarColGrid;
 
 namespace SydeMex.CyriTia.WPF.Chart
 {

@@ -6,7 +6,6 @@ namespace SydeMex.CyriTia.WPF.Chart
 	using System.Runtime.CompilerServices;
 	using System.Windows;
 	using System.Windows.Controls;
-	using System.Windows.Controls.DataVisualization.Charting.Primitives;
 	using SydeMex.CyriTia.WPF.Common;
 	/// <summary>
 	/// Chart variant of the analysis grid: lays out cells and axis headers on canvases, builds
@@ -58,7 +57,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			// Every batch init triggers a full PerfomLayout, which clears the cached column and
 			// row lengths.
 			_BatchCommand.OnDoInit += new EventHandler(BatchCommand_OnDoInit);
-			this.SelectionObject = new SydeMex.CyriTia.WPF.Chart.SelectionObject(this);
+			this.SelectionObject = new SydeMex.CyriTia.WPF.SelectionObject(this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -177,7 +176,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void SetCurrentHierarchy(SydeMex.CyriTia.WPF.Chart.IDraggableObject draggedControl)
+		internal void SetCurrentHierarchy(SydeMex.CyriTia.WPF.IDraggableObject draggedControl)
 		{
 			currentColorModifForPie = draggedControl.Item;
 		}
@@ -278,7 +277,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		private System.Windows.Rect fSelection = System.Windows.Rect.Empty;
 		private Rect2 fSelectionChart = Rect2.Empty;
 		private bool fIsSelecting = false;
-		internal SydeMex.CyriTia.WPF.Chart.SelectionObject SelectionObject;
+		internal SydeMex.CyriTia.WPF.SelectionObject SelectionObject;
 		#endregion
 		#region Properties
 		/// <summary>
@@ -507,9 +506,9 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 			base.OnApplyTemplate();
 
-			cXAxis = (SydeMex.CyriTia.WPF.Chart.CellsPanel)this.GetTemplateChild("cXAxis");
+			cXAxis = (SydeMex.CyriTia.WPF.CellsPanel)this.GetTemplateChild("cXAxis");
 			cXAxis.IGrid = this;
-			cYAxis = (SydeMex.CyriTia.WPF.Chart.CellsPanel)this.GetTemplateChild("cYAxis");
+			cYAxis = (SydeMex.CyriTia.WPF.CellsPanel)this.GetTemplateChild("cYAxis");
 			cYAxis.IGrid = this;
 
 			Rebuild();
@@ -1116,7 +1115,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			this.lj_start = null;
 
 			this.Batch.BeginInit();
-			TLayout FLayout = (this.Grid as TCustomOLAPGrid).FLayout;
+			TAxesLayout FLayout = (this.Grid as TCustomOLAPGrid).FLayout;
 
 			#region ChartSet
 			// Создание chartSet. Он там конечно есть, но ему массивы не назначаются

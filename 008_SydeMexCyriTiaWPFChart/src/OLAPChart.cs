@@ -7,10 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Media;
-using SydeMex.CyriTia.Utils;
 using SydeMex.CyriTia.WPF.Chart;
-using SydeMex.CyriTia.WPF.Core;
-using SydeMex.CyriTia.WPF.Unit.Chart;
 
 #endregion
 

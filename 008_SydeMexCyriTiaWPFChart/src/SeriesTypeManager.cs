@@ -33,8 +33,8 @@ namespace SydeMex.CyriTia.WPF.Chart
             if (al.fColumnLevels == null || al.fColumnLevels.Count == 0)
                 return SeriesType.gtArea;
 
-            TLevel l = al.fColumnLevels[al.fColumnLevels.Count - 1];
-            if (l.Hierarchy.IsDate)
+            TLevel l = al.fColumnLevels[al.fColumnLevels.Count - 1] as TLevel;
+            if (l != null && l.Hierarchy.IsDate)
                 return SeriesType.gtLine;
 
             return SeriesType.gtArea;

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using SydeMex.CyriTia.WPF.Grids;
 
 using SydeMex.CyriTia.WPF.Export;
 

@@ -262,6 +262,15 @@ namespace SydeMex.CyriTia.WPF.Chart
         {
         }
 
+        /// <summary>Recomputes the common X and Y ranges from all series of the set and redraws every axis.</summary>
+        internal void RefreshMinMax()
+        {
+            CommonRangeX.Clear();
+            CommonRangeY.Clear();
+            foreach (DisplayAxis a in AxisXY().OfType<DisplayAxis>())
+                action(a);
+        }
+
         /// <summary>
         /// Returns quietly when there are no panels or the first panel has no axis. The axis type
         /// of the first column and the first row decides the type for all of them, and only

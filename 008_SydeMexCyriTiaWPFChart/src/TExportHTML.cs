@@ -23,7 +23,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 				}
 			}
 
-			public TExportLegend(TOLAPGridGeneric AChartGrid, SydeMex.CyriTia.WPF.Chart.TExportOptions AOptions):base(AChartGrid)
+			public TExportLegend(TOLAPGridGeneric AChartGrid, SydeMex.CyriTia.WPF.TExportOptions AOptions):base(AChartGrid)
 			{
 				this._drawdatas = new List<SydeMex.CyriTia.WPF.Export.TDrawDataAdvanced>();
 				new SydeMex.CyriTia.WPF.Export.TDrawDataAdvanced((SydeMex.CyriTia.WPF.Export.ISettings)AOptions.ModificatorContainer);
@@ -142,7 +142,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 				base.ExportSuffix();
 			}
 
-			internal override void ExportPage(SydeMex.CyriTia.WPF.Export.TPage APage)
+			internal override void ExportPage(SydeMex.CyriTia.WPF.TPage APage)
 			{
 				base.ExportPage(APage);
 			}
@@ -269,7 +269,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 	internal class T_Legend : IImagable, ICell
 	{
 		private TExportLegend _Legend;
-		public T_Legend(TOLAPChart AGrid, SydeMex.CyriTia.WPF.Chart.TExportOptions AExportOptions)
+		public T_Legend(TOLAPChart AGrid, SydeMex.CyriTia.WPF.TExportOptions AExportOptions)
 		{
 		}
 

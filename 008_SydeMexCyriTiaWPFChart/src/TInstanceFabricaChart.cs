@@ -1,4 +1,5 @@
 using SydeMex.CyriTia.WPF.Common;
+using pdfLib;
 using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
@@ -58,7 +59,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             if (AConvertType == TConvertType.ctPDF)
             {
-                var pdf = new SydeMex.CyriTia.WPF.Chart.TExportToPDF(Grid, OE);
+                var pdf = new SydeMex.CyriTia.WPF.TExportToPDF(Grid, OE);
                 return pdf;
             }
 
@@ -86,7 +87,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             TExportBase EB = sender as TExportBase;
             if (EB != null)
             {
-                TPage P = new TPage(EB);
+                TPage P = new TPage(EB, EB.Cells2Dim);
                 TRow R = new TRow(EB);
 
                 var pdfLegend = new TPDFLegent(Grid, EB, new T_Legend(Grid, EB.Options));

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Linq;
-using SydeMex.CyriTia.MultiDimension.Base;
-using SydeMex.CyriTia.Utils;
-using SydeMex.CyriTia.MultiDimension.Mapper;
 using System.Windows;
 using System.Windows.Controls.DataVisualization.Charting;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
-using SydeMex.CyriTia.WPF.Grids;
 
 namespace SydeMex.CyriTia.WPF.Chart
 {
@@ -178,7 +177,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 		/// <summary>
 		/// Pie cannot show trends, so the trends of this chart's Y measures are dropped before the
-		/// switch. When the chart set is not in the list (index -1) the trends are kept.
+		/// switch. When the chart set is not in the list (index -1) or has no Y measures the trends are kept.
 		/// </summary>
 		private void Pie_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
@@ -189,9 +188,9 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 			seriesType = SeriesType.Pie;
 
-			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet);
+			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
 
-			if (ind > -1) {
+			if (ind > -1 && ind < ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures.Count) {
 				var measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
 				foreach(var measure in measures)
 					TrendManager.RemoveTrend(measure.UniqueName, internalGrid);
@@ -216,7 +215,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 			InternalGridChart internalGrid = fChart.IGrid;
 
-			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet);
+			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
 			List<TMeasure> measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
 
 			foreach (TMeasure measure in measures)
@@ -254,7 +253,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		private void btnRemoveTrend_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			InternalGridChart internalGrid = fChart.IGrid;
-			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet);
+			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
 
 			List<TMeasure> measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
 

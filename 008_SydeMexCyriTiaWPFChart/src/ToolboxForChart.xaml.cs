@@ -1,6 +1,5 @@
 namespace SydeMex.CyriTia.WPF.Chart
 {
-    using SydeMex.CyriTia.WPF.Grid.RadarColGrid;
     using System.CodeDom.Compiler;
     using System.Windows;
     using System.Windows.Controls;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls.DataVisualization.Charting;
-using System.Windows.Controls.DataVisualization.Charting.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Collections;
-using SydeMex.CyriTia.Common;
 
 namespace SydeMex.CyriTia.WPF.Chart
 {

@@ -34,7 +34,7 @@ namespace SydeMex.CyriTia.WPF.Chart {
 		}
 
 		gVisiblePanels fVisiblePanels;
-		SydeMex.CyriTia.WPF.Common.TCyriTia.ProgressHelper progressHelper;
+		TCyriTia.ProgressHelper progressHelper;
 
 		public rsToolbox() {
 			InitializeComponent();

@@ -99,6 +99,8 @@ namespace SydeMex.CyriTia.WPF
             FCellSet = CreateCellset();
             if (OnInitMeasures != null) OnInitMeasures(this, EventArgs.Empty);
             FCellSet.Rebuild();
+            // Subclasses take their template parts only with an active cube: take them now when the template is already in place.
+            if (System.Windows.Media.VisualTreeHelper.GetChildrenCount(this) > 0) OnApplyTemplate();
             EndChange(TGridEventType.geActiveChanged);
         }
 

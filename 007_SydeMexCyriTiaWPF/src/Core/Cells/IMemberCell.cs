@@ -6,6 +6,8 @@ namespace SydeMex.CyriTia.WPF
     public interface IMemberCell : ICell
     {
         TMember Member { get; }
+        /// <summary>The cell of the hierarchy member this cell belongs to: itself, or for a pager the nearest header above with a member.</summary>
+        IMemberCell HierarchyMemberCell { get; }
         /// <summary>The axis level the cell is on (its Level is the grid level).</summary>
         TCellsetLevel Level { get; }
         /// <summary>The address of the cells this header heads (its members and those of its ancestors).</summary>

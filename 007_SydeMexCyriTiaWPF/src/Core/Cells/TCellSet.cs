@@ -55,8 +55,8 @@ namespace SydeMex.CyriTia.WPF
         public virtual int RowCount { get { return FFixedRows + FRowLeaves.Count; } }
         public virtual int ColumnCount { get { return FFixedColumns + FColumnLeaves.Count; } }
 
-        public int PagedRowCount { get { EnsureVisibility(); return fPagedRows[fPagedRows.Length - 1]; } }
-        public int PagedColumnCount { get { EnsureVisibility(); return fPagedCols[fPagedCols.Length - 1]; } }
+        public virtual int PagedRowCount { get { EnsureVisibility(); return fPagedRows[fPagedRows.Length - 1]; } }
+        public virtual int PagedColumnCount { get { EnsureVisibility(); return fPagedCols[fPagedCols.Length - 1]; } }
 
         /// <summary>The data column whose values order the row members (-1: none).</summary>
         public int ValueSortedColumn
@@ -477,7 +477,8 @@ namespace SydeMex.CyriTia.WPF
                     pos++;
                 }
                 int span = Math.Max(pos - first, 1);
-                int depth = n.FChildren.Count > 0 ? 1 : fixedCount - lvl;
+                // A node reaches over the columns (rows) of levels its children skip; a leaf reaches to the data.
+                int depth = n.FChildren.Count > 0 ? n.FChildren.Min(c => levels.IndexOf(c.FLevel)) - lvl : fixedCount - lvl;
                 if (IsRow)
                 {
                     n.FStartRow = first;
@@ -501,12 +502,21 @@ namespace SydeMex.CyriTia.WPF
         {
             int cc = ColumnCount, rc = RowCount;
             fFixedCells = new ICell[Math.Max(FFixedColumns, cc), Math.Max(FFixedRows, rc)];
-            for (int i = 0; i < FRowLevels.Count && FFixedRows > 0; i++)
-                fFixedCells[i, FFixedRows - 1] = new TLevelCell(this, FRowLevels[i], i, FFixedRows - 1);
-            if (FFixedColumns > 0)
-                for (int j = 0; j < FColumnLevels.Count; j++)
-                    if (fFixedCells[FFixedColumns - 1, j] == null)
-                        fFixedCells[FFixedColumns - 1, j] = new TLevelCell(this, FColumnLevels[j], FFixedColumns - 1, j);
+            // The corner: row level captions on its last row, column level captions down its last
+            // column, one empty cell over the rest.
+            if (FFixedColumns > 0 && FFixedRows > 0)
+            {
+                for (int i = 0; i < FFixedColumns; i++)
+                    fFixedCells[i, FFixedRows - 1] = new TLevelCell(this, FRowLevels[i], i, FFixedRows - 1, 1, 1);
+                for (int j = 0; j < FFixedRows - 1; j++)
+                    fFixedCells[FFixedColumns - 1, j] = new TLevelCell(this, FColumnLevels[j], FFixedColumns - 1, j, 1, 1);
+                if (FFixedColumns > 1 && FFixedRows > 1)
+                {
+                    TLevelCell empty = new TLevelCell(this, null, 0, 0, FFixedColumns - 1, FFixedRows - 1);
+                    for (int i = 0; i < FFixedColumns - 1; i++)
+                        for (int j = 0; j < FFixedRows - 1; j++) fFixedCells[i, j] = empty;
+                }
+            }
             PutMembers(FRowMembers);
             PutMembers(FColumnMembers);
         }

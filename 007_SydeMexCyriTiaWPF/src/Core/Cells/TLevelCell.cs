@@ -7,32 +7,35 @@ namespace SydeMex.CyriTia.WPF
     {
         internal TCellSet FCellSet;
         internal TCellsetLevel FLevel;
-        private int fCol, fRow;
+        private int fCol, fRow, fColSpan, fRowSpan;
 
-        internal TLevelCell(TCellSet ACellSet, TCellsetLevel ALevel, int ACol, int ARow)
+        /// <summary>A level's caption, or with a null level an empty cell of the corner.</summary>
+        internal TLevelCell(TCellSet ACellSet, TCellsetLevel ALevel, int ACol, int ARow, int AColSpan, int ARowSpan)
         {
             FCellSet = ACellSet;
             FLevel = ALevel;
             fCol = ACol;
             fRow = ARow;
+            fColSpan = AColSpan;
+            fRowSpan = ARowSpan;
         }
 
         public TCellType CellType { get { return TCellType.ctLevel; } }
         public TCellSet CellSet { get { return FCellSet; } }
         public int StartColumn { get { return fCol; } }
         public int StartRow { get { return fRow; } }
-        public int ColSpan { get { return 1; } }
-        public int RowSpan { get { return 1; } }
+        public int ColSpan { get { return fColSpan; } }
+        public int RowSpan { get { return fRowSpan; } }
         public int PagedStartColumn { get { return FCellSet.PagedColumn(fCol); } }
         public int PagedStartRow { get { return FCellSet.PagedRow(fRow); } }
-        public TLevel Level { get { return FLevel.FLevel; } }
-        public byte Indent { get { return (byte)FLevel.FDepth; } }
-        public string Value { get { return FLevel.FLevel.DisplayName; } }
-        public string Description { get { return FLevel.FLevel.Description; } }
+        public TLevel Level { get { return FLevel == null ? null : FLevel.FLevel; } }
+        public byte Indent { get { return FLevel == null ? (byte)0 : (byte)FLevel.FDepth; } }
+        public string Value { get { return Level == null ? "" : Level.DisplayName; } }
+        public string Description { get { return Level == null ? "" : Level.Description; } }
 
         public void ExpandAllNodes(TPossibleDrillActions Mode)
         {
-            FCellSet.ExpandAllNodes(Mode, FLevel.FLevel);
+            if (Level != null) FCellSet.ExpandAllNodes(Mode, Level);
         }
 
         public override string ToString()

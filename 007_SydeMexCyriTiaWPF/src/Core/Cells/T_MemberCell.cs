@@ -26,6 +26,16 @@ namespace SydeMex.CyriTia.WPF
         public int PagedStartRow { get { return FCellSet.PagedRow(StartRow); } }
         public TMember Member { get { return fM.FMember; } }
         public TCellsetLevel Level { get { return fM.FLevel; } }
+
+        public IMemberCell HierarchyMemberCell
+        {
+            get
+            {
+                TCellsetMember n = fM;
+                while (n != null && (n.FIsPager || n.FMember == null)) n = n.FParent;
+                return n == null ? null : n == fM ? this : FCellSet.Cells(n.FStartColumn, n.FStartRow) as IMemberCell;
+            }
+        }
         public bool IsTotal { get { return fM.FIsTotal; } }
         public bool IsGroup { get { return fM.FMember is TGroupMember && !fM.FIsTotal; } }
         public bool IsPager { get { return fM.FIsPager; } }

@@ -17,6 +17,8 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>True when no member of the next level has this one as parent.</summary>
         internal bool fIsLeaf = true;
         internal int FChildrenCount;
+        /// <summary>Index of the member's MDX level in its hierarchy's FMDXLevelNames (-1: none).</summary>
+        internal int FMDXLevelIndex = -1;
 
         internal TCubeMember(TCubeLevel Level, int ID, string Key, string DisplayName, TCubeMember Parent)
         {
