@@ -18,12 +18,12 @@ namespace SydeMex.CyriTia.WPF.Grid
 			TOLAPGrid glp = (TOLAPGrid)ep.Grid;
 		}
 
-		public TCellExportGrid(TCells2Dim ACells2Dim, TExportBase A, CyriTia.Interfaces.ICell ACell, int ACol, int ARow, int ADeltaX, int ADeltaY)
+		public TCellExportGrid(TCells2Dim ACells2Dim, TExportBase A, ICell ACell, int ACol, int ARow, int ADeltaX, int ADeltaY)
 			: base(ACells2Dim, A, ACell, ACol, ARow, ADeltaX, ADeltaY)
 		{
 		}
 
-		public TCellExportGrid(TCells2Dim ACells2Dim, TExportBase A, CyriTia.Interfaces.ICell ACell, int ACol, int ARow, int ADeltaX, int ADeltaY, System.Drawing.Rectangle ARect)
+		public TCellExportGrid(TCells2Dim ACells2Dim, TExportBase A, ICell ACell, int ACol, int ARow, int ADeltaX, int ADeltaY, System.Drawing.Rectangle ARect)
 			: base(ACells2Dim, A, ACell, ACol, ARow, ADeltaX, ADeltaY, ARect)
 		{
 		}

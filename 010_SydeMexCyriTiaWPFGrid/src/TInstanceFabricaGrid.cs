@@ -3,8 +3,7 @@ namespace SydeMex.CyriTia.WPF.Grid
   using System;
   using System.Drawing;
   using SydeMex.CyriTia;
-  using SydeMex.CyriTia.WPF.Grid.Export;
-  using SydeMex.RadarUtils;
+  using pdfLib;
   using SydeMex.CyriTia.WPF.Grid.Print;
 
   /// <summary>
