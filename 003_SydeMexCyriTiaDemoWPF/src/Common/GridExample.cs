@@ -3,7 +3,6 @@ using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
 using SydeMex.CyriTia.WPF.Chart;
 using SydeMex.CyriTia.WPF.Grid;
-using SydeMex.CyriTia.WPF.MSAS;
 
 namespace SydeMex.CyriTia.Demo.WPF.Common
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using SydeMex.CyriTia.Xml;
 
 namespace SydeMex.CyriTia.Demo.WPF.Common
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using SydeMex.CyriTia.Demo.WPF.Common;
 using SydeMex.CyriTia.Demo.WPF.MSAS.Examples.Chart;
+using SydeMex.CyriTia.Demo.WPF.Desktop.Examples.Chart;
 using SydeMex.CyriTia.WPF;
 using MSTC = SydeMex.CyriTia.WPF.MSAS.TMDCube;
 using Grid = SydeMex.CyriTia.Demo.WPF.MSAS.Examples.Grid;

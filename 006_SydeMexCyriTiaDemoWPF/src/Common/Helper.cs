@@ -28,7 +28,7 @@ namespace SydeMex.CyriTia.Demo.WPF.Common
                 .Add(new ReplaceCellsContent(view))
                 .Add(new PaintingWithinCells(view))
                 .Add(new GroupMembers(view))
-                .Add(new Drillthrough(view))
+                .Add(new Desktop.Examples.Grid.Drillthrough(view))
                 ,
                 new ChartCategory()
                 .Add(new Desktop.Examples.Chart.SimpleSales(view))

@@ -2,27 +2,8 @@ namespace SydeMex.CyriTia.Demo.WPF.Common {
     using System.Windows.Controls;
     using System.Windows.Markup;
     using SydeMex.CyriTia;
-    using SydeMex.CyriTia.Aggregates;
-    using SydeMex.CyriTia.Charting;
-    using SydeMex.CyriTia.Charting.Annotation;
-    using SydeMex.CyriTia.Charting.Primitives;
-    using SydeMex.CyriTia.Charting.PropertyGrid;
-    using SydeMex.CyriTia.Charting.PropertyGrid.Annotation;
-    using SydeMex.CyriTia.Charting.PropertyGrid.Prop;
-    using SydeMex.CyriTia.Charting.PropertyGrid.Series2D;
-    using SydeMex.CyriTia.Charting.PropertyGrid.Series3D;
-    using SydeMex.CyriTia.Charting.Series2D;
-    using SydeMex.CyriTia.Charting.Series3D;
-    using SydeMex.CyriTia.Common;
-    using SydeMex.CyriTia.Common.StiExtentions;
-    using SydeMex.CyriTia.Editors;
-    using SydeMex.CyriTia.Export;
-    using SydeMex.CyriTia.Sorting;
-    using SydeMex.CyriTia.Utils;
     using SydeMex.CyriTia.WPF;
     using SydeMex.CyriTia.WPF.Common;
-    using SydeMex.CyriTia.WPF.Controls;
-    using SydeMex.CyriTia.WPF.Desktop;
     using SydeMex.CyriTia.WPF.Grid;
     
     

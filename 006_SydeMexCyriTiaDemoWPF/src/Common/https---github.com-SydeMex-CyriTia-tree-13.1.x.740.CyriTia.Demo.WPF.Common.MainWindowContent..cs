@@ -13,6 +13,11 @@ namespace SydeMex.CyriTia.Demo.WPF.Common {
         private TreeNode defaultNode;
         
         /// <summary>
+        /// Builds the example tree; the hosting window sets it to its own program's Helper.BuildTreeItems.
+        /// </summary>
+        internal System.Func<IView, System.Collections.Generic.IList<TreeNode>> TreeItemsBuilder { get; set; }
+        
+        /// <summary>
         /// The main window must exist before this control is built; its title at that moment
         /// becomes the base for later titles.
         /// </summary>
@@ -24,7 +29,7 @@ namespace SydeMex.CyriTia.Demo.WPF.Common {
         }
         
         private void MainWindowContent_Loaded(object sender, System.Windows.RoutedEventArgs e) {
-            var treeItems = Helper.BuildTreeItems(this);
+            var treeItems = TreeItemsBuilder(this);
             // The first tree node is selected whenever a non-example tab, such as the start page,
             // becomes active; an empty tree list would throw here.
             defaultNode = treeItems[0];

@@ -2,12 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 
-using SydeMex.CyriTia.Data;
-using SydeMex.CyriTia.Query;
 using SydeMex.CyriTia.WPF.Grid;
 using SydeMex.CyriTia.WPF.Desktop;
 using SydeMex.CyriTia.WPF.Chart;
-using ScrollBarVisibility = SydeMex.CyriTia.WPF.Desktop.ScrollBarVisibility;
 
 namespace SydeMex.CyriTia.Demo.WPF.Desktop
 {
@@ -24,6 +21,7 @@ namespace SydeMex.CyriTia.Demo.WPF.Desktop
             // Builds the window from its markup; it must run before any named element from the
             // layout is used, or those fields are still null.
             InitializeComponent();
+            content.TreeItemsBuilder = Common.Helper.BuildTreeItems;
         }
     }
 }

@@ -16,6 +16,7 @@ namespace SydeMex.CyriTia.Demo.WPF.Desktop {
             // The cube instance is declared as a XAML resource so its event handlers are wired up
             // there.
             Cube = (TOLAPCube)this.Resources["OLAPCube"];
+            NorthwindCube.Define(Cube, (Northwind)this.Resources["dsNorthwind"]);
         }
         
         public TOLAPCube Cube {

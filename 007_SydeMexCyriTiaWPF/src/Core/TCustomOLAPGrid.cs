@@ -97,7 +97,7 @@ namespace SydeMex.CyriTia.WPF
             FEngine = cube.CreateEngine(this);
             FEngine.SetActive(true);
             FCellSet = CreateCellset();
-            if (OnInitMeasures != null) OnInitMeasures(this, EventArgs.Empty);
+            if (fOnInitMeasures != null) fOnInitMeasures(this, EventArgs.Empty);
             FCellSet.Rebuild();
             // Subclasses take their template parts only with an active cube: take them now when the template is already in place.
             if (System.Windows.Media.VisualTreeHelper.GetChildrenCount(this) > 0) OnApplyTemplate();
@@ -251,8 +251,13 @@ namespace SydeMex.CyriTia.WPF
         public event EventHandler<TCalcMemberArgs> OnCalcMember;
         /// <summary>Gives the values of cells shown in a show mode added by caption (ShowModes.Add).</summary>
         public event EventHandler<TShowMeasureArgs> OnShowMeasure;
-        /// <summary>Raised when the grid has made its measures from the cube (add show modes here).</summary>
-        public event EventHandler OnInitMeasures;
+        /// <summary>Raised when the grid has made its measures from the cube (add show modes here); a handler added to an active grid is called at once.</summary>
+        public event EventHandler OnInitMeasures
+        {
+            add { fOnInitMeasures += value; if (Active && value != null) value(this, EventArgs.Empty); }
+            remove { fOnInitMeasures -= value; }
+        }
+        private EventHandler fOnInitMeasures;
         /// <summary>Compares two members of a level for its sort order.</summary>
         public event EventHandler<TEventMemberSortArgs> OnMemberSort;
         /// <summary>Lets a handler hide members from the axes.</summary>

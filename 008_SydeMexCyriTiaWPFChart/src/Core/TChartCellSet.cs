@@ -53,7 +53,9 @@ namespace SydeMex.CyriTia.WPF.Chart
             if (h == null) return new List<TMember>();
             h.InitHierarchy(-1);
             if (h.Levels == null || h.Levels.Count == 0) return new List<TMember>();
-            return h.Levels[0].Members.Where(m => m.Visible).ToList();
+            int d = 0;
+            for (int i = 1; i < h.Levels.Count; i++) if (h.Levels[i].Visible) d = i;
+            return h.Levels[d].Members.Where(m => m.Visible).ToList();
         }
 
         /// <summary>Every combination of one member of each hierarchy, the first hierarchy outermost.</summary>

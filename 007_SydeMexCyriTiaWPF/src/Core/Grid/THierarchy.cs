@@ -280,7 +280,8 @@ namespace SydeMex.CyriTia.WPF
 
         internal Comparison<TMember> CompareFor(TLevel l)
         {
-            if (Grid != null && Grid.HasMemberSortHandler)
+            // OnMemberSort orders the members only while OverrideSortMethods is set.
+            if (OverrideSortMethods && Grid != null && Grid.HasMemberSortHandler)
                 return (a, b) => Grid.DoMemberSort(a, b, l.FSortType);
             switch (l.FSortType)
             {

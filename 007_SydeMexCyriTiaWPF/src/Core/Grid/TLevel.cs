@@ -26,6 +26,8 @@ namespace SydeMex.CyriTia.WPF
             FHierarchy = AHierarchy;
             FCubeLevel = ACubeLevel;
             FIndex = AIndex;
+            // Charts show a hierarchy down to its deepest visible level: the first one unless set.
+            FVisible = AIndex == 0;
         }
 
         public THierarchy Hierarchy { get { return FHierarchy; } }

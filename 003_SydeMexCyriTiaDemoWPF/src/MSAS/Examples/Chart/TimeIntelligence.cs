@@ -1,6 +1,7 @@
 using SydeMex.CyriTia;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
+using SydeMex.CyriTia.Demo.WPF.Common;
 
 namespace SydeMex.CyriTia.Demo.WPF.MSAS.Examples.Chart
 {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using SydeMex.CyriTia;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
+using SydeMex.CyriTia.Demo.WPF.Common;
 
 namespace SydeMex.CyriTia.Demo.WPF.MSAS.Examples.Grid
 {

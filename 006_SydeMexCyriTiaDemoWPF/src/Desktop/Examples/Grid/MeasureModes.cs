@@ -58,6 +58,8 @@ namespace SydeMex.CyriTia.Demo.WPF.Desktop.Examples.Grid
 	                TMeasureShowMode modeByRow = m.ShowModes.Find("Rank by row");
 	                if (modeByRow == null)
 	                    modeByRow = m.ShowModes.Find("Row rank");
+	                if (modeByRow == null)
+	                    modeByRow = m.ShowModes.Add("Rank by row");
 	                if (modeByRow != null)
 	                    modeByRow.Visible = true;
 	            }

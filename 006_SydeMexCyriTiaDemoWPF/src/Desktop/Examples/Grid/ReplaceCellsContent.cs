@@ -6,7 +6,6 @@ using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
 using System.Windows.Controls;
 using System.Windows;
-using SydeMex.CyriTia.WPF.Grid.Layout;
 
 namespace SydeMex.CyriTia.Demo.WPF.Desktop.Examples.Grid
 {

@@ -371,6 +371,8 @@ namespace SydeMex.CyriTia.WPF.Desktop
                 object date = fLevelDateColumns[i] == null ? null : source[fLevelDateColumns[i]];
                 if (date != null) item.SetDate(i, Convert.ToDateTime(date));
                 parent = level.FindOrAddMember(Convert.ToString(key, CultureInfo.InvariantCulture), Convert.ToString(name), parent);
+                // A date-part member keeps the first date it was made from (the demos sort by it).
+                if (date != null && parent.BIDate == default(DateTime)) parent.BIDate = Convert.ToDateTime(date);
                 item.fMembers[i] = parent;
             }
             for (int j = 0; j < fMeasureColumns.Length; j++)
