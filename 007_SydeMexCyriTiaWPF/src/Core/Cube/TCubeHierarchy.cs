@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using SydeMex.CyriTia.WPF.Common;
 
@@ -10,8 +11,10 @@ namespace SydeMex.CyriTia.WPF
     /// DisplayField for names and IDField for keys); a user-defined hierarchy takes one level from
     /// each hierarchy of its ChildrenList instead.
     /// </summary>
-    public class TCubeHierarchy : IStreamedObject
+    public class TCubeHierarchy : IStreamedObject, IPropertyGridLinker
     {
+        [Browsable(false)]
+        public Dictionary<string, IList<string>> TableToIDFields { get; set; }
         internal TCubeDimension FDimension;
         internal string FDisplayName = "";
         internal string FUniqueName;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using SydeMex.CyriTia.WPF.Common;
 
@@ -6,8 +8,12 @@ namespace SydeMex.CyriTia.WPF
     /// <summary>
     /// An extra column shown with the members of a hierarchy (as property or tooltip).
     /// </summary>
-    public class TInfoAttribute : IStreamedObject
+    public class TInfoAttribute : IStreamedObject, IPropertyGridLinker
     {
+        string IPropertyGridLinker.DataTable => FLinkerHierarchy?.DataTable;
+        string IPropertyGridLinker.DisplayField { get => SourceField; set => SourceField = value; }
+        [Browsable(false)]
+        public Dictionary<string, IList<string>> TableToIDFields { get; set; }
         internal string FDisplayName = "";
         internal string FUniqueName;
         internal string FSourceField;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using SydeMex.CyriTia.Common;
+using SydeMex.CyriTia.WinForms.Common;
 using SydeMex.CyriTia.WPF;
 
 namespace SydeMex.CyriTia.WinForms

@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using SydeMex.CyriTia.Common;
+using SydeMex.CyriTia.WinForms.Common;
 using System.Collections;
 using SydeMex.CyriTia.WPF;
+using SydeMex.CyriTia.WPF.Export;
 
 
 namespace SydeMex.CyriTia.WinForms
@@ -170,7 +171,7 @@ namespace SydeMex.CyriTia.WinForms
         /// <param name="ATopShift"></param>
         /// <returns></returns>
         public static MouseEventArgs GetMouseArgs(MouseEventArgs e,
-            SydeMex.CyriTia.WinForms.IAPContainer c, int ATopShift)
+            SydeMex.CyriTia.WinForms.Common.IAPContainer c, int ATopShift)
         {
             // Moves the point into c's client space; button, clicks and delta are copied. Example:
             // point (150, 80), c at Left 100, Top 50, ATopShift 20 gives (50, 10).
@@ -185,7 +186,7 @@ namespace SydeMex.CyriTia.WinForms
         /// <param name="c"></param>
         /// <returns>Параметры события мышки</returns>
         public static MouseEventArgs GetMouseArgs(MouseEventArgs e,
-            SydeMex.CyriTia.WinForms.IAPContainer c)
+            SydeMex.CyriTia.WinForms.Common.IAPContainer c)
         {
             return GetMouseArgs(e, c, 0);
         }

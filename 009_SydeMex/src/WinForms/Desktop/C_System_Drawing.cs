@@ -116,6 +116,9 @@ namespace SydeMex.WinForms.Desktop
             _RadarListItem = ARadarListItem;
             _Data = AData;
         }
+        public TDragManagerArgs(TDragActionType ADragType, TRadarListItem ARadarListItem) : this(ADragType, ARadarListItem, null)
+        {
+        }
     }
     //
     internal class TManagerArgs : EventArgs
@@ -176,6 +179,9 @@ namespace SydeMex.WinForms.Desktop
             _CubeDimension = ACubeDimension;
             _Data = AData;
         }
+        public TManagerArgs(SydeMex.CyriTia.WPF.TCubeDimension ACubeDimension) : this(ACubeDimension, null)
+        {
+        }
         //
         public TManagerArgs(String AText)
         {
@@ -206,6 +212,9 @@ namespace SydeMex.WinForms.Desktop
             _CubeMeasure = AItem.Measure;
             _Text = AItem.Text;
             _Data = AItem.Data;
+        }
+        public TManagerArgs(TRadarListItem AItem) : this(AItem, (SydeMex.CyriTia.WPF.TCubeDimension)null)
+        {
         }
         //
         public TManagerArgs(SydeMex.CyriTia.WPF.Desktop.GenericDataColumn ADataColumn, SydeMex.CyriTia.WPF.TCubeDimension ADim, TRadarListItem ARLI, TCubeTable ACubeTable, TrsBITypeSet ABITypeSet)

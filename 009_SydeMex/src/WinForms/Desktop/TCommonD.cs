@@ -1,5 +1,4 @@
 using SydeMex.CyriTia;
-using SydeMex.CyriTia.Common;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
 using System;
@@ -26,7 +25,7 @@ namespace SydeMex.WinForms.Desktop
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Image GetResBitmap(String ResourceName)
         {
-            return Common.TCommon.GetResBitmap(rmd, ResourceName);
+            return Common::TCommon.GetResBitmap(rmd, ResourceName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -57,7 +56,7 @@ namespace SydeMex.WinForms.Desktop
             // A type matching none of the checks gets a neutral icon from the shared WinForms
             // resources, not from this assembly's table, so the result is never left without an
             // image.
-            return Common.TCommonWF.GetResBitmap("hoEmpty");
+            return Common::TCommonWF.GetResBitmap("hoEmpty");
         }
     }
 }

@@ -681,7 +681,7 @@ namespace SydeMex.WinForms.Desktop
             foreach (var infoAttribute in AHierarchy.InfoAttributes)
             {
                 var n = new TCubeEditorTreeItem(infoAttribute.DisplayName);
-                n.ToolTipText = infoAttribute.fDescription;
+                n.ToolTipText = infoAttribute.Description;
                 n.Tag = infoAttribute;
                 n.TreeNodeType = TTreeNodeType.ntInfoAttrubute;
                 n.ImageKey = TOLAPControlGeneral_TImages.hoInfoAttribute.ToString();
@@ -2917,7 +2917,6 @@ namespace SydeMex.WinForms.Desktop
             | System.Windows.Forms.AnchorStyles.Right)));
             this.CubeTreeView.CancelExpandDoubleClick = false;
             this.CubeTreeView.DrawMode = System.Windows.Forms.TreeViewDrawMode.OwnerDrawText;
-            this.CubeTreeView.Grid = null;
             this.CubeTreeView.HideSelection = false;
             this.CubeTreeView.ImageIndex = 0;
             this.CubeTreeView.ImageList = this.IL;

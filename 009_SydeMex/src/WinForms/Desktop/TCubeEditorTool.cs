@@ -1,8 +1,6 @@
 using System;
-using SydeMex.CyriTia.Common;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
-using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using SysCommon = SydeMex.CyriTia.WinForms.Common.TCommon;
 

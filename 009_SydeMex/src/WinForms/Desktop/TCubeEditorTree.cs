@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using SydeMex.CyriTia;
-using SydeMex.CyriTia.Common;
-using SydeMex.CyriTia.Variables;
 using SydeMex.CyriTia.WinForms.Common;
 using SydeMex.CyriTia.WinForms;
 using TTreeCubeView = SydeMex.CyriTia.WinForms.Common.TTreeCubeView;

@@ -222,7 +222,7 @@ namespace SydeMex.WinForms.Desktop
             {
                 r.Height -= 1;
                 r.Width -= 1;
-                var ap = SydeMex.CyriTia.WinForms.Common.DrawCaches.GetPen(Color.Blue);
+                var ap = SydeMex.CyriTia.WPF.Export.DrawCaches.GetPen(Color.Blue);
                 g.DrawRectangle(ap, r);
             }
 
@@ -402,7 +402,7 @@ namespace SydeMex.WinForms.Desktop
                 IEnumerable e = null;
                 if (item != null)
                 {
-                    e = item.Data;
+                    e = item.Data as IEnumerable;
                     if (h != null)
                     {
                         if (h.BIMembersType != THierBIMemberType.HBMTNone)

@@ -4,6 +4,7 @@ namespace SydeMex.WinForms.Desktop
     using SydeMex.CyriTia.WPF.Common;
     using SydeMex.CyriTia.WPF.Desktop;
     using SydeMex.CyriTia.WinForms.Common;
+    using DrawCaches = SydeMex.CyriTia.WPF.Export.DrawCaches;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

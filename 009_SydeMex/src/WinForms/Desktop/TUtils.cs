@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.Win32;
-using SydeMex.CyriTia.Utils;
 using SydeMex.CyriTia;
 using SydeMex.CyriTia.WinForms.Common;
 using SydeMex.CyriTia.WPF.Desktop;
@@ -491,7 +490,7 @@ namespace SydeMex.WinForms.Desktop
     public TContextMenu() {
     }
 
-    public ToolStripMenuItem Add(string Name, EventHandler AEventHandler, object ATag, object AImageName, Color AColor) {
+    public ToolStripMenuItem Add(string Name, EventHandler AEventHandler, object ATag, object AImageName, Color AColor = default(Color)) {
 
       ToolStripMenuItem tsmi = new ToolStripMenuItem();
       _ContextMenuStrip.Items.Add(tsmi);
@@ -511,7 +510,7 @@ namespace SydeMex.WinForms.Desktop
       return tsmi;
     }
 
-    public ToolStripMenuItem AddDrop(ToolStripMenuItem ADropParent, string Name, EventHandler AEventHandler, object ATag, object AImageName, Color AColor) {
+    public ToolStripMenuItem AddDrop(ToolStripMenuItem ADropParent, string Name, EventHandler AEventHandler, object ATag, object AImageName, Color AColor = default(Color)) {
 
       ToolStripMenuItem tsmi = new ToolStripMenuItem();
       ADropParent.DropDown.Items.Add(tsmi);

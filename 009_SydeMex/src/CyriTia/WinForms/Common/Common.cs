@@ -6,15 +6,12 @@ using System.Drawing;
 using Microsoft.Win32;
 using System.Reflection;
 using System.Resources;
-using SydeMex.CyriTia.Containers;
-using SydeMex.CyriTia.Common;
-using SydeMex.CyriTia.WPF.Desktop.Common;
 using System.Data.Common;
 using System.Linq;
 
 namespace SydeMex.CyriTia.WinForms.Common
 {
-	internal class TCommon
+	internal static class TCommon
 	{
 		/// <summary>
 		/// Loaded once in the static constructor and shared by every call to the single-argument
@@ -36,7 +33,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="point">The point to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static System.Windows.Point ToPoint(Point point)
+		public static System.Windows.Point ToPoint(this Point point)
 		{
 			return new System.Windows.Point(point.X, point.Y);
 		} // ToPoint
@@ -47,7 +44,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="point">The point to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static Point ToPoint(System.Windows.Point point)
+		public static Point ToPoint(this System.Windows.Point point)
 		{
 			// The casts truncate toward zero: 2.7 becomes 2 and -2.7 becomes -2.
 			return new Point((int)point.X, (int)point.Y);
@@ -59,7 +56,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="rect">The rectangle to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static System.Windows.Rect ToRect(Rectangle rect)
+		public static System.Windows.Rect ToRect(this Rectangle rect)
 		{
 			return new System.Windows.Rect(rect.X, rect.Y, rect.Width, rect.Height);
 		} // ToRect
@@ -70,7 +67,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="rect">The rectangle to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static Rectangle ToRect(System.Windows.Rect rect)
+		public static Rectangle ToRect(this System.Windows.Rect rect)
 		{
 			// Each field is truncated separately, so the right and bottom edges may shift by up to
 			// one pixel.
@@ -83,7 +80,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="size">The size to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static System.Windows.Size ToSize(Size size)
+		public static System.Windows.Size ToSize(this Size size)
 		{
 			return new System.Windows.Size(size.Width, size.Height);
 		} // ToSize
@@ -94,7 +91,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		/// <param name="size">The size to convert.</param>
 		/// <returns>The result of conversion.</returns>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public static Size ToSize(System.Windows.Size size)
+		public static Size ToSize(this System.Windows.Size size)
 		{
 			return new Size((int)size.Width, (int)size.Height);
 		} // ToSize

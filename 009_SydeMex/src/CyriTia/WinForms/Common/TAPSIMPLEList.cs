@@ -5,10 +5,11 @@ using System.Windows.Forms;
 using System.Drawing;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
+using SydeMex.CyriTia.WPF.Export;
 
 namespace SydeMex.CyriTia.WinForms.Common
 {
-  internal abstract class TAPSIMPLEList : TAPChildOfAdvancedPanel, IAPDragContainer
+  internal abstract class TAPSIMPLEList : TAPChildOfAdvancedPanel, IAPDragContainer, IAPDragItem
   {
 
     TPivotPanelType _List;

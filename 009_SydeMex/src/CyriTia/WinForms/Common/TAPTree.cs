@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WPF.Common;
+using SydeMex.CyriTia.WPF.Export;
 
 namespace SydeMex.CyriTia.WinForms.Common
 {

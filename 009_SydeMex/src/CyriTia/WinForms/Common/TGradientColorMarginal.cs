@@ -6,6 +6,8 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using SydeMex.CyriTia.WPF;
+using SydeMex.Common;
+using SydeMex.CyriTia.WPF.Export;
 
 namespace SydeMex.CyriTia.WinForms.Common
 {

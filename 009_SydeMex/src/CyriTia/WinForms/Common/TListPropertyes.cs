@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SydeMex.CyriTia.Utils;
 
 namespace SydeMex.CyriTia.WinForms.Common
 {

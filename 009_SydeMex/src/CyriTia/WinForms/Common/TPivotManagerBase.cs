@@ -1,8 +1,3 @@
-using SydeMex.CyriTia.Cells;
-using SydeMex.CyriTia.Common;
-using SydeMex.CyriTia.WinForms;
-using SydeMex.CyriTia.WinForms.Grid;
-using SydeMex.CyriTiaGrid.View;
 using System.Drawing;
 
 namespace SydeMex.CyriTia.WinForms.Common {

@@ -9,27 +9,15 @@ using SydeMex.CyriTia;
 
 using System.Drawing;
 using System.Reflection;
-using SydeMex.CyriTia.Variables;
+using SydeMex.CyriTia.WPF.Export;
 using TMeasures = SydeMex.CyriTia.WPF.TMeasures;
 using TDimensions = SydeMex.CyriTia.WPF.TDimensions;
-using TCubeTabSheet = SydeMex.CyriTia.WPF.TCubeTabSheet;
-using TOLAPPivot = SydeMex.CyriTia.WPF.TOLAPPivot;
-using TAPTree = SydeMex.CyriTia.WPF.TAPTree;
-using TCubeView = SydeMex.CyriTia.WPF.TCubeView;
 using TDimension = SydeMex.CyriTia.WPF.TDimension;
 using THierarchy = SydeMex.CyriTia.WPF.THierarchy;
 using TMeasure = SydeMex.CyriTia.WPF.TMeasure;
-using TShapes = SydeMex.CyriTia.Common.TShapes;
-using TCustomOLAPGrid = SydeMex.CyriTia.WPF.TCustomOLAPGrid;
-using TOLAPGrid = SydeMex.CyriTia.WPF.TOLAPGrid;
-using TOLAPControlGeneral_TImages = SydeMex.CyriTia.Common.TOLAPControlGeneral.TImages;
 using TOLAPGridGeneric = SydeMex.CyriTia.WPF.TOLAPGridGeneric;
 using TGridEventType = SydeMex.CyriTia.WPF.Common.TGridEventType;
 using TGridEventArgs = SydeMex.CyriTia.WPF.TGridEventArgs;
-using TTimeDimensionPreset = SydeMex.CyriTia.WPF.Common.TTimeDimensionPreset;
-using TErrors = SydeMex.CyriTia.WPF.Common.TErrors;
-using TTimeDirection = SydeMex.CyriTia.WPF.TTimeDirection;
-using TExceptionEx = SydeMex.CyriTia.WPF.Common.TExceptionEx;
 using RadarUtils = SydeMex.CyriTia.WPF.Common.RadarUtils;
 
 #endregion Using
@@ -117,7 +105,7 @@ internal partial class TTreeCubeView : TreeView
 #endregion ToolTip (pivot)
 #region Fields
     private ToolTip _ToolTip;
-    private TOLAPGridGeneric _OLAPGrid;
+    private object _OLAPGrid;
     public SydeMex.CyriTia.WPF.TCyriTia _Cube;
     private bool _Already = false;
 private bool _KPIFill = false;
@@ -185,7 +173,7 @@ private bool _KPIFill = false;
     /// <summary>Reference to the TOLAPGrid object. </summary>
     public TOLAPGridGeneric Grid
     {
-      get { return _OLAPGrid;}
+      get { return (TOLAPGridGeneric)_OLAPGrid;}
       set{ Init(value);}
     }
 
@@ -429,13 +417,13 @@ private bool _KPIFill = false;
     }
     void TTreeCubeView_Disposed(object sender, EventArgs e)
     {
-      Init(null);
+      ReleaseGrid();
       _Cube=null;
     }
 
     protected override void OnDrawNode(DrawTreeNodeEventArgs e)
     {
-      if(Grid == null){
+      if(_OLAPGrid == null){
         e.DrawDefault = true;
         base.OnDrawNode(e);
         return;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using SydeMex.CyriTia.Common;
 using SydeMex.CyriTia.WPF;
 using SydeMex.CyriTia.WinForms;
 

@@ -1,0 +1,107 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using SydeMex.CyriTia.WPF.Desktop;
+using SydeMex.WinForms.Desktop;
+using Xunit;
+
+namespace Tests.Editor
+{
+    // Needs a display: run under xvfb-run.
+    public class CubeEditorTests
+    {
+        static TOLAPCube NewCube()
+        {
+            var ds = new DataSet();
+            DataTable regions = ds.Tables.Add("Regions");
+            regions.Columns.Add("RegionID", typeof(int));
+            regions.Columns.Add("Region", typeof(string));
+            regions.Rows.Add(1, "North");
+            DataTable sales = ds.Tables.Add("Sales");
+            sales.Columns.Add("SaleID", typeof(int));
+            sales.Columns.Add("RegionID", typeof(int));
+            sales.Columns.Add("Seller", typeof(string));
+            sales.Columns.Add("Amount", typeof(decimal));
+            sales.Rows.Add(1, 1, "Ann", 10m);
+            ds.Relations.Add(regions.Columns["RegionID"], sales.Columns["RegionID"]);
+            return new TOLAPCube { DataSet = ds, FactTableName = "Sales" };
+        }
+
+        static string Structure(TOLAPCube cube)
+        {
+            return string.Join(",", cube.Measures.Select(m => m.SourceField)) + "|" + string.Join(",",
+                cube.Dimensions.Select(d => d.DisplayName + ":" + string.Join("+", d.Hierarchies.Select(h => h.DisplayField))));
+        }
+
+        static void Click(Control c, string name)
+        {
+            foreach (Control ch in c.Controls)
+            {
+                var ts = ch as ToolStrip;
+                if (ts != null && ts.Items.ContainsKey(name)) { ts.Items[name].PerformClick(); return; }
+                Click(ch, name);
+            }
+        }
+
+        /// <summary>Opens the editor and runs the action once it is shown; the action must close it.</summary>
+        static DialogResult RunEditor(TOLAPCube cube, Action<TCubeEditor> action)
+        {
+            Exception error = null;
+            using (var editor = new TCubeEditor(cube))
+            {
+                editor.Shown += (s, e) => editor.BeginInvoke((MethodInvoker)delegate
+                {
+                    try { action(editor); }
+                    catch (Exception ex) { error = ex; editor.Close(); }
+                });
+                DialogResult result = editor.ShowEditor();
+                if (error != null) throw new Exception("in editor", error);
+                return result;
+            }
+        }
+
+        [Fact]
+        public void AutoFill_BuildsMeasuresAndDimensions_WithoutIgnoredFields()
+        {
+            TOLAPCube cube = NewCube();
+            TCubeEditor.AutoFillCubeStructure(cube, "Sales", new[] { "SaleID" });
+            Assert.Equal("Amount|Sales:Seller,Regions:Region", Structure(cube));
+        }
+
+        [Fact]
+        public void ManagerRemoveDimension_ThenUndo_RestoresStructure()
+        {
+            TOLAPCube cube = NewCube();
+            TCubeEditor.AutoFillCubeStructure(cube, "Sales", new[] { "SaleID" });
+            string before = Structure(cube);
+            string afterRemove = null, afterUndo = null;
+            RunEditor(cube, ed =>
+            {
+                ed.Manager.RemoveDimention(ed, new TManagerArgs(cube.Dimensions.First(d => d.DisplayName == "Regions")));
+                afterRemove = Structure(cube);
+                Click(ed, "tsbUndo");
+                afterUndo = Structure(cube);
+                Click(ed, "tsbOK");
+            });
+            Assert.Equal("Amount|Sales:Seller", afterRemove);
+            Assert.Equal(before, afterUndo);
+        }
+
+        [Fact]
+        public void Editor_Cancel_LeavesCubeAsItWas()
+        {
+            TOLAPCube cube = NewCube();
+            TCubeEditor.AutoFillCubeStructure(cube, "Sales", new[] { "SaleID" });
+            string before = Structure(cube);
+            DialogResult result = RunEditor(cube, ed =>
+            {
+                ed.Manager.RemoveDimention(ed, new TManagerArgs(cube.Dimensions[0]));
+                Assert.Single(cube.Dimensions);
+                Click(ed, "tsbCancel");
+            });
+            Assert.Equal(DialogResult.Cancel, result);
+            Assert.Equal(before, Structure(cube));
+        }
+    }
+}
