@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -106,31 +105,6 @@ namespace Visifire.Gauges
             return geometry;
         }
 
-        public override void OnApplyTemplate()
-        {
-            base.OnApplyTemplate();
-
-            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
-            _path = GetTemplateChild(PathName) as Path;
-
-            if (_ScaleGrid != null)
-            {
-                foreach (UIElement child in ScaleChildren)
-                {
-                    Panel oldGrid = VisualTreeHelper.GetParent(child) as Panel;
-                    if (oldGrid != null)
-                        oldGrid.Children.Remove(child);
-                    _ScaleGrid.Children.Add(child);
-                }
-
-                ScaleChildren.CollectionChanged -= ScaleChildren_CollectionChanged;
-                ScaleChildren.CollectionChanged += ScaleChildren_CollectionChanged;
-            }
-
-            // Ticks and labels draw as soon as their own templates apply, so the intervals must fit the current bounds by then.
-            UpdateScaleManager();
-        }
-
         internal override void UpdateScaleVisual()
         {
             double outerRadius = OuterRadius;
@@ -192,21 +166,5 @@ namespace Visifire.Gauges
             new double[] { 0.9, 0.1, 1.6, 90, 90 },     // CircularGaugeQuarterSWStyle
             new double[] { 0.5, 0.5, 0.8, 135, 270 }    // Thermometer (a linear look) keeps the full dial
         };
-
-        private void ScaleChildren_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            if (e.OldItems != null)
-                foreach (UIElement child in e.OldItems)
-                    _ScaleGrid.Children.Remove(child);
-
-            if (e.NewItems != null)
-                foreach (UIElement child in e.NewItems)
-                    _ScaleGrid.Children.Add(child);
-        }
-
-        private static void OnLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((Scale)d).UpdateElementsWithRespectToScale(false);
-        }
     }
 }

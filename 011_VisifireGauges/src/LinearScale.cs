@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -128,31 +127,6 @@ namespace Visifire.Gauges
             return new RectangleGeometry(new Rect(new Point(alongStart, acrossStart), new Point(alongEnd, acrossEnd)));
         }
 
-        public override void OnApplyTemplate()
-        {
-            base.OnApplyTemplate();
-
-            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
-            _path = GetTemplateChild(PathName) as Path;
-
-            if (_ScaleGrid != null)
-            {
-                foreach (UIElement child in ScaleChildren)
-                {
-                    Panel oldGrid = VisualTreeHelper.GetParent(child) as Panel;
-                    if (oldGrid != null)
-                        oldGrid.Children.Remove(child);
-                    _ScaleGrid.Children.Add(child);
-                }
-
-                ScaleChildren.CollectionChanged -= ScaleChildren_CollectionChanged;
-                ScaleChildren.CollectionChanged += ScaleChildren_CollectionChanged;
-            }
-
-            // Ticks and labels draw as soon as their own templates apply, so the intervals must fit the current bounds by then.
-            UpdateScaleManager();
-        }
-
         /// <summary>
         /// The band from minimum to maximum; a thermometer's band reaches down into its bulb at the minimum end.
         /// </summary>
@@ -199,22 +173,6 @@ namespace Visifire.Gauges
                 ScaleLabels.CreateLabels();
 
             ScaleLabels.UpdateLabelPosition();
-        }
-
-        private void ScaleChildren_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        {
-            if (e.OldItems != null)
-                foreach (UIElement child in e.OldItems)
-                    _ScaleGrid.Children.Remove(child);
-
-            if (e.NewItems != null)
-                foreach (UIElement child in e.NewItems)
-                    _ScaleGrid.Children.Add(child);
-        }
-
-        private static void OnLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            ((Scale)d).UpdateElementsWithRespectToScale(false);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -1087,6 +1088,51 @@ namespace Visifire.Gauges
         public static readonly DependencyProperty ScaleLabelsProperty = DependencyProperty.Register("ScaleLabels", typeof(ScaleLabels), typeof(Scale), new PropertyMetadata(OnScaleLabelsPropertyChanged));
 
         #endregion Public Static Variables
+
+        #region Template
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
+            _path = GetTemplateChild(PathName) as Path;
+
+            if (_ScaleGrid != null)
+            {
+                foreach (UIElement child in ScaleChildren)
+                {
+                    Panel oldGrid = VisualTreeHelper.GetParent(child) as Panel;
+                    if (oldGrid != null)
+                        oldGrid.Children.Remove(child);
+                    _ScaleGrid.Children.Add(child);
+                }
+
+                ScaleChildren.CollectionChanged -= ScaleChildren_CollectionChanged;
+                ScaleChildren.CollectionChanged += ScaleChildren_CollectionChanged;
+            }
+
+            // Ticks and labels draw as soon as their own templates apply, so the intervals must fit the current bounds by then.
+            UpdateScaleManager();
+        }
+
+        private void ScaleChildren_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null)
+                foreach (UIElement child in e.OldItems)
+                    _ScaleGrid.Children.Remove(child);
+
+            if (e.NewItems != null)
+                foreach (UIElement child in e.NewItems)
+                    _ScaleGrid.Children.Add(child);
+        }
+
+        protected static void OnLayoutPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((Scale)d).UpdateElementsWithRespectToScale(false);
+        }
+
+        #endregion Template
 
         #region Protected Static Variables
 
