@@ -9,6 +9,8 @@ namespace Microsoft.Phone.Controls
     {
         public static readonly DependencyProperty TitleProperty =
             DependencyProperty.Register("Title", typeof(object), typeof(Pivot));
+        public static readonly DependencyProperty TitleTemplateProperty =
+            DependencyProperty.Register("TitleTemplate", typeof(DataTemplate), typeof(Pivot));
 
         public static readonly DependencyProperty IsLockedProperty =
             DependencyProperty.Register("IsLocked", typeof(bool), typeof(Pivot), new PropertyMetadata(false, OnIsLockedChanged));
@@ -17,6 +19,12 @@ namespace Microsoft.Phone.Controls
         {
             get { return GetValue(TitleProperty); }
             set { SetValue(TitleProperty, value); }
+        }
+
+        public DataTemplate TitleTemplate
+        {
+            get { return (DataTemplate)GetValue(TitleTemplateProperty); }
+            set { SetValue(TitleTemplateProperty, value); }
         }
 
         public bool IsLocked
