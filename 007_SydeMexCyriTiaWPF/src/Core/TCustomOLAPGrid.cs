@@ -166,13 +166,6 @@ namespace SydeMex.CyriTia.WPF
             fChartsType = t;
         }
 
-        /// <summary>The currency format (the "Currency" format of measures).</summary>
-        public string CurrencyFormatString
-        {
-            get { return FCurrencyFormatString; }
-            set { FCurrencyFormatString = value; LayoutChanged(); }
-        }
-
         /// <summary>Gives every level the paging settings and shows the result.</summary>
         public void UpdateLevelsPageStatus(bool AllowPaging, int LinesInPage)
         {

@@ -11,8 +11,4 @@ namespace MDX
   /// Defines MDX data type
   /// </summary>
   public enum MDXDataType { Unknown, Number, String, Member, Tuple, Set, Level, Hierarchy, Dimension, Missing, Flag };
-
-  // MDX function classification
-
-  internal enum MDXFuncCategoryName { Navigation, Metadata, Other, Set, Statistical, String, Time, UI, Value };
 }

@@ -37,20 +37,6 @@ namespace SydeMex.CyriTia.WPF
         public List<THierarchy> RowAxis { get { return fRowAxis; } }
         public List<THierarchy> ColumnAxis { get { return fColumnAxis; } }
         public List<THierarchy> PageAxis { get { return fPageAxis; } }
-        public List<THierarchy> DetailsAxis { get { return fDetailsAxis; } }
-
-        /// <summary>The axis measures go on (laRow or laColumn).</summary>
-        public TLayoutArea MeasureLayout
-        {
-            get { return fMeasureLayout; }
-            set { fMeasureLayout = value; FGrid.LayoutChanged(); }
-        }
-
-        public TMeasurePosition MeasurePosition
-        {
-            get { return fMeasurePosition; }
-            set { fMeasurePosition = value; FGrid.LayoutChanged(); }
-        }
 
         /// <summary>When true and only one measure shows, the measure gets no header cells.</summary>
         public bool HideMeasureIfPossible

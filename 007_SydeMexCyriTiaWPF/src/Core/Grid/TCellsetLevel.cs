@@ -13,6 +13,5 @@ namespace SydeMex.CyriTia.WPF
         }
 
         public TLevel Level { get { return FLevel; } }
-        public int CellsCount { get { return FCellsCount; } }
     }
 }

@@ -1,14 +1,7 @@
 namespace SydeMex.CyriTia.WPF
 {
-    /// <summary>A named group of a hierarchy's members, as THierarchies' TGroups holds them.</summary>
+    /// <summary>A named group of a hierarchy's members, the item type of THierarchies' TGroups.</summary>
     public class TGroup
     {
-        public TGroup(TGroupMember AMember)
-        {
-            Member = AMember;
-        }
-
-        public TGroupMember Member { get; private set; }
-        public string DisplayName { get { return Member.DisplayName; } }
     }
 }

@@ -31,9 +31,6 @@ namespace SydeMex.CyriTia.WPF
 
         public bool DeleteableByUser { get { return FDeleteableByUser; } }
 
-        /// <summary>The members this group holds.</summary>
-        public TMembers GroupedMembers { get { return FGroupedMembers; } }
-
         public override TMemberType MemberType
         {
             get { return TMemberType.mtGroup; }

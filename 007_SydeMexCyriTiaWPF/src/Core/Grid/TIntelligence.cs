@@ -25,7 +25,6 @@ namespace SydeMex.CyriTia.WPF
         }
 
         public TLevel Level { get { return FLevel; } }
-        public TIntelligenceType IntelligenceType { get { return FType; } }
         public string DisplayName { get { return fDisplayName; } }
 
         internal string ModeName { get { return FHierarchy.UniqueName + "|" + fDisplayName; } }

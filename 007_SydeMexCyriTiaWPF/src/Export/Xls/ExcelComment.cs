@@ -5,6 +5,5 @@ namespace SydeMex.CyriTia.WPF
     /// </summary>
     internal class ExcelComment
     {
-        public string Text;
     }
 }

@@ -5,7 +5,7 @@ using SydeMex.CyriTia.Demo.WPF.Common;
 namespace SydeMex.CyriTia.Demo.WPF.MSAS.Examples.Chart
 {
     /// <summary>
-    /// Chart of the sales count by years and quarters, one series per customer country.
+    /// Chart of the sales count by years and quarters, one chart row per customer country.
     /// </summary>
     class SalesCount : ChartExample
     {

@@ -7,8 +7,6 @@ namespace SydeMex.CyriTia.WinForms.Common
   using SydeMex.CyriTia.WPF;
   using System.Threading;
 
-  using TTreeNode = SydeMex.CyriTia.WPF.TTreeNodeGeneric<SydeMex.CyriTia.WPF.TMember>;
-
   internal abstract class TPivotManager : TPivotManagerBase
     {
 
