@@ -116,29 +116,6 @@ namespace Visifire.Gauges
                 _path.StrokeThickness = BorderThickness.Left;
         }
 
-        internal override void UpdateMajorTicksVisual()
-        {
-            if (MajorTicks != null)
-                MajorTicks.UpdateTicksVisual();
-        }
-
-        internal override void UpdateMinorTicksVisual()
-        {
-            if (MinorTicks != null)
-                MinorTicks.UpdateTicksVisual();
-        }
-
-        internal override void UpdateScaleLabelsVisual(bool creatNewLabels)
-        {
-            if (ScaleLabels == null)
-                return;
-
-            if (creatNewLabels)
-                ScaleLabels.CreateLabels();
-
-            ScaleLabels.UpdateLabelPosition();
-        }
-
         private static Point PointOnCircle(Point center, double radius, double angle)
         {
             return new Point(center.X + radius * Math.Cos(angle), center.Y + radius * Math.Sin(angle));

@@ -151,28 +151,5 @@ namespace Visifire.Gauges
             if (_path != null)
                 _path.StrokeThickness = BorderThickness.Left;
         }
-
-        internal override void UpdateMajorTicksVisual()
-        {
-            if (MajorTicks != null)
-                MajorTicks.UpdateTicksVisual();
-        }
-
-        internal override void UpdateMinorTicksVisual()
-        {
-            if (MinorTicks != null)
-                MinorTicks.UpdateTicksVisual();
-        }
-
-        internal override void UpdateScaleLabelsVisual(bool creatNewLabels)
-        {
-            if (ScaleLabels == null)
-                return;
-
-            if (creatNewLabels)
-                ScaleLabels.CreateLabels();
-
-            ScaleLabels.UpdateLabelPosition();
-        }
     }
 }

@@ -658,14 +658,25 @@ namespace Visifire.Gauges
 
         internal virtual void UpdateMajorTicksVisual()
         {
+            if (MajorTicks != null)
+                MajorTicks.UpdateTicksVisual();
         }
 
         internal virtual void UpdateMinorTicksVisual()
         {
+            if (MinorTicks != null)
+                MinorTicks.UpdateTicksVisual();
         }
 
         internal virtual void UpdateScaleLabelsVisual(bool creatNewLabels)
         {
+            if (ScaleLabels == null)
+                return;
+
+            if (creatNewLabels)
+                ScaleLabels.CreateLabels();
+
+            ScaleLabels.UpdateLabelPosition();
         }
 
         /// <summary>
