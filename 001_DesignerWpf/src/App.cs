@@ -15,6 +15,8 @@ namespace Designer.Wpf
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            // The password prompt may be the first window; closing it must not end the program.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
             // Created before the try so both blocks share it, even if loading fails.
             StiReport report = new StiReport();
             bool showDocument = false;
@@ -124,6 +126,7 @@ namespace Designer.Wpf
             // Separate from the loading try, so the window still gets shown after a load error.
             try
             {
+                ShutdownMode = ShutdownMode.OnLastWindowClose;
                 // Only the document cases set this flag; templates and empty starts go to the
                 // designer.
                 if (showDocument)
