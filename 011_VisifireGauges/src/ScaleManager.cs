@@ -82,7 +82,11 @@ namespace Visifire.Gauges
 
         private double ToExponent(double value)
         {
-            return value > 0 ? Math.Log(value, _logarithmBase) : 0;
+            double exponent = value > 0 ? Math.Log(value, _logarithmBase) : 0;
+            double whole = Math.Round(exponent);
+
+            // Math.Log(1000, 10) is 2.9999999999999996; a near whole exponent is that power of the base.
+            return Math.Abs(exponent - whole) < 1e-9 ? whole : exponent;
         }
 
         /// <summary>

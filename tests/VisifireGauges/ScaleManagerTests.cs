@@ -53,7 +53,7 @@ namespace Tests.VisifireGauges
             ScaleManager manager = Calculate(1, 1000, logarithmic: true);
 
             Assert.Equal(0, manager.ScaleMinimumValue);
-            Assert.Equal(3, manager.ScaleMaximumValue, 9);
+            Assert.Equal(3, manager.ScaleMaximumValue);
             Assert.Equal(1, manager.Interval);
         }
 
