@@ -1108,6 +1108,7 @@ namespace Visifire.Gauges
 
             _ScaleGrid = GetTemplateChild(ScaleGridName) as Grid;
             _path = GetTemplateChild(PathName) as Path;
+            AttachToolTip(Gauge, this);
 
             if (_ScaleGrid != null)
             {
