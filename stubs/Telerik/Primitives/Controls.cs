@@ -119,7 +119,7 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    /// <summary>Hub tile base: while not frozen, a timer calls Update every UpdateInterval.</summary>
+    /// <summary>Hub tile base: shows its first face once loaded; while not frozen, a timer calls Update every UpdateInterval.</summary>
     public abstract class RadHubTileBase : ContentControl
     {
         public static readonly DependencyProperty IsFrozenProperty =
@@ -131,6 +131,7 @@ namespace Telerik.Windows.Controls
         {
             this.timer.Tick += (s, e) => this.Update();
             this.Loaded += (s, e) => this.timer.IsEnabled = !this.IsFrozen;
+            this.Loaded += (s, e) => { if (this.Content == null) this.Update(); };
             this.Unloaded += (s, e) => this.timer.Stop();
         }
 
@@ -154,7 +155,7 @@ namespace Telerik.Windows.Controls
     /// <summary>Flips between its front and back content.</summary>
     public class RadCustomHubTile : RadHubTileBase
     {
-        private bool showingBack;
+        private bool showingBack = true;
 
         public object FrontContent { get; set; }
         public object BackContent { get; set; }
@@ -172,7 +173,7 @@ namespace Telerik.Windows.Controls
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(RadCycleHubTile));
 
-        private int index;
+        private int index = -1;
 
         public IEnumerable ItemsSource
         {
