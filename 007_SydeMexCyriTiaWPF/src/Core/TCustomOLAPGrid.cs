@@ -115,7 +115,9 @@ namespace SydeMex.CyriTia.WPF
             FLayout.Clear();
             FFilteredHierarchies.Clear();
             FFilteredHierarchies2.Clear();
-            if (was) EndChange(TGridEventType.geActiveChanged);
+            if (!was) return;
+            CellsRebuilt();
+            EndChange(TGridEventType.geActiveChanged);
         }
 
         internal TLevel FindLevelByID(int ID)
@@ -262,7 +264,7 @@ namespace SydeMex.CyriTia.WPF
 
         /// <summary>
         /// Ends a change: rebuilds the cell set when the change alters the layout (unless inside
-        /// BeginUpdate/EndUpdate, where it is done at the end) and raises OnGridEvent.
+        /// BeginUpdate/EndUpdate, where it is done at the end), which raises geRebuildNodes, then raises OnGridEvent.
         /// </summary>
         public virtual void EndChange(TGridEventType EventType, params object[] Data)
         {
@@ -271,8 +273,15 @@ namespace SydeMex.CyriTia.WPF
                 fChanged = true;
                 return;
             }
-            if (Active && EventType != TGridEventType.geActiveChanged) CellSet.Rebuild();
-            if (OnGridEvent != null) OnGridEvent(this, new TGridEventArgs(this, EventType, Data));
+            bool rebuild = Active && EventType != TGridEventType.geActiveChanged;
+            if (rebuild) CellSet.Rebuild();
+            if (OnGridEvent != null && !(rebuild && EventType == TGridEventType.geRebuildNodes)) OnGridEvent(this, new TGridEventArgs(this, EventType, Data));
+        }
+
+        /// <summary>Tells the views that the cell set was laid out afresh (or is gone): they redraw on geRebuildNodes.</summary>
+        internal void CellsRebuilt()
+        {
+            if (OnGridEvent != null) OnGridEvent(this, new TGridEventArgs(this, TGridEventType.geRebuildNodes));
         }
 
         internal void LayoutChanged()
@@ -396,11 +405,14 @@ namespace SydeMex.CyriTia.WPF
             foreach (THierarchy h in FLayout.fRowAxis) FLayout.fRowLevels.Add(h.Levels != null && h.Levels.Count > 0 ? (IDescriptionable)h.Levels[0] : h);
         }
 
-        /// <summary>Puts the hierarchy on an area (rows, columns, pages, details, color, size, shape) at Position (an index; the end otherwise); other areas take it off the axes.</summary>
+        /// <summary>Puts the hierarchy on an area (rows, columns, pages, details, color, size, shape; laTree the rows, laDimGroup the columns) at Position (an index; the end otherwise); other areas take it off the axes.</summary>
         public void PivotingP(THierarchy Source, TLayoutArea DestArea, object Position, TLayoutArea From)
         {
             if (Source == null) return;
             Source.InitHierarchy(-1);
+            // Dropped from the tree on the grid body (laTree, laDimGroup for dates): dates go to the columns, the others to the rows.
+            if (DestArea == TLayoutArea.laTree) DestArea = TLayoutArea.laRow;
+            if (DestArea == TLayoutArea.laDimGroup) DestArea = TLayoutArea.laColumn;
             RemoveEverywhere(Source);
             List<THierarchy> axis = FLayout.AxisOf(DestArea);
             if (axis != null)

@@ -85,7 +85,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             return d.HasValue ? d.Value : double.NaN;
         }
 
-        public override void Rebuild()
+        internal override void Layout()
         {
             fCells = new ICell[0, 0];
             FFixedRows = FFixedColumns = 0;

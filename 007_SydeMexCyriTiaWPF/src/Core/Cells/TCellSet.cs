@@ -96,8 +96,15 @@ namespace SydeMex.CyriTia.WPF
             return FGrid.Measures.Where(m => m.Visible).ToList();
         }
 
+        /// <summary>Lays the cells out afresh and tells the grid's views (geRebuildNodes), which redraw from it.</summary>
+        public void Rebuild()
+        {
+            Layout();
+            FGrid.CellsRebuilt();
+        }
+
         /// <summary>Lays the cells out afresh from the grid's axes, measures and drill states.</summary>
-        public virtual void Rebuild()
+        internal virtual void Layout()
         {
             FRowLevels.Clear();
             FColumnLevels.Clear();
@@ -231,14 +238,9 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>The members shown under a parent (top members when null), in display order: custom members by their position, hidden and grouped members left out.</summary>
         private List<TMember> Siblings(TLevel l, TMember parent)
         {
-            IEnumerable<TMember> src = l.GetChildren(parent);
-            if (parent == null)
-            {
-                Comparison<TMember> c = l.FHierarchy.CompareFor(l);
-                List<TMember> sorted = src.ToList();
-                if (c != null) sorted.Sort(c);
-                src = sorted;
-            }
+            List<TMember> src = l.GetChildren(parent).ToList();
+            Comparison<TMember> c = l.FHierarchy.CompareFor(l);
+            if (c != null) src.Sort(c);
             List<TMember> visible = src.Where(m => m.FVisible && m.FGroup == null && FGrid.AllowDisplayMember(m)).ToList();
             if (l.FFilter != null && l.FFilter.FilterType == TOLAPFilterType.ftOnValue) visible = ValueFiltered(l.FFilter, visible);
             List<TMember> first = visible.Where(m => m is TCustomMember && ((TCustomMember)m).fPosition == TCustomMemberPosition.cmpFirst).ToList();
@@ -314,7 +316,15 @@ namespace SydeMex.CyriTia.WPF
                 t.FIsTotal = true;
                 if (parent != null) { t.FMeasureID = parent.FMeasureID; t.FModeID = parent.FModeID; }
                 if (s.Hierarchy.TotalAppearance == TTotalAppearance.taFirst) { list.Remove(t); list.Insert(0, t); }
+                TotalChildren(stages, si, t, meta, IsRow, measure, mode);
             }
+        }
+
+        /// <summary>Gives a total the measures and show modes that follow its hierarchy on the axis.</summary>
+        private void TotalChildren(List<Stage> stages, int si, TCellsetMember t, MetaMember meta, bool IsRow, TMeasure measure, int mode)
+        {
+            int next = stages.FindIndex(si + 1, x => x.Measures || x.Modes);
+            if (next > 0) BuildNodes(stages, next, t, meta, t.FChildren, IsRow, measure, mode);
         }
 
         private int ModeOf(TMeasure m, int mode)
@@ -394,6 +404,7 @@ namespace SydeMex.CyriTia.WPF
                         t.FLineID = n.FLineID;
                         t.FLineIdx = n.FLineIdx;
                         if (l.FHierarchy.TotalAppearance == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
+                        TotalChildren(stages, si, t, mm, IsRow, measure, mode);
                     }
                 }
                 if (si + 1 < stages.Count) FHasNextStage.Add(n);
@@ -502,20 +513,19 @@ namespace SydeMex.CyriTia.WPF
         {
             int cc = ColumnCount, rc = RowCount;
             fFixedCells = new ICell[Math.Max(FFixedColumns, cc), Math.Max(FFixedRows, rc)];
-            // The corner: row level captions on its last row, column level captions down its last
-            // column, one empty cell over the rest.
+            // The corner: column level captions down its last column above the last row; each row
+            // level caption fills its column up to the top (the last one only the last row), so
+            // every corner cell has a level.
             if (FFixedColumns > 0 && FFixedRows > 0)
             {
                 for (int i = 0; i < FFixedColumns; i++)
-                    fFixedCells[i, FFixedRows - 1] = new TLevelCell(this, FRowLevels[i], i, FFixedRows - 1, 1, 1);
+                {
+                    int top = i < FFixedColumns - 1 ? 0 : FFixedRows - 1;
+                    TLevelCell c = new TLevelCell(this, FRowLevels[i], i, top, 1, FFixedRows - top);
+                    for (int j = top; j < FFixedRows; j++) fFixedCells[i, j] = c;
+                }
                 for (int j = 0; j < FFixedRows - 1; j++)
                     fFixedCells[FFixedColumns - 1, j] = new TLevelCell(this, FColumnLevels[j], FFixedColumns - 1, j, 1, 1);
-                if (FFixedColumns > 1 && FFixedRows > 1)
-                {
-                    TLevelCell empty = new TLevelCell(this, null, 0, 0, FFixedColumns - 1, FFixedRows - 1);
-                    for (int i = 0; i < FFixedColumns - 1; i++)
-                        for (int j = 0; j < FFixedRows - 1; j++) fFixedCells[i, j] = empty;
-                }
             }
             PutMembers(FRowMembers);
             PutMembers(FColumnMembers);
@@ -534,7 +544,7 @@ namespace SydeMex.CyriTia.WPF
         }
         #endregion
 
-        /// <summary>The cell covering Column, Row: a level, member or data cell (null in an empty corner).</summary>
+        /// <summary>The cell covering Column, Row: a level, member or data cell.</summary>
         public virtual ICell Cells(int Column, int Row)
         {
             if (Column < 0 || Row < 0 || Column >= ColumnCount || Row >= RowCount) return null;

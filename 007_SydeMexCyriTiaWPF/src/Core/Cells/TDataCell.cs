@@ -36,7 +36,14 @@ namespace SydeMex.CyriTia.WPF
         public int PagedStartColumn { get { return FCellSet.PagedColumn(fCol); } }
         public int PagedStartRow { get { return FCellSet.PagedRow(fRowIdx); } }
         public ICubeAddress Address { get { return fAddress; } }
-        public bool IsTotal { get { return FRow.FIsTotal || FColumn.FIsTotal; } }
+        public bool IsTotal { get { return UnderTotal(FRow) || UnderTotal(FColumn); } }
+
+        /// <summary>True for a total header or a measure or show mode header under one.</summary>
+        private static bool UnderTotal(TCellsetMember n)
+        {
+            for (; n != null; n = n.FParent) if (n.FIsTotal) return true;
+            return false;
+        }
 
         private void Calculate()
         {

@@ -9,7 +9,7 @@ namespace SydeMex.CyriTia.WPF
         internal TCellsetLevel FLevel;
         private int fCol, fRow, fColSpan, fRowSpan;
 
-        /// <summary>A level's caption, or with a null level an empty cell of the corner.</summary>
+        /// <summary>A level's caption, spanning ARowSpan rows of the corner.</summary>
         internal TLevelCell(TCellSet ACellSet, TCellsetLevel ALevel, int ACol, int ARow, int AColSpan, int ARowSpan)
         {
             FCellSet = ACellSet;

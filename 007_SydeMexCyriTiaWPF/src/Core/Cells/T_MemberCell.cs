@@ -64,7 +64,8 @@ namespace SydeMex.CyriTia.WPF
             return fM.GetList().Where(x => !x.FIsTotal && !x.FIsPager).ToList();
         }
 
-        public int SiblingsCount { get { return SiblingNodes().Count; } }
+        /// <summary>The siblings shown; on a pager the members of all its pages (FSiblingsCount), which its page count comes from.</summary>
+        public int SiblingsCount { get { return fM.FIsPager ? fM.GetList().FSiblingsCount : SiblingNodes().Count; } }
         public int SiblingsOrder { get { return SiblingNodes().IndexOf(fM); } }
 
         public IMemberCell Siblings(int Index)

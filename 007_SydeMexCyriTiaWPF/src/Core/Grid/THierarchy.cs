@@ -18,6 +18,7 @@ namespace SydeMex.CyriTia.WPF
         internal List<TLevel> FLevels;
         internal bool FTakeFiltersIntoCalculations = true;
         internal THierarchyState FState = THierarchyState.hsNone;
+        internal TTotalAppearance FTotalAppearance = TTotalAppearance.taLast;
         internal List<TIntelligence> FIntelligence;
         private int fUpdateCounter;
         private bool fFilterChanged;
@@ -26,7 +27,6 @@ namespace SydeMex.CyriTia.WPF
         {
             FDimension = ADimension;
             UnfetchedMembersVisible = true;
-            TotalAppearance = TTotalAppearance.taLast;
             AllowFilter = AllowResort = AllowRegroup = AllowChangeTotalAppearance = AllowPopupOnMembers = AllowPopupOnLevelCaptions = true;
             Visible = true;
         }
@@ -53,7 +53,17 @@ namespace SydeMex.CyriTia.WPF
         public bool Visible { get; set; }
         public bool UnfetchedMembersVisible { get; set; }
         public bool ShowEmptyLines { get; set; }
-        public TTotalAppearance TotalAppearance { get; set; }
+        /// <summary>Where the hierarchy's totals show; setting it lays the grid out again.</summary>
+        public TTotalAppearance TotalAppearance
+        {
+            get { return FTotalAppearance; }
+            set
+            {
+                if (FTotalAppearance == value) return;
+                FTotalAppearance = value;
+                if (Grid != null) Grid.LayoutChanged();
+            }
+        }
         public bool AllowFilter { get; set; }
         public bool AllowResort { get; set; }
         public bool AllowRegroup { get; set; }
@@ -269,11 +279,12 @@ namespace SydeMex.CyriTia.WPF
             foreach (TLevel l in FLevels)
             {
                 Comparison<TMember> c = CompareFor(l);
-                if (c == null) continue;
+                // The next-level children are members of the next level: its sort type orders them.
+                Comparison<TMember> next = l.FIndex + 1 < FLevels.Count ? CompareFor(FLevels[l.FIndex + 1]) : c;
                 foreach (TMember m in l.FMembers)
                 {
                     m.FChildren.Sort(c);
-                    m.FNextLevelChildren.Sort(c);
+                    m.FNextLevelChildren.Sort(next);
                 }
             }
         }
@@ -447,7 +458,7 @@ namespace SydeMex.CyriTia.WPF
                 {
                     case Tags.tgHierarchy_UniqueName: FUniqueName = TStreamUtils.ReadString(reader); break;
                     case Tags.tgHierarchy_NotTakeFiltersIntoCalculations: FTakeFiltersIntoCalculations = false; break;
-                    case Tags.tgHierarchy_TotalAppearance: TotalAppearance = (TTotalAppearance)TStreamUtils.ReadInt32(reader); break;
+                    case Tags.tgHierarchy_TotalAppearance: FTotalAppearance = (TTotalAppearance)TStreamUtils.ReadInt32(reader); break;
                     case Tags.tgHierarchy_Levels: ReadLevels(reader); break;
                     default: TStreamUtils.SkipValue(reader); break;
                 }
