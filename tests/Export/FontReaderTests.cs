@@ -72,6 +72,17 @@ namespace Tests.Export
         }
 
         [Fact]
+        public void PdfDocumentTakesTheAskedFaceOutOfACollection()
+        {
+            pdfDocument doc = new pdfDocument("Cube", "Tests");
+            doc.addTrueTypeFont1(Collection("DejaVuSans.ttf", "DejaVuSansMono.ttf"), "DejaVu Sans Mono");
+            pdfAbstractFont font = doc.getFontReference("DejaVu Sans Mono");
+
+            // The monospaced face, not the first one of the collection.
+            Assert.Equal(font.getWordWidth("WWWW", 100), font.getWordWidth("iiii", 100));
+        }
+
+        [Fact]
         public void CollectionWithoutTheFamilyThrows()
         {
             ttcFontReader reader = new ttcFontReader(Collection("DejaVuSans.ttf"), "DejaVu Serif");

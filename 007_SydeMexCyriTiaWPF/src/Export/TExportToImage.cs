@@ -15,6 +15,8 @@ namespace SydeMex.CyriTia.WPF.Export
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal override void ExportCell(TCell ACell)
         {
+            // A spanned cell leaves placeholders with no view at the positions it covers.
+            if (ACell.View == null) return;
             Rectangle r = ACell.Bounds;
             DrawBackGround(ACell.View, graphics, r);
             IImagable ii = ACell.Cell as IImagable;

@@ -17,12 +17,12 @@ namespace SydeMex.CyriTia.WPF
 
         internal override int CountPage { get { return PAGES == null ? 0 : PAGES.Count; } }
 
-        /// <summary>Starts a new document before laying out, as the pages are made in it.</summary>
+        /// <summary>Starts a new document before laying out, as the cells are measured with its fonts and the pages are made in it.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal override void Export()
+        internal override void ExportBegin()
         {
             InitPDF();
-            base.Export();
+            base.ExportBegin();
         }
 
         /// <summary>Draws the page the document is at, in points.</summary>
