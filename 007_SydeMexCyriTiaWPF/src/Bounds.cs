@@ -55,8 +55,9 @@ namespace SydeMex.CyriTia.WPF
    // 1001.
    aWidth=opt.SizePageInPixels.Width*100/75;
    aHeight=opt.SizePageInPixels.Height*100/75;
-   // In portrait the scaled width and height are swapped; Landscape is set separately below.
-   if (opt.PageOrientation==TPageOrientation.poPortrait)
+   // The page comes in its printed orientation and PaperSize takes it upright, so landscape swaps
+   // width and height back; Landscape turns it below.
+   if (opt.PageOrientation==TPageOrientation.poLandscape)
     {aTemp=aWidth; aWidth=aHeight; aHeight=aTemp;}
   ps=new System.Drawing.Printing.PaperSize("internal",aWidth, aHeight);
   _PageSettings.PaperSize=ps;
@@ -100,10 +101,14 @@ namespace SydeMex.CyriTia.WPF
  protected override void OnPrintPage(System.Drawing.Printing.PrintPageEventArgs ppea)
  {
   // PrintedPage gets the zero-based index before the counters move. With 3 pages, iPagesToPrint
-  // goes 3→2→1→0, so HasMorePages is false only on the third page.
+  // goes 3→2→1→0, so HasMorePages is false only on the third page. With some pages (zero-based
+  // FromPage and ToPage, as Print counts them) the pages before FromPage are passed over and the
+  // run stops after ToPage.
+  bool aSome=PrinterSettings.PrintRange==System.Drawing.Printing.PrintRange.SomePages;
+  while (aSome && iPageNumber<PrinterSettings.FromPage) CalcedPageCountOnPrint();
   PrintedPage=iPageNumber;
   CalcedPageCountOnPrint();
-  ppea.HasMorePages=iPagesToPrint>0;
+  ppea.HasMorePages=iPagesToPrint>0 && !(aSome && iPageNumber>PrinterSettings.ToPage);
   _OLAPExport.ExportPrint.PrintPage(this,ppea);
   base.OnPrintPage(ppea);
  }
@@ -153,7 +158,9 @@ namespace SydeMex.CyriTia.WPF
        if (iCurrPage<PrinterSettings.FromPage || iCurrPage>PrinterSettings.ToPage)
         {CalcedPageCountOnPrint(); continue;}
        System.Drawing.Rectangle aRect=default(System.Drawing.Rectangle);
-      System.Drawing.Rectangle aPageBounds=new System.Drawing.Rectangle(0,0, DefaultPageSettings.PaperSize.Width, DefaultPageSettings.PaperSize.Height);
+      // PaperSize is upright; a landscape page is as wide as the paper is high.
+      System.Drawing.Printing.PaperSize aPaper=DefaultPageSettings.PaperSize;
+      System.Drawing.Rectangle aPageBounds=DefaultPageSettings.Landscape ? new System.Drawing.Rectangle(0,0, aPaper.Height, aPaper.Width) : new System.Drawing.Rectangle(0,0, aPaper.Width, aPaper.Height);
       // Graphics is null here; the OnPrintPage override below supplies a bitmap Graphics of
       // PageBounds size.
       System.Drawing.Printing.PrintPageEventArgs args=new System.Drawing.Printing.PrintPageEventArgs(null, aRect, aPageBounds, DefaultPageSettings);

@@ -780,16 +780,16 @@ namespace SydeMex.CyriTia.WPF.Chart
             }
         }
 
-        private ICellSet _CellSetInterface;
+        private TCellSetExportTEMP _CellSetInterface;
         /// <summary>
-        /// The wrapper is created around base.CellSet on first access, and later reads return that
-        /// same wrapper.
+        /// The wrapper is created around base.CellSet on first access and again whenever the grid
+        /// has made a new cell set (each activation does); other reads return the same wrapper.
         /// </summary>
         internal override ICellSet CellSetInterface
         {
             get
             {
-                if (_CellSetInterface == null)
+                if (_CellSetInterface == null || _CellSetInterface.CellSet != base.CellSet)
                     _CellSetInterface = new TCellSetExportTEMP(base.CellSet);
                 return _CellSetInterface;
             }

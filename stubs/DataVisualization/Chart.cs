@@ -83,12 +83,16 @@ namespace System.Windows.Controls.DataVisualization.Charting
         internal void AttachAxes(DataPointSeries series)
         {
             object handler = series.Points.Count > 0 ? series.Points[0].HandlerValue : null;
-            foreach (KeyValuePair<AxisOrientation, AxisType> kind in AxisFactory.GetAxisType(handler).ToList())
+            IDictionary<AxisOrientation, AxisType> types = AxisFactory.GetAxisType(handler);
+            foreach (KeyValuePair<AxisOrientation, AxisType> kind in types.ToList())
             {
-                Axis axis = AxisFactory.GetAxis(kind.Key, kind.Value);
+                // A transposed series runs its values along X and its categories along Y, so each
+                // orientation takes the axis type given for the other one.
+                AxisType type = series.IsTransposed ? types[kind.Key == AxisOrientation.X ? AxisOrientation.Y : AxisOrientation.X] : kind.Value;
+                Axis axis = AxisFactory.GetAxis(kind.Key, type);
                 if (axis == null)
                     continue;
-                axis.AxisType = kind.Value;
+                axis.AxisType = type;
                 AxisFactory.SetCategoryCollectionInner(axis, series);
                 Detach(series, series.AxisFor(kind.Key));
                 if (axis.RegisteredListeners == null)

@@ -51,6 +51,9 @@ namespace System.Windows.Controls.DataVisualization.Charting
             get { return new Size(Width, Height); }
             set
             {
+                // A point of no size (0 x 0 where the caller has no size for it) keeps the default size.
+                if (value.Width <= 0 || value.Height <= 0)
+                    value = new Size(8.0, 8.0);
                 Width = value.Width;
                 Height = value.Height;
             }

@@ -43,7 +43,7 @@ namespace System.Windows.Controls.DataVisualization.Charting
         internal Axis AxisY { get; set; }
 
         /// <summary>True where the independent values run along the Y axis.</summary>
-        protected virtual bool IsTransposed
+        protected internal virtual bool IsTransposed
         {
             get { return false; }
         }

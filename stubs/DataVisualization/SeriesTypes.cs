@@ -21,7 +21,7 @@ namespace System.Windows.Controls.DataVisualization.Charting
             get { return true; }
         }
 
-        protected override bool IsTransposed
+        protected internal override bool IsTransposed
         {
             get { return true; }
         }

@@ -75,6 +75,7 @@ namespace SydeMex.CyriTia.WPF.Export
                     pd.PrinterSettings.FromPage = fCurrentPage;
                     pd.PrinterSettings.ToPage = fCurrentPage;
                     pd.PrinterSettings.MaximumPage = fCountPage;
+                    pd.PrinterSettings.PrintRange = PrintRange.SomePages;
                 }
                 if (pd.ShowDialog(this) != DialogResult.OK) return;
                 Document.Print();
