@@ -286,7 +286,7 @@ namespace SydeMex.CyriTia.WPF
         private double ZoomByWidth()
         {
             double res = 1.0;
-            if (_OLAPExport.Options.PageOrientation==TPageOrientation.poPortrait)
+            if (_OLAPExport.Options.PageOrientation==TPageOrientation.poLandscape)
                 res = (1.0 * ppcPrint.Width / (_OLAPExport.Options.PageSize.Height + 17));
             else
                 res = (1.0 * ppcPrint.Width / (_OLAPExport.Options.PageSize.Width + 17));
