@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Microsoft.AnalysisServices.AdomdClient;
+using SydeMex.CyriTia.WPF.Common;
 
 namespace SydeMex.CyriTia.WPF.MSAS
 {
@@ -64,6 +66,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
                 try
                 {
                     ReadMetadata((schema, hierarchy) => Schema(conn, schema, hierarchy));
+                    ReadProperties(conn);
                 }
                 catch
                 {
@@ -88,6 +91,40 @@ namespace SydeMex.CyriTia.WPF.MSAS
             r.Add("CUBE_NAME", fCubeName);
             if (hierarchy != null) r.Add("HIERARCHY_UNIQUE_NAME", hierarchy);
             return conn.GetSchemaDataSet(schema, r).Tables[0];
+        }
+
+        /// <summary>Reads the values of the member properties (info attributes) of the levels having some.</summary>
+        private void ReadProperties(AdomdConnection conn)
+        {
+            foreach (TCubeLevel l in FLevelsList.Where(x => x.InfoAttributes.Count > 0))
+            {
+                string level = l.Hierarchy.Origin == THierarchyOrigin.hoParentChild ? l.Hierarchy.UniqueName : l.UniqueName;
+                CellSet cs;
+                using (AdomdCommand c = new AdomdCommand(TMDXBuilder.PropertiesQuery(fCubeName, level, l.InfoAttributes.Select(a => a.UniqueName)), conn))
+                    cs = c.ExecuteCellSet();
+                foreach (Position p in cs.Axes[1].Positions)
+                {
+                    TCubeMember m;
+                    MemberPropertyCollection values = p.Members[0].MemberProperties;
+                    if (!fMembersByName.TryGetValue(p.Members[0].UniqueName, out m)) continue;
+                    m.FAttributeValues = new Dictionary<string, string>();
+                    for (int i = 0; i < l.InfoAttributes.Count && i < values.Count; i++)
+                        m.FAttributeValues[l.InfoAttributes[i].DisplayName] = Convert.ToString(values[i].Value);
+                }
+            }
+        }
+
+        /// <summary>The server's URL and drillthrough actions on the address's cell (none while the cube is closed).</summary>
+        internal override List<TCubeAction> GetCubeActions(ICubeAddress Address)
+        {
+            if (fConnection == null) return new List<TCubeAction>();
+            List<string> tuple = Address.FLevelsAndMembers.Values.Where(m => m.FCubeMember != null).Select(m => m.FCubeMember.UniqueName).ToList();
+            if (Address.Measure != null && !Address.Measure.IsCalculated) tuple.Add(Address.Measure.UniqueName);
+            AdomdRestrictionCollection r = new AdomdRestrictionCollection();
+            r.Add("CUBE_NAME", fCubeName);
+            r.Add("COORDINATE", "(" + string.Join(", ", tuple) + ")");
+            r.Add("COORDINATE_TYPE", 6); // MDACTION_COORDINATE_CELL
+            return TMDSchemaReader.Actions(fConnection.GetSchemaDataSet("MDSCHEMA_ACTIONS", r).Tables[0]);
         }
 
         /// <summary>

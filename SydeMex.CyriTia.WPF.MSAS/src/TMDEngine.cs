@@ -55,7 +55,10 @@ namespace SydeMex.CyriTia.WPF.MSAS
             foreach (TMember c in m.FChildren.Concat(m.FNextLevelChildren)) AddVisible(c, Result);
         }
 
-        /// <summary>One set of visible members per filtered hierarchy taking filters into calculations.</summary>
+        /// <summary>
+        /// One set of visible members per filtered hierarchy, and one set of the members passing
+        /// each caption or date filter, of the hierarchies taking filters into calculations.
+        /// </summary>
         private List<ICollection<string>> Filters()
         {
             List<ICollection<string>> r = new List<ICollection<string>>();
@@ -66,6 +69,12 @@ namespace SydeMex.CyriTia.WPF.MSAS
                 foreach (TMember m in h.FLevels[0].FMembers)
                     if (m.FParent == null) AddVisible(m, names);
                 r.Add(names);
+            }
+            foreach (TLevel l in FGrid.FFilteredHierarchies2)
+            {
+                string set = l.Hierarchy.FTakeFiltersIntoCalculations ? TMDXBuilder.FilterSet(l.Filter.MDXLevelName ?? l.UniqueName,
+                    l.Filter.FilterType, l.Filter.FilterCondition, l.Filter.FirstValue, l.Filter.SecondValue) : null;
+                if (set != null) r.Add(new[] { set });
             }
             return r;
         }
@@ -88,10 +97,13 @@ namespace SydeMex.CyriTia.WPF.MSAS
             foreach (TLevel l in line.Levels)
             {
                 List<TMember> ms;
-                sets.Add(TMDXBuilder.LevelSet(l.FCubeLevel.FSourceHierarchy.UniqueName,
+                // The one level of a parent-child hierarchy holds the members of all its server levels.
+                sets.Add(TMDXBuilder.LevelSet(l.Hierarchy.Origin == THierarchyOrigin.hoParentChild ? l.FCubeLevel.FHierarchy.UniqueName : l.FCubeLevel.FSourceHierarchy.UniqueName,
                     src != null && src.TryGetValue(l, out ms) ? Names(ms) : null));
             }
-            CellSet cs = Execute(TMDXBuilder.LineQuery(MDCube.CubeName, line.Measure.UniqueName, sets, Filters()));
+            string measure = line.fMode != null && line.fMode.FMode >= TMeasureShowModeType.smKPIValue ?
+                TMDXBuilder.KPIPart(line.Measure.UniqueName, line.fMode.FMode) : line.Measure.UniqueName;
+            CellSet cs = Execute(TMDXBuilder.LineQuery(MDCube.CubeName, measure, sets, Filters()));
             line.StartMergeSeries(0);
             if (line.Levels.Count == 0)
                 Put(line, 0, cs.Cells[0].Value);
@@ -184,6 +196,21 @@ namespace SydeMex.CyriTia.WPF.MSAS
                         dataTable.Load(r);
                 }
             }
+        }
+
+        /// <summary>Fills dataTable with the rows of a drillthrough action's Statement (the address's rows when there is none).</summary>
+        public override void Drillthrough(ICubeAddress Address, DataTable dataTable, string Statement)
+        {
+            if (string.IsNullOrEmpty(Statement))
+            {
+                base.Drillthrough(Address, dataTable, Statement);
+                return;
+            }
+            dataTable.Clear();
+            dataTable.Columns.Clear();
+            using (AdomdCommand c = MDCube.Command(Statement))
+            using (AdomdDataReader r = c.ExecuteReader())
+                dataTable.Load(r);
         }
 
         /// <summary>Writes NewValue into the address's cell with UPDATE CUBE, spread by Method.</summary>

@@ -7,10 +7,10 @@ using SydeMex.CyriTia.WPF.Common;
 namespace SydeMex.CyriTia.WPF.MSAS
 {
     /// <summary>
-    /// Makes the cube metadata from the OLE DB for OLAP schema rowsets: measures, dimensions,
-    /// hierarchies, levels (each with a source hierarchy carrying the level's caption and server
-    /// unique name) and members with their server unique names. The measures dimension and the
-    /// "All" levels are left out: the grid makes its own totals.
+    /// Makes the cube metadata from the OLE DB for OLAP schema rowsets: measures and KPIs,
+    /// dimensions, hierarchies, levels (each with a source hierarchy carrying the level's caption,
+    /// server unique name and member properties) and members with their server unique names. The
+    /// measures dimension and the "All" levels are left out: the grid makes its own totals.
     /// </summary>
     internal class TMDSchemaReader
     {
@@ -35,6 +35,19 @@ namespace SydeMex.CyriTia.WPF.MSAS
                 m.fMeasureID = Measures.Count;
                 Measures.Add(m);
             }
+            foreach (DataRow r in schema("MDSCHEMA_KPIS", null).Rows)
+            {
+                TCubeMeasure m = new TCubeMeasure();
+                m.DisplayName = Str(r, "KPI_CAPTION");
+                m.UniqueName = TMDXBuilder.KPI("KPIValue", Str(r, "KPI_NAME"));
+                m.Description = Str(r, "KPI_DESCRIPTION");
+                m.DisplayFolder = Str(r, "KPI_DISPLAY_FOLDER");
+                m.IsKPI = true;
+                m.KPIStatusImageIndex = Array.IndexOf(StatusGraphics, Str(r, "KPI_STATUS_GRAPHIC").ToLowerInvariant());
+                m.KPITrendImageIndex = Array.IndexOf(TrendGraphics, Str(r, "KPI_TREND_GRAPHIC").ToLowerInvariant());
+                m.fMeasureID = Measures.Count;
+                Measures.Add(m);
+            }
             foreach (DataRow r in schema("MDSCHEMA_DIMENSIONS", null).Rows)
             {
                 if (Int(r, "DIMENSION_TYPE") == 2) continue; // MD_DIMTYPE_MEASURE
@@ -56,39 +69,74 @@ namespace SydeMex.CyriTia.WPF.MSAS
                 h.UniqueName = Str(r, "HIERARCHY_UNIQUE_NAME");
                 h.Description = Str(r, "DESCRIPTION");
                 h.DisplayFolder = Str(r, "HIERARCHY_DISPLAY_FOLDER");
-                h.Origin = THierarchyOrigin.hoHierarchy;
+                h.Origin = Int(r, "STRUCTURE") == 2 ? THierarchyOrigin.hoParentChild : THierarchyOrigin.hoHierarchy; // MD_STRUCTURE_UNBALANCED
                 d.Hierarchies.Add(h);
                 hierarchies[h.UniqueName] = h;
             }
+            // A parent-child hierarchy has one level holding the members of all its server levels.
+            Dictionary<string, TCubeHierarchy> sources = new Dictionary<string, TCubeHierarchy>();
             foreach (DataRow r in schema("MDSCHEMA_LEVELS", null).Rows.Cast<DataRow>().OrderBy(x => Int(x, "LEVEL_NUMBER")))
             {
                 TCubeHierarchy h;
                 if ((Int(r, "LEVEL_TYPE") & 1) != 0) continue; // MDLEVEL_TYPE_ALL
                 if (!hierarchies.TryGetValue(Str(r, "HIERARCHY_UNIQUE_NAME"), out h)) continue;
+                bool pc = h.Origin == THierarchyOrigin.hoParentChild;
+                if (pc) h.FMDXLevelNames.Add(Str(r, "LEVEL_UNIQUE_NAME"));
+                if (pc && h.ChildrenList.Count > 0) { sources[Str(r, "LEVEL_UNIQUE_NAME")] = h.ChildrenList[0]; continue; }
                 TCubeHierarchy source = new TCubeHierarchy();
                 source.Init(h.Dimension);
-                source.DisplayName = Str(r, "LEVEL_CAPTION");
+                source.DisplayName = pc ? h.DisplayName : Str(r, "LEVEL_CAPTION");
                 source.UniqueName = Str(r, "LEVEL_UNIQUE_NAME");
                 h.ChildrenList.Add(source);
+                sources[source.UniqueName] = source;
+            }
+            foreach (DataRow r in schema("MDSCHEMA_PROPERTIES", null).Rows)
+            {
+                TCubeHierarchy s;
+                if (Int(r, "PROPERTY_ORIGIN") != 1 || !sources.TryGetValue(Str(r, "LEVEL_UNIQUE_NAME"), out s)) continue; // MD_PROPORIG_USER_DEFINED
+                if (s.InfoAttributes.Find(Str(r, "PROPERTY_CAPTION")) != null) continue;
+                s.InfoAttributes.Add(new TInfoAttribute { DisplayName = Str(r, "PROPERTY_CAPTION"), UniqueName = Str(r, "PROPERTY_NAME"),
+                    Description = Str(r, "DESCRIPTION"), LinkerHierarchy = s });
             }
             foreach (TCubeHierarchy h in hierarchies.Values)
             {
                 h.InitLevels();
                 if (h.Levels.Count == 0) continue;
-                Dictionary<string, TCubeLevel> levels = h.Levels.ToDictionary(l => l.SourceHierarchy.UniqueName);
+                foreach (TCubeLevel l in h.Levels) l.FUniqueName = l.SourceHierarchy.UniqueName;
                 foreach (DataRow r in schema("MDSCHEMA_MEMBERS", h.UniqueName).Rows.Cast<DataRow>().OrderBy(x => Int(x, "LEVEL_NUMBER")))
                 {
+                    TCubeHierarchy s;
                     TCubeLevel l;
-                    if (!levels.TryGetValue(Str(r, "LEVEL_UNIQUE_NAME"), out l)) continue;
+                    if (!sources.TryGetValue(Str(r, "LEVEL_UNIQUE_NAME"), out s) || (l = h.Levels.Find(x => x.SourceHierarchy == s)) == null) continue;
                     TCubeMember parent;
                     MembersByName.TryGetValue(Str(r, "PARENT_UNIQUE_NAME"), out parent);
-                    TCubeMember m = l.FindOrAddMember(Str(r, "MEMBER_NAME"), Str(r, "MEMBER_CAPTION"), parent);
                     string name = Str(r, "MEMBER_UNIQUE_NAME");
+                    TCubeMember m = l.FindOrAddMember(name, Str(r, "MEMBER_CAPTION"), parent);
+                    m.FUniqueName = name;
+                    m.FMDXLevelIndex = h.FMDXLevelNames.IndexOf(Str(r, "LEVEL_UNIQUE_NAME"));
                     MemberNames[m] = name;
                     MembersByName[name] = m;
                 }
             }
         }
+
+        /// <summary>The URL and drillthrough actions of an MDSCHEMA_ACTIONS rowset (other kinds are left out).</summary>
+        internal static List<TCubeAction> Actions(DataTable rowset)
+        {
+            List<TCubeAction> r = new List<TCubeAction>();
+            foreach (DataRow row in rowset.Rows)
+            {
+                int type = Int(row, "ACTION_TYPE");
+                if ((type & 0x111) == 0) continue; // MDACTION_TYPE_URL, _ROWSET, _DRILLTHROUGH
+                r.Add(new TCubeAction((type & 1) != 0 ? TCubeActionType.Url : (type & 0x100) != 0 ? TCubeActionType.DrillthroughMDX : TCubeActionType.DrillthroughModel,
+                    Str(row, "ACTION_NAME"), Str(row, "ACTION_CAPTION"), Str(row, "DESCRIPTION"), Str(row, "CONTENT"), Str(row, "APPLICATION")));
+            }
+            return r;
+        }
+
+        /// <summary>KPI_STATUS_GRAPHIC and KPI_TREND_GRAPHIC names in the order of the grid's KPI images.</summary>
+        private static readonly string[] StatusGraphics = { "traffic light", "road signs", "gauge", "reversed gauge", "thermometer", "cylinder", "faces", "variance arrow" };
+        private static readonly string[] TrendGraphics = { "standard arrow", "status arrow - ascending", "status arrow - descending", "faces" };
 
         private static string Str(DataRow r, string column)
         {

@@ -85,6 +85,68 @@ namespace SydeMex.CyriTia.WPF.MSAS
             return sb.ToString();
         }
 
+        /// <summary>
+        /// The members of a level that pass a context filter on their captions, or on their
+        /// values as dates; null for a condition these filters do not have.
+        /// </summary>
+        public static string FilterSet(string level, TOLAPFilterType type, TOLAPFilterCondition condition, string first, string second)
+        {
+            bool date = type == TOLAPFilterType.ftOnDate;
+            string x = date ? "CDate(" + level + ".CurrentMember.MemberValue)" : level + ".CurrentMember.Member_Caption";
+            string a = Literal(first, date), b = Literal(second, date), c;
+            switch (condition)
+            {
+                case TOLAPFilterCondition.fcEqual: c = x + " = " + a; break;
+                case TOLAPFilterCondition.fcNotEqual: c = x + " <> " + a; break;
+                case TOLAPFilterCondition.fcLess: c = x + " < " + a; break;
+                case TOLAPFilterCondition.fcNotLess: c = x + " >= " + a; break;
+                case TOLAPFilterCondition.fcGreater: c = x + " > " + a; break;
+                case TOLAPFilterCondition.fcNotGreater: c = x + " <= " + a; break;
+                case TOLAPFilterCondition.fcBetween: c = x + " >= " + a + " AND " + x + " <= " + b; break;
+                case TOLAPFilterCondition.fcNotBetween: c = "NOT (" + x + " >= " + a + " AND " + x + " <= " + b + ")"; break;
+                case TOLAPFilterCondition.fcStartsWith: c = "Left(" + x + ", " + first.Length + ") = " + a; break;
+                case TOLAPFilterCondition.fcNotStartsWith: c = "Left(" + x + ", " + first.Length + ") <> " + a; break;
+                case TOLAPFilterCondition.fcEndsWith: c = "Right(" + x + ", " + first.Length + ") = " + a; break;
+                case TOLAPFilterCondition.fcNotEndsWith: c = "Right(" + x + ", " + first.Length + ") <> " + a; break;
+                case TOLAPFilterCondition.fcContains: c = "InStr(" + x + ", " + a + ") > 0"; break;
+                case TOLAPFilterCondition.fcNotContains: c = "InStr(" + x + ", " + a + ") = 0"; break;
+                default: return null;
+            }
+            return "Filter(" + level + ".Members, " + c + ")";
+        }
+
+        /// <summary>A quoted MDX string; a date (read invariantly) as CDate of its ISO text.</summary>
+        private static string Literal(string value, bool date)
+        {
+            if (value == null) return "";
+            if (!date) return Quote(value);
+            return "CDate(" + Quote(DateTime.Parse(value, DateTimeFormatInfo.InvariantInfo).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)) + ")";
+        }
+
+        private static string Quote(string s)
+        {
+            return "\"" + s.Replace("\"", "\"\"") + "\"";
+        }
+
+        /// <summary>A KPI function of the named KPI: KPIValue("Revenue").</summary>
+        public static string KPI(string function, string name)
+        {
+            return function + "(" + Quote(name) + ")";
+        }
+
+        /// <summary>The part a KPI show mode shows of the KPI whose value is kpiValue: KPIGoal("Revenue") for smKPIGoal.</summary>
+        public static string KPIPart(string kpiValue, TMeasureShowModeType mode)
+        {
+            return mode.ToString().Substring(2) + kpiValue.Substring("KPIValue".Length);
+        }
+
+        /// <summary>The members of a level with the values of its member properties.</summary>
+        public static string PropertiesQuery(string cube, string level, IEnumerable<string> properties)
+        {
+            return "SELECT {} ON COLUMNS, " + level + ".Members DIMENSION PROPERTIES " +
+                string.Join(", ", properties.Select(p => level + "." + Bracket(p))) + " ON ROWS FROM " + Bracket(cube);
+        }
+
         /// <summary>Writes a value into a cell, spread down to the leaves by the method.</summary>
         public static string UpdateCube(string cube, ICollection<string> tuple, object value, TWritebackMethod method)
         {

@@ -51,6 +51,29 @@ namespace Tests.Msas
         }
 
         [Fact]
+        public void CaptionAndDateFiltersFilterTheLevelsMembers()
+        {
+            Assert.Equal("Filter([Store].[City].Members, Left([Store].[City].CurrentMember.Member_Caption, 3) = \"Sa\"\"\")",
+                TMDXBuilder.FilterSet("[Store].[City]", TOLAPFilterType.ftOnCaption, TOLAPFilterCondition.fcStartsWith, "Sa\"", null));
+            Assert.Equal("Filter([Time].[Day].Members, NOT (CDate([Time].[Day].CurrentMember.MemberValue) >= CDate(\"1997-01-31 00:00:00\") AND " +
+                "CDate([Time].[Day].CurrentMember.MemberValue) <= CDate(\"1997-02-28 00:00:00\")))",
+                TMDXBuilder.FilterSet("[Time].[Day]", TOLAPFilterType.ftOnDate, TOLAPFilterCondition.fcNotBetween, "01/31/1997", "1997-02-28"));
+        }
+
+        [Fact]
+        public void KpiShowModesAskForTheirPartOfTheKpi()
+        {
+            Assert.Equal("KPIStatus(\"Growth\")", TMDXBuilder.KPIPart(TMDXBuilder.KPI("KPIValue", "Growth"), TMeasureShowModeType.smKPIStatus));
+        }
+
+        [Fact]
+        public void PropertiesQueryAsksForTheLevelsPropertiesOnRows()
+        {
+            Assert.Equal("SELECT {} ON COLUMNS, [Time].[Year].Members DIMENSION PROPERTIES [Time].[Year].[Leap] ON ROWS FROM [Sales]",
+                TMDXBuilder.PropertiesQuery("Sales", "[Time].[Year]", new[] { "Leap" }));
+        }
+
+        [Fact]
         public void CubeNameWithBracketIsEscaped()
         {
             Assert.Equal("[a]]b]", TMDXBuilder.Bracket("a]b"));

@@ -109,7 +109,7 @@ namespace SydeMex.CyriTia.WPF
         public void Drillthrough(DataTable dataTable, string Statement)
         {
             if (fAddress == null) return;
-            FCellSet.FGrid.Engine.Drillthrough(fAddress, dataTable, 0, null);
+            FCellSet.FGrid.Engine.Drillthrough(fAddress, dataTable, Statement);
         }
 
         public void Drillthrough(DataTable dataTable, int RowsToFetch, TDrillThroughMethod Method)

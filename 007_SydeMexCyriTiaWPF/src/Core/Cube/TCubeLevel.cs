@@ -17,6 +17,8 @@ namespace SydeMex.CyriTia.WPF
         internal THierarchyDataType FLevelType;
         internal List<TCubeMember> FMembers = new List<TCubeMember>();
         private Dictionary<string, TCubeMember> fKeys = new Dictionary<string, TCubeMember>();
+        /// <summary>The unique name a server cube gives the level (null: built from the captions).</summary>
+        internal string FUniqueName;
 
         internal TCubeLevel(TCubeHierarchy Hierarchy, TCubeHierarchy SourceHierarchy)
         {
@@ -48,7 +50,7 @@ namespace SydeMex.CyriTia.WPF
 
         public string UniqueName
         {
-            get { return FHierarchy.UniqueName + ".[" + DisplayName + "]"; }
+            get { return FUniqueName ?? FHierarchy.UniqueName + ".[" + DisplayName + "]"; }
         }
 
         public TBIMembersType BIMembersType

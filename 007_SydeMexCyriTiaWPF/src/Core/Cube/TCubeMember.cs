@@ -19,6 +19,8 @@ namespace SydeMex.CyriTia.WPF
         internal int FChildrenCount;
         /// <summary>Index of the member's MDX level in its hierarchy's FMDXLevelNames (-1: none).</summary>
         internal int FMDXLevelIndex = -1;
+        /// <summary>The unique name a server cube gives the member (null: built from the key).</summary>
+        internal string FUniqueName;
 
         internal TCubeMember(TCubeLevel Level, int ID, string Key, string DisplayName, TCubeMember Parent)
         {
@@ -45,10 +47,10 @@ namespace SydeMex.CyriTia.WPF
             get { return FDisplayName; }
         }
 
-        /// <summary>The level's unique name followed by ".&amp;[key]".</summary>
+        /// <summary>The server's unique name, else the level's unique name followed by ".&amp;[key]".</summary>
         public string UniqueName
         {
-            get { return (FParent == null ? FParentLevel.UniqueName : FParent.UniqueName) + ".&[" + fKey + "]"; }
+            get { return FUniqueName ?? (FParent == null ? FParentLevel.UniqueName : FParent.UniqueName) + ".&[" + fKey + "]"; }
         }
 
         /// <summary>The date a date-part member was made from.</summary>

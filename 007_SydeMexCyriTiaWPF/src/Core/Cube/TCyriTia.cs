@@ -58,7 +58,7 @@ namespace SydeMex.CyriTia.WPF
         }
 
         /// <summary>The actions the cube defines on a cell; a desktop cube defines none.</summary>
-        internal List<TCubeAction> GetCubeActions(ICubeAddress Address)
+        internal virtual List<TCubeAction> GetCubeActions(ICubeAddress Address)
         {
             return new List<TCubeAction>();
         }

@@ -82,17 +82,23 @@ namespace SydeMex.CyriTia.WPF
             Drillthrough(new ICubeAddress[] { Address }, null, dataTable, RowsToFetch, columns, DrillThroughMethod);
         }
 
+        /// <summary>The rows of a cube action's drillthrough Statement; an engine without statements reads the address's rows.</summary>
+        public virtual void Drillthrough(ICubeAddress Address, DataTable dataTable, string Statement)
+        {
+            Drillthrough(Address, dataTable, 0, null);
+        }
+
         /// <summary>Fills dataTable with the fact rows behind the addresses.</summary>
         public abstract void Drillthrough(IList<ICubeAddress> addresses, IList<TMeasure> measures, DataTable dataTable, int RowsToFetch, ICollection<string> columns, TDrillThroughMethod DrillThroughMethod);
 
         /// <summary>Writes NewValue into the cube at Address.</summary>
         public abstract void Writeback(ICubeAddress Address, object NewValue, TWritebackMethod? Method);
 
-        /// <summary>The line of the address's measure (normal mode), filled from the cube on first use.</summary>
-        internal TLine RetrieveLine(ICubeAddress a)
+        /// <summary>The line of the address's measure (normal mode unless given), filled from the cube on first use.</summary>
+        internal TLine RetrieveLine(ICubeAddress a, TMeasureShowMode Mode = null)
         {
             TMetaLine ml = GetMetaline(a.FLineID);
-            TLine line = ml.GetLine(a.FHierID, a.Measure, a.Measure.ShowModes[0]);
+            TLine line = ml.GetLine(a.FHierID, a.Measure, Mode ?? a.Measure.ShowModes[0]);
             if (line != null && !line.fRetrieved)
             {
                 line.fCurrentMap.AddRequest(new Dictionary<TLevel, TMember>(), line);
@@ -258,6 +264,14 @@ namespace SydeMex.CyriTia.WPF
                 case TMeasureShowModeType.smPercentParentColItem: return Percent(a, ParentOf(a, l.fColumnAxis));
                 case TMeasureShowModeType.smRowRank: return Rank(a, l.fColumnAxis);
                 case TMeasureShowModeType.smColumnRank: return Rank(a, l.fRowAxis);
+                case TMeasureShowModeType.smKPIGoal:
+                case TMeasureShowModeType.smKPIStatus:
+                case TMeasureShowModeType.smKPITrend:
+                case TMeasureShowModeType.smKPIWeight:
+                    // The cube gives each part of a KPI in a line of its own.
+                    TLine line = RetrieveLine(a, mode);
+                    object v;
+                    return line != null && line.GetCell(a, out v) ? v : null;
                 case TMeasureShowModeType.smSpecifiedByEvent:
                     object data = GetValue(a);
                     TShowMeasureArgs args = FGrid.DoShowMeasure(a, mode, data);

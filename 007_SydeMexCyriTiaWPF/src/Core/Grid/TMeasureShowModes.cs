@@ -17,6 +17,10 @@ namespace SydeMex.CyriTia.WPF
                 TMeasureShowModeType.smPercentParentRowItem, TMeasureShowModeType.smPercentParentColItem, TMeasureShowModeType.smPercentGrandTotal,
                 TMeasureShowModeType.smRowRank, TMeasureShowModeType.smColumnRank })
                 Add(new TMeasureShowMode(AMeasure, t, AMeasure.DisplayName + " (" + RadarUtils.GetResStr("rs" + t.ToString()) + ")", false));
+            if (AMeasure.IsKPI)
+                foreach (TMeasureShowModeType t in new[] { TMeasureShowModeType.smKPIValue, TMeasureShowModeType.smKPIGoal,
+                    TMeasureShowModeType.smKPIStatus, TMeasureShowModeType.smKPITrend, TMeasureShowModeType.smKPIWeight })
+                    Add(new TMeasureShowMode(AMeasure, t, AMeasure.DisplayName + " (" + RadarUtils.GetResStr("rs" + t.ToString()) + ")", false));
         }
 
         /// <summary>Adds a hidden mode whose values the grid's OnShowMeasure event gives.</summary>
