@@ -1,7 +1,10 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Microsoft.File.Adapter;
+using SqlServerStandIn;
 using Xunit;
 
 namespace Tests.FileAdapter
@@ -9,9 +12,21 @@ namespace Tests.FileAdapter
     public class FileAdapterTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "fa" + Guid.NewGuid().ToString("N"));
+        readonly TdsServer server = new TdsServer(0);
 
-        public FileAdapterTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
+        public FileAdapterTests()
+        {
+            Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(Path.Combine(dir, "ntlm_user"), "STANDIN:tester:secret\n");
+            Environment.SetEnvironmentVariable("NTLM_USER_FILE", Path.Combine(dir, "ntlm_user"));
+            server.Start();
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            Directory.Delete(dir, true);
+        }
 
         static string Xml(params string[] pairs)
         {
@@ -77,23 +92,62 @@ namespace Tests.FileAdapter
             Assert.EndsWith("-m 10  -b 500 ", cmd);
         }
 
-        [Fact]
-        public void FailedImportMovesTheWorkFileToTheErrorFolderAndLogs()
+        const string Data = "Id;Name;City\r\n1;Ann;Oslo\r\n2;Bob;Rome\r\n";
+
+        string SalesXml(string source, params string[] more)
         {
-            string src = dir + "\\Sales.csv", work = Path.Combine(dir, "work"), err = Path.Combine(dir, "error");
-            System.IO.File.WriteAllText(src, "Id,Name\n1,Ann\n");
-            string result = ClientControl.ImportFileToDatabase(Xml("T_SourceFileFullName", src, "T_FileType", "csv",
-                "T_UseWorkFolder", "true", "T_WorkFolderPath", work, "T_CopyOrMove", "copy",
-                "T_UseErrorFolder", "true", "T_ErrorFolderPath", err, "T_UseArchiveFolder", "false",
-                "T_DestinationServer", "localhost,1", "T_DestinationDB", "Stage", "T_DestinationTableSchema", "dbo",
-                "T_DestinationTable", "Sales", "T_ColumnNameList", "", "T_ExcelSheetNameWithArea", ""));
-            Assert.Contains("ERROR-", result);
+            return Xml(new[] { "T_SourceFileFullName", source, "T_FileType", "txt", "T_FlatFileDelimiter", ";", "T_UseFirstRowAsColumnName", "true",
+                "T_RecreateDestinationTable", "true", "T_DestinationServer", "127.0.0.1," + server.Port, "T_DestinationDB", "Stage",
+                "T_DestinationTableSchema", "dbo", "T_DestinationTable", "Sales", "T_ColumnNameList", "", "T_ExcelSheetNameWithArea", "" }.Concat(more).ToArray());
+        }
+
+        void AssertLoaded()
+        {
+            var read = SqlResourceHelper.ExecuteToDataSet(string.Format(SqlResourceHelper.SSPIConnectionString, "127.0.0.1," + server.Port, "Stage"), "SELECT * FROM Stage.dbo.Sales");
+            Assert.Equal(new[] { "1;Ann;Oslo", "2;Bob;Rome" }, read.Tables[0].Rows.Cast<DataRow>().Select(r => string.Join(";", r.ItemArray)));
+        }
+
+        [Fact]
+        public void BulkInsertImportLoadsTheRowsAndArchivesTheWorkFile()
+        {
+            string src = dir + "\\Sales.txt", work = Path.Combine(dir, "work"), archive = Path.Combine(dir, "archive");
+            System.IO.File.WriteAllText(src, Data);
+            string result = ClientControl.ImportFileToDatabase(SalesXml(src, "T_UseWorkFolder", "true", "T_WorkFolderPath", work, "T_CopyOrMove", "move",
+                "T_UseArchiveFolder", "true", "T_ArchiveFolderPath", archive));
+            Assert.Contains("2 Records Been Loaded", result);
+            AssertLoaded();
+            Assert.False(System.IO.File.Exists(src));
+            Assert.False(System.IO.File.Exists(Path.Combine(work, "Sales.txt")));
+            Assert.Equal(Data, System.IO.File.ReadAllText(Path.Combine(archive, "Sales.txt")));
+            Assert.Contains("2 Records Been Loaded", System.IO.File.ReadAllText(Path.Combine(dir, "MsFileAdapterLog.txt")));
+        }
+
+        [Theory]
+        [InlineData("bcp")]
+        [InlineData("externalbcp")]
+        public void BcpImportLoadsTheRowsWithAFormatFile(string importType)
+        {
+            string src = Path.Combine(dir, "Sales.txt");
+            System.IO.File.WriteAllText(src, Data);
+            // the folder ends in '/' so the format file path stays whole after Mono drops the backslash from bcp.exe's arguments
+            var output = FileClient.ImportFile(SalesXml(src, "T_UseBulkInsertFormatFile", "true", "T_BulkInsertFormatFileFolder", dir + "/"), false, importType);
+            Assert.Contains("2 rows copied.", output.Tables[0].Rows.Cast<DataRow>().Select(r => r[0] as string));
+            AssertLoaded();
+        }
+
+        [Fact]
+        public void ImportIntoAMissingTableWithoutColumnNamesEndsInTheErrorFolder()
+        {
+            string src = dir + "\\Sales.txt", work = Path.Combine(dir, "work"), err = Path.Combine(dir, "error");
+            const string error = "ERROR-Must set T_ColumnNameList or set T_RecreateDestinationTable as true or set T_UseFirstRowAsColumnName as true, Because T_DestinationTable isn't existent in DB.";
+            System.IO.File.WriteAllText(src, Data);
+            string result = ClientControl.ImportFileToDatabase(SalesXml(src, "T_UseFirstRowAsColumnName", "false", "T_RecreateDestinationTable", "false",
+                "T_UseWorkFolder", "true", "T_WorkFolderPath", work, "T_CopyOrMove", "copy", "T_UseErrorFolder", "true", "T_ErrorFolderPath", err));
+            Assert.Contains(error, result);
             Assert.True(System.IO.File.Exists(src));
-            Assert.True(System.IO.File.Exists(Path.Combine(err, "Sales.csv")));
-            Assert.False(System.IO.File.Exists(Path.Combine(work, "Sales.csv")));
-            string log = System.IO.File.ReadAllText(Path.Combine(dir, "MsFileAdapterLog.txt"));
-            Assert.Contains("stage database    : Stage", log);
-            Assert.Contains("ERROR-", log);
+            Assert.True(System.IO.File.Exists(Path.Combine(err, "Sales.txt")));
+            Assert.False(System.IO.File.Exists(Path.Combine(work, "Sales.txt")));
+            Assert.Contains(error, System.IO.File.ReadAllText(Path.Combine(dir, "MsFileAdapterLog.txt")));
         }
     }
 }
