@@ -216,7 +216,7 @@ namespace SqlServerStandIn
             {
                 bool more = i < results.Count - 1 || error != null;
                 if(results[i].Columns != null) w.ResultSet(results[i]);
-                w.Done((more ? 1 : 0) | 0x10, results[i].Columns != null ? 0xC1 : 0, results[i].Count);
+                w.Done((more ? 1 : 0) | (results[i].Count >= 0 ? 0x10 : 0), results[i].Columns != null ? 0xC1 : 0, Math.Max(0, results[i].Count));
             }
             if(error != null) { w.Error(((SqlError)error).Number, error.Message); w.Done(2, 0, 0); }
             else if(results.Count == 0) w.Done(0, 0, 0);
