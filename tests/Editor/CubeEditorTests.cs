@@ -70,6 +70,30 @@ namespace Tests.Editor
         }
 
         [Fact]
+        public void AutoFill_AttributeHierarchy_HasOneMemberPerValue()
+        {
+            var ds = new DataSet();
+            DataTable emp = ds.Tables.Add("Employees");
+            emp.Columns.Add("EmpID", typeof(int));
+            emp.Columns.Add("Name", typeof(string));
+            emp.Columns.Add("Dept", typeof(string));
+            emp.Rows.Add(1, "Ann", "R&D");
+            emp.Rows.Add(2, "Bob", "Sales");
+            emp.Rows.Add(3, "Cid", "Sales");
+            DataTable orders = ds.Tables.Add("Orders");
+            foreach (string c in new[] { "OrderID", "EmpID", "Units" }) orders.Columns.Add(c, typeof(int));
+            orders.Columns.Add("Freight", typeof(double));
+            for (int i = 1; i <= 3; i++) orders.Rows.Add(i, i, i, 1.5);
+            ds.Relations.Add(emp.Columns["EmpID"], orders.Columns["EmpID"]);
+            var cube = new TOLAPCube { DataSet = ds, FactTableName = "Orders" };
+            TCubeEditor.AutoFillCubeStructure(cube, "Orders", new[] { "OrderID" });
+            cube.Active = true;
+            var dept = cube.Dimensions.Find("Employees").Hierarchies.First(h => h.DisplayName == "Dept");
+            Assert.Equal(new[] { "R&D", "Sales" }, dept.Levels[0].Members.Select(m => m.DisplayName).OrderBy(n => n));
+            cube.Active = false;
+        }
+
+        [Fact]
         public void ManagerRemoveDimension_ThenUndo_RestoresStructure()
         {
             TOLAPCube cube = NewCube();

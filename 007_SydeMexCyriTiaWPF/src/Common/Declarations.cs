@@ -285,7 +285,8 @@ public enum TMemberType
     mtGroup,
     mtMeasureMode,
     mtSummary,
-    mtOther,
+    /// <summary>Calculated members report mtOther (the demos test either spelling).</summary>
+    mtOther = mtCalculated,
     Measure = mtMeasure,
     mt_Calculated = mtCalculated,
     mtRegular = mtCommon

@@ -27,7 +27,7 @@ namespace SydeMex.CyriTia.WPF.Common
 
     public enum AttributeDispalyMode { Disabled, ShowTooltip, ShowBoth }
 
-    public enum TDrillThroughMethod { ByID, ByNames, DBDimensions }
+    public enum TDrillThroughMethod { ByID, ByNames, DBDimensions = ByNames }
 
     public enum HierarchiesDisplayMode { AllLevels, FirstLevelAndAllNodes }
 

@@ -152,7 +152,7 @@ namespace SydeMex.CyriTia.WPF
                 {
                     return DoCalculateExpression(FGrid, a, ev);
                 }
-                catch (ApplicationException)
+                catch (Exception)
                 {
                     // A wrong or looping expression shows as an error in its cell instead of stopping the whole grid.
                     Formatted = "#ERR";

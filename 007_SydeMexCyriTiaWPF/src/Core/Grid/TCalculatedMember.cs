@@ -14,6 +14,8 @@ namespace SydeMex.CyriTia.WPF
             FDescription = ADescription ?? "";
             FUniqueName = ALevel.UniqueName + ".[" + ADisplayName + "]";
             fPosition = APosition;
+            // The member's own cube member (not in the cube level): it shows the member was accepted.
+            FCubeMember = new TCubeMember(ALevel.FCubeLevel, ALevel.FMembers.Count, ADisplayName, ADisplayName, null);
         }
 
         public string Expression

@@ -5,7 +5,8 @@ namespace SydeMex.CyriTia.WPF
     /// <summary>A member that stands for the members moved into it: its values add theirs up.</summary>
     public class TGroupMember : TCustomMember
     {
-        internal TMembers FGroupedMembers = new TMembers();
+        /// <summary>The members moved into the group: its Children.</summary>
+        internal TMembers FGroupedMembers { get { return FChildren; } }
         internal bool FDeleteableByUser;
 
         internal TGroupMember(TLevel ALevel, TMember AParent, string ADisplayName, string ADescription, TCustomMemberPosition APosition, bool ADeleteableByUser)

@@ -302,7 +302,7 @@ namespace SydeMex.CyriTia.WPF
             if (Level == null) Level = FLevels[0];
             TCalculatedMember m = new TCalculatedMember(Level, Parent, DisplayName, Description, Position);
             Level.AddMember(m);
-            if (Grid != null) Grid.EndChange(TGridEventType.geAddCalculatedMember, m);
+            Changed(TGridEventType.geAddCalculatedMember, m);
             return m;
         }
 

@@ -52,7 +52,7 @@ namespace SydeMex.WinForms.Desktop.Controls
                 else
                 {
                     if (factDim == null) factDim = ACube.AddDimension(fact.TableName);
-                    AddHierarchy(factDim, fact.TableName, c, c.ColumnName);
+                    AddHierarchy(factDim, fact.TableName, c);
                 }
             }
             foreach (GenericDataRelation r in ds.Relations)
@@ -62,7 +62,7 @@ namespace SydeMex.WinForms.Desktop.Controls
                 TCubeDimension dim = ACube.AddDimension(r.ParentTable.TableName);
                 foreach (GenericDataColumn c in r.ParentTable.Columns)
                     if (!parentKeys.Contains(c))
-                        AddHierarchy(dim, r.ParentTable.TableName, c, parentKeys.Count == 1 ? parentKeys[0].ColumnName : c.ColumnName);
+                        AddHierarchy(dim, r.ParentTable.TableName, c);
                 if (dim.Hierarchies.Count == 0)
                     ACube.Dimensions.Remove(dim);
             }
@@ -71,7 +71,7 @@ namespace SydeMex.WinForms.Desktop.Controls
             return ACube.Measures.Count + ACube.Dimensions.Count > 0;
         }
 
-        static void AddHierarchy(TCubeDimension ADim, string ATable, GenericDataColumn AColumn, string AIDField)
+        static void AddHierarchy(TCubeDimension ADim, string ATable, GenericDataColumn AColumn)
         {
             var h = new TCubeHierarchy();
             h.Init(ADim);
@@ -79,7 +79,8 @@ namespace SydeMex.WinForms.Desktop.Controls
             h.FDataTable = ATable;
             h.FDisplayName = AColumn.Caption ?? AColumn.ColumnName;
             h.FDisplayField = AColumn.ColumnName;
-            h.FIDField = AIDField;
+            // A member per distinct value, as TCubeManager makes its hierarchies.
+            h.FIDField = AColumn.ColumnName;
             h.TypeOfMembers = Info.IsString(AColumn.DataType) ? THierarchyDataType.dtString
                 : Info.IsNumeric(AColumn.DataType) ? THierarchyDataType.dtNumeric
                 : Info.IsDateTime(AColumn.DataType) ? THierarchyDataType.dtTime : THierarchyDataType.dtUnknown;
