@@ -539,13 +539,19 @@ namespace SydeMex.CyriTia.WPF
         #endregion
 
         #region saving and loading
-        /// <summary>Saves the grid's state (layout, measures, filters, drill state) to the stream.</summary>
+        /// <summary>Saves the grid's state (layout, measures, filters, drill state) to the stream, after the cube's structure and data when Content has CubeData.</summary>
         public void SaveUncompressed(Stream Stream, TStreamContent Content)
         {
             BinaryWriter w = new BinaryWriter(Stream);
             TStreamUtils.WriteTag(w, Tags.tgOLAPGrid);
             TStreamUtils.WriteTag(w, Tags.tgOLAPGrid_Mode);
             TStreamUtils.WriteInt32(w, (int)Content);
+            if ((Content & TStreamContent.CubeData) != 0)
+            {
+                MemoryStream cube = new MemoryStream();
+                Cube.SaveToStream(cube);
+                TStreamUtils.WriteStream(w, cube, Tags.tgOLAPCube);
+            }
             if (Active && (Content & TStreamContent.GridState) != 0)
             {
                 TStreamUtils.WriteTag(w, Tags.tgOLAPGrid_Dimensions);
@@ -570,7 +576,7 @@ namespace SydeMex.CyriTia.WPF
             using (FileStream f = File.Create(FileName)) SaveUncompressed(f, Content);
         }
 
-        /// <summary>Restores a state saved by SaveUncompressed (the cube must be active for the grid state).</summary>
+        /// <summary>Restores a state saved by SaveUncompressed (the cube must be active for the grid state, or saved with it).</summary>
         public void Load(Stream Stream)
         {
             BinaryReader r = new BinaryReader(Stream);
@@ -582,6 +588,13 @@ namespace SydeMex.CyriTia.WPF
                 {
                     switch (tag)
                     {
+                        case Tags.tgOLAPCube:
+                            MemoryStream cube = new MemoryStream();
+                            TStreamUtils.ReadStream(r, cube);
+                            cube.Position = 0;
+                            Cube.LoadFromStream(cube);
+                            Cube_ActiveChanged(Cube, EventArgs.Empty);
+                            break;
                         case Tags.tgOLAPGrid_Dimensions:
                             int n = TStreamUtils.ReadInt32(r);
                             for (int i = 0; i < n; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using SydeMex.CyriTia.WPF.Common;
@@ -189,6 +190,15 @@ namespace SydeMex.CyriTia.WPF
 
         /// <summary>Opens or closes the cube; sets FActive when done.</summary>
         protected abstract void SetActive(bool Value);
+
+        /// <summary>
+        /// Writes the cube's structure and data, which a grid saved with TStreamContent.CubeData
+        /// holds. The desktop cube writes them; a server cube keeps both on the server and writes nothing.
+        /// </summary>
+        public virtual void SaveToStream(Stream Stream) { }
+
+        /// <summary>Reads back what SaveToStream wrote.</summary>
+        public virtual void LoadFromStream(Stream Stream) { }
 
         /// <summary>
         /// Rebuilds FLevelsList from the hierarchies, numbering each level by its position.

@@ -420,7 +420,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
         /// Writes the structure with its members (OLAPCubeDataVar), then the tables and the
         /// internal fact table (OLAPCubeDataPerm). Only an active cube can be saved.
         /// </summary>
-        public void SaveToStream(Stream Stream)
+        public override void SaveToStream(Stream Stream)
         {
             if (!FActive)
                 throw new OlapCubeException(OLAPRes.rsecCantSaveInactiveCube);
@@ -433,7 +433,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
         }
 
         /// <summary>Replaces the cube's structure and data with what SaveToStream wrote.</summary>
-        public void LoadFromStream(Stream Stream)
+        public override void LoadFromStream(Stream Stream)
         {
             BinaryReader reader = new BinaryReader(Stream);
             TStreamUtils.CheckTag(reader, Tags.tgOLAPCube);
