@@ -164,19 +164,33 @@ namespace SydeMex.CyriTia.WPF
             return line != null && line.GetCell(a, out v) ? v : null;
         }
 
-        /// <summary>A group's value: the sum of its members' values.</summary>
+        /// <summary>
+        /// A group's value: its cell in the line where the engine merges the grouped members' rows
+        /// into the group (the desktop engine); else its members' values folded by the measure's
+        /// aggregate function, where their values are enough for it.
+        /// </summary>
         private object GroupValue(ICubeAddress a, TGroupMember g)
         {
-            double sum = 0;
-            bool any = false;
+            TLine line = a.IsCalculatedByExpression ? null : RetrieveLine(a);
+            object v;
+            if (line != null && line.GetCell(a, out v)) return v;
+            List<double> d = new List<double>();
             foreach (TMember m in g.FGroupedMembers)
             {
                 ICubeAddress a1 = a.Clone();
                 a1.AddMember(m);
-                double? d = ToDouble(GetValue(a1));
-                if (d != null) { sum += d.Value; any = true; }
+                double? x = ToDouble(GetValue(a1));
+                if (x != null) d.Add(x.Value);
             }
-            return any ? (object)sum : null;
+            if (d.Count == 0) return null;
+            switch (a.Measure.AggregateFunction)
+            {
+                case TFunction.Min: return d.Min();
+                case TFunction.Max: return d.Max();
+                case TFunction.Avg: case TFunction.Median: case TFunction.DistinctCount:
+                case TFunction.Var: case TFunction.VarP: case TFunction.StdDev: case TFunction.StdDevP: return null;
+                default: return d.Sum();
+            }
         }
 
         internal static double? ToDouble(object v)

@@ -678,7 +678,23 @@ namespace SydeMex.CyriTia.WPF.Desktop
 
 		internal void Merge( IList<TMember> MembersArray, object Value, TDataColumn Column, Dictionary< Int64, object> CalculatedIndexes )
 		{
+			Merge( MembersArray, 0, Value, Column, CalculatedIndexes );
+		}
+
+		/// <summary>
+		/// The row also goes to the cells where members from From on are replaced by the groups
+		/// they were moved into, so a group's cell aggregates its members' rows.
+		/// </summary>
+		private void Merge( IList<TMember> MembersArray, int From, object Value, TDataColumn Column, Dictionary< Int64, object> CalculatedIndexes )
+		{
 			Merge( fM.GetLineIdx( MembersArray ), Value, Column, CalculatedIndexes );
+			for( int i = From; i < MembersArray.Count; i++ )
+				if( MembersArray[ i ].FGroup != null )
+				{
+					TMember[] g = MembersArray.ToArray();
+					g[ i ] = MembersArray[ i ].FGroup;
+					Merge( g, i + 1, Value, Column, CalculatedIndexes );
+				}
 		}
 
 		/// <summary>
