@@ -145,6 +145,40 @@ namespace Tests.Cube
         }
 
         [Fact]
+        public void ParentFieldMakesAParentChildLevelThatSavingKeeps()
+        {
+            var ds = new DataSet();
+            var e = ds.Tables.Add("Staff");
+            e.Columns.Add("EmpID", typeof(int));
+            e.Columns.Add("Name", typeof(string));
+            e.Columns.Add("Boss", typeof(int));
+            e.Rows.Add(3, "Cid", 2);
+            e.Rows.Add(1, "Ann", DBNull.Value);
+            e.Rows.Add(2, "Bob", 1);
+            var s = ds.Tables.Add("Sales");
+            s.Columns.Add("EmpID", typeof(int));
+            s.Columns.Add("Qty", typeof(int));
+            s.Rows.Add(3, 5);
+            ds.Relations.Add(e.Columns["EmpID"], s.Columns["EmpID"]);
+            var cube = new TOLAPCube { DataSet = ds, FactTableName = "Sales" };
+            AddMeasure(cube, "Qty").SourceField = "Qty";
+            AddHierarchy(cube, "Staff", "Name", "EmpID");
+            cube.Dimensions[0].Hierarchies[0].ParentField = "Boss";
+            cube.Active = true;
+            var copy = new TOLAPCube();
+            var stream = new MemoryStream();
+            cube.SaveToStream(stream);
+            stream.Position = 0;
+            copy.LoadFromStream(stream);
+            foreach (TOLAPCube c in new[] { cube, copy })
+                Assert.Equal(new[] { "Ann:", "Bob:Ann", "Cid:Bob" }, c.Dimensions[0].Hierarchies[0].Levels[0].Members
+                    .Select(m => m.DisplayName + ":" + (m.Parent == null ? "" : m.Parent.DisplayName)));
+            Assert.Equal("Cid", MembersOf(cube, 0));
+            cube.Active = false;
+            copy.Active = false;
+        }
+
+        [Fact]
         public void EmptyFactTableNameIsRefused()
         {
             var cube = Cube();

@@ -169,6 +169,10 @@ namespace SydeMex.CyriTia.WPF
                     r.Add(new TCellsetLevel(lv[i]));
                     if (lv[i].FMembers.OfType<TGroupMember>().Any(g => StateOf(IsRow, lv[i], g, null) == TPossibleDrillActions.esNextLevel))
                         r.Add(new TCellsetLevel(lv[i]) { FDepth = 1 });
+                    // Parent-child: a column (row) more for each depth opened below the level's members.
+                    int pc = lv[i].FMembers.Where(m => m.FChildren.Count > 0 && !(m is TGroupMember) && StateOf(IsRow, lv[i], m, null) == TPossibleDrillActions.esParentChild)
+                        .Select(m => m.FDepth + 1).DefaultIfEmpty(0).Max();
+                    for (int d = r.Count(x => x.FLevel == lv[i]); d <= pc; d++) r.Add(new TCellsetLevel(lv[i]) { FDepth = d });
                     if (i + 1 >= lv.Count || !LevelDrilled(IsRow, lv[i])) break;
                 }
             }
@@ -380,6 +384,14 @@ namespace SydeMex.CyriTia.WPF
                         BuildNodes(stages, si + 1, c, c.FMeta, c.FChildren, IsRow, measure, mode);
                     }
                     n.FChildren.FSiblingsCount = n.FChildren.Count;
+                }
+                else if (st == TPossibleDrillActions.esParentChild && g == null && m.FChildren.Count > 0)
+                {
+                    // The member's children on the same level, one column (row) further in.
+                    n.FExpandStatus = st;
+                    AddMembers(stages, si, l, m, n, meta, n.FChildren, IsRow, measure, mode, depth + 1);
+                    if (si + 1 < stages.Count) FHasNextStage.Add(n);
+                    continue;
                 }
                 else if (st == TPossibleDrillActions.esNextLevel && m.FNextLevelChildren.Count > 0 && l.FIndex + 1 < l.FHierarchy.Levels.Count
                     && (IsRow ? FRowLevels : FColumnLevels).Any(x => x.FLevel == l.FHierarchy.Levels[l.FIndex + 1]))

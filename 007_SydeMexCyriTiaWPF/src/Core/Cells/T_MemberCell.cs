@@ -96,6 +96,8 @@ namespace SydeMex.CyriTia.WPF
                 bool hasNextLevel = m.FLevel.FHierarchy.Levels != null && m.FLevel.FIndex + 1 < m.FLevel.FHierarchy.Levels.Count && m.FNextLevelChildren.Count > 0;
                 if (s != TPossibleDrillActions.esNextLevel && (hasNextLevel || (m is TGroupMember && ((TGroupMember)m).FGroupedMembers.Count > 0)))
                     r |= TPossibleDrillActions.esNextLevel;
+                if (s != TPossibleDrillActions.esParentChild && m.FChildren.Count > 0 && !(m is TGroupMember))
+                    r |= TPossibleDrillActions.esParentChild;
                 if (s != TPossibleDrillActions.esNextHierarchy && FCellSet.FHasNextStage.Contains(fM))
                     r |= TPossibleDrillActions.esNextHierarchy;
                 return r;

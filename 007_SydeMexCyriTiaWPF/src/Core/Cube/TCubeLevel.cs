@@ -113,7 +113,8 @@ namespace SydeMex.CyriTia.WPF
         }
 
         /// <summary>
-        /// Members name their parent by ID in the level above, which must be read already.
+        /// Members name their parent by ID in the level above, which must be read already (in this
+        /// level, before them, on a parent-child level).
         /// </summary>
         void IStreamedObject.ReadStream(BinaryReader reader, object options)
         {
@@ -133,7 +134,8 @@ namespace SydeMex.CyriTia.WPF
                     string key = TStreamUtils.ReadString(reader);
                     string name = TStreamUtils.ReadString(reader);
                     int parent = TStreamUtils.ReadInt32(reader);
-                    FindOrAddMember(key, name, parent < 0 ? null : FHierarchy.FLevels[index - 1].FMembers[parent]);
+                    FindOrAddMember(key, name, parent < 0 ? null
+                        : (string.IsNullOrEmpty(FSourceHierarchy.FParentField) ? FHierarchy.FLevels[index - 1] : this).FMembers[parent]);
                 }
             }
         }

@@ -137,6 +137,8 @@ namespace SydeMex.CyriTia.WPF
         internal void UpdateLine()
         {
             FLineID = TMetaLine.MakeID(FLevelsAndMembers.Keys);
+            // The parent-child depths of the members, a base-32 digit per level (the first lowest): the line keeping cells at them.
+            FHierID = FLevelsAndMembers.Values.Reverse().Aggregate(0, (h, m) => h * 32 + m.FDepth);
             if (FGrid == null || FGrid.Engine == null) return;
             FLineIdx = FGrid.Engine.GetMetaline(FLineID).GetLineIdx(FLevelsAndMembers.Values.ToList());
         }

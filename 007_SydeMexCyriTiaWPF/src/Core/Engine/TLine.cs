@@ -35,7 +35,8 @@ namespace SydeMex.CyriTia.WPF
             fMode = Mode;
             fHierID = HierID;
             Measure = MetaLine.FGrid.Measures.Find(MeasureID);
-            foreach (TLevel l in MetaLine.fLevels) fDepthes.Add(0);
+            // HierID holds the depth of the cells on each level (see ICubeAddress.UpdateLine).
+            for (int i = 0, h = HierID; i < MetaLine.fLevels.Count; i++, h /= 32) fDepthes.Add(h % 32);
         }
 
         public string ID { get { return fID; } }

@@ -126,7 +126,8 @@ namespace SydeMex.CyriTia.WPF
                 foreach (TCubeMember cm in cl.Members)
                 {
                     TMember parent = null;
-                    if (prev != null && cm.Parent != null) parent = prev.FMembers[cm.Parent.ID];
+                    // A parent-child level's parents are on the level itself (made before their children).
+                    if (cm.Parent != null) parent = (cm.Parent.FParentLevel == cl ? l : prev).FMembers[cm.Parent.ID];
                     l.AddMember(new TMember(l, parent, cm));
                 }
                 prev = l;

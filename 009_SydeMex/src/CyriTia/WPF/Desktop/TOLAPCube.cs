@@ -229,6 +229,9 @@ namespace SydeMex.CyriTia.WPF.Desktop
                 if (h.CalculatedByRows && table != null)
                     AddCalculatedColumn(table, h.DisplayName, typeof(string),
                         h.FDisplayField != h.DisplayName && table.Columns[h.FDisplayField ?? ""] != null ? h.FDisplayField : null, h.BIMembersType);
+                // A parent-child hierarchy: reading the table links each row to the row its ParentField names.
+                if (!string.IsNullOrEmpty(h.FParentField) && table != null)
+                    table.SetSelfRelation(FindColumn(table, h.FParentField));
             }
         }
 
@@ -348,7 +351,8 @@ namespace SydeMex.CyriTia.WPF.Desktop
         /// <summary>
         /// Adds the internal record of a fact row: its member on every level (found or made from
         /// the row or its master row) and its measure values. A row with no master row for some
-        /// level is kept but ignored.
+        /// level is kept but ignored. On a parent-child level (ParentField set) the member's parent
+        /// is the member of its parent row, on the same level.
         /// </summary>
         internal void DoOnReadFactTable(TDataRow Row, bool Ignore)
         {
@@ -370,6 +374,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
                 object name = source[fLevelColumns[i]];
                 object date = fLevelDateColumns[i] == null ? null : source[fLevelDateColumns[i]];
                 if (date != null) item.SetDate(i, Convert.ToDateTime(date));
+                if (!string.IsNullOrEmpty(level.FSourceHierarchy.FParentField)) parent = ParentChildMember(i, source.GetSelfRelationRow());
                 parent = level.FindOrAddMember(Convert.ToString(key, CultureInfo.InvariantCulture), Convert.ToString(name), parent);
                 // A date-part member keeps the first date it was made from (the demos sort by it).
                 if (date != null && parent.BIDate == default(DateTime)) parent.BIDate = Convert.ToDateTime(date);
@@ -377,6 +382,14 @@ namespace SydeMex.CyriTia.WPF.Desktop
             }
             for (int j = 0; j < fMeasureColumns.Length; j++)
                 item.fMeasures[j] = Row[fMeasureColumns[j]];
+        }
+
+        /// <summary>The member of a row of a parent-child level's table, made after its ancestors.</summary>
+        private TCubeMember ParentChildMember(int i, TDataRow Row)
+        {
+            if (Row == null) return null;
+            TCubeMember parent = ParentChildMember(i, Row.GetSelfRelationRow());
+            return FLevelsList[i].FindOrAddMember(Convert.ToString(Row[fLevelIDColumns[i]], CultureInfo.InvariantCulture), Convert.ToString(Row[fLevelColumns[i]]), parent);
         }
 
         internal void DoAfterReadFactTable()
