@@ -387,9 +387,17 @@ namespace SydeMex.CyriTia.WPF
                 }
                 else if (st == TPossibleDrillActions.esParentChild && g == null && m.FChildren.Count > 0)
                 {
-                    // The member's children on the same level, one column (row) further in.
+                    // The member's children on the same level, one column (row) further in, with the member's total.
                     n.FExpandStatus = st;
                     AddMembers(stages, si, l, m, n, meta, n.FChildren, IsRow, measure, mode, depth + 1);
+                    if (l.FHierarchy.TotalAppearance != TTotalAppearance.taInvisible)
+                    {
+                        TCellsetMember t = NewNode(m, n, LevelFor(IsRow, l, depth + 1), IsRow, mm, n.FChildren);
+                        t.FIsTotal = true;
+                        t.FLineID = n.FLineID;
+                        t.FLineIdx = n.FLineIdx;
+                        if (l.FHierarchy.TotalAppearance == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
+                    }
                     if (si + 1 < stages.Count) FHasNextStage.Add(n);
                     continue;
                 }
