@@ -2,7 +2,7 @@ using SydeMex.CyriTia.WPF.Common;
 
 namespace SydeMex.CyriTia.WPF
 {
-    /// <summary>A member that stands for the members moved into it: its values add theirs up.</summary>
+    /// <summary>A member that stands for the members moved into it: its values aggregate theirs.</summary>
     public class TGroupMember : TCustomMember
     {
         /// <summary>The members moved into the group: its Children.</summary>
