@@ -136,7 +136,8 @@ namespace SydeMex.CyriTia.WPF
                 foreach (TCubeMember cm in cl.Members)
                 {
                     TMember parent = null;
-                    if (prev != null && cm.Parent != null) parent = prev.FMembers[cm.Parent.ID];
+                    // A parent-child level's parents are on the level itself (made before their children).
+                    if (cm.Parent != null) parent = (cm.Parent.FParentLevel == cl ? l : prev).FMembers[cm.Parent.ID];
                     l.AddMember(new TMember(l, parent, cm));
                 }
                 prev = l;
@@ -313,7 +314,7 @@ namespace SydeMex.CyriTia.WPF
             if (Level == null) Level = FLevels[0];
             TCalculatedMember m = new TCalculatedMember(Level, Parent, DisplayName, Description, Position);
             Level.AddMember(m);
-            if (Grid != null) Grid.EndChange(TGridEventType.geAddCalculatedMember, m);
+            Changed(TGridEventType.geAddCalculatedMember, m);
             return m;
         }
 
