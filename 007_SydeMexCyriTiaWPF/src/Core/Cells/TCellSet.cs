@@ -407,6 +407,7 @@ namespace SydeMex.CyriTia.WPF
                         t.FLineID = n.FLineID;
                         t.FLineIdx = n.FLineIdx;
                         if (l.FHierarchy.TotalAppearance == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
+                        TotalChildren(stages, si, t, mm, IsRow, measure, mode);
                     }
                     if (si + 1 < stages.Count) FHasNextStage.Add(n);
                     continue;
