@@ -324,6 +324,19 @@ namespace SydeMex.CyriTia.WPF
             }
         }
 
+        /// <summary>Adds the total of a drilled member among its children, on the level cl, unless its hierarchy hides totals.</summary>
+        private void AddSubTotal(List<Stage> stages, int si, TCellsetMember n, TMember m, TCellsetLevel cl, bool IsRow, MetaMember mm, TMeasure measure, int mode)
+        {
+            TTotalAppearance ta = cl.FLevel.FHierarchy.TotalAppearance;
+            if (ta == TTotalAppearance.taInvisible) return;
+            TCellsetMember t = NewNode(m, n, cl, IsRow, mm, n.FChildren);
+            t.FIsTotal = true;
+            t.FLineID = n.FLineID;
+            t.FLineIdx = n.FLineIdx;
+            if (ta == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
+            TotalChildren(stages, si, t, mm, IsRow, measure, mode);
+        }
+
         /// <summary>Gives a total the measures and show modes that follow its hierarchy on the axis.</summary>
         private void TotalChildren(List<Stage> stages, int si, TCellsetMember t, MetaMember meta, bool IsRow, TMeasure measure, int mode)
         {
@@ -400,15 +413,7 @@ namespace SydeMex.CyriTia.WPF
                     // The member's children on the same level, one column (row) further in, with the member's total.
                     n.FExpandStatus = st;
                     AddMembers(stages, si, l, m, n, meta, n.FChildren, IsRow, measure, mode, depth + 1);
-                    if (l.FHierarchy.TotalAppearance != TTotalAppearance.taInvisible)
-                    {
-                        TCellsetMember t = NewNode(m, n, LevelFor(IsRow, l, depth + 1), IsRow, mm, n.FChildren);
-                        t.FIsTotal = true;
-                        t.FLineID = n.FLineID;
-                        t.FLineIdx = n.FLineIdx;
-                        if (l.FHierarchy.TotalAppearance == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
-                        TotalChildren(stages, si, t, mm, IsRow, measure, mode);
-                    }
+                    AddSubTotal(stages, si, n, m, LevelFor(IsRow, l, depth + 1), IsRow, mm, measure, mode);
                     if (si + 1 < stages.Count) FHasNextStage.Add(n);
                     continue;
                 }
@@ -418,15 +423,7 @@ namespace SydeMex.CyriTia.WPF
                     n.FExpandStatus = TPossibleDrillActions.esNextLevel;
                     TLevel next = l.FHierarchy.Levels[l.FIndex + 1];
                     AddMembers(stages, si, next, m, n, meta, n.FChildren, IsRow, measure, mode, 0);
-                    if (l.FHierarchy.TotalAppearance != TTotalAppearance.taInvisible)
-                    {
-                        TCellsetMember t = NewNode(m, n, LevelFor(IsRow, next, 0), IsRow, mm, n.FChildren);
-                        t.FIsTotal = true;
-                        t.FLineID = n.FLineID;
-                        t.FLineIdx = n.FLineIdx;
-                        if (l.FHierarchy.TotalAppearance == TTotalAppearance.taFirst) { n.FChildren.Remove(t); n.FChildren.Insert(0, t); }
-                        TotalChildren(stages, si, t, mm, IsRow, measure, mode);
-                    }
+                    AddSubTotal(stages, si, n, m, LevelFor(IsRow, next, 0), IsRow, mm, measure, mode);
                 }
                 if (si + 1 < stages.Count) FHasNextStage.Add(n);
                 if (n.FExpandStatus == TPossibleDrillActions.esNextLevel) continue;
