@@ -114,11 +114,11 @@ namespace SydeMex.CyriTia.WPF.MSAS
             }
         }
 
-        /// <summary>The server's URL and drillthrough actions on the address's cell (none while the cube is closed).</summary>
+        /// <summary>The server's URL and drillthrough actions on the address's cell (none while the cube is closed); calculated members, which the server does not know, are left out of the cell.</summary>
         internal override List<TCubeAction> GetCubeActions(ICubeAddress Address)
         {
             if (fConnection == null) return new List<TCubeAction>();
-            List<string> tuple = Address.FLevelsAndMembers.Values.Where(m => m.FCubeMember != null).Select(m => m.FCubeMember.UniqueName).ToList();
+            List<string> tuple = Address.FLevelsAndMembers.Values.Where(m => m.FCubeMember != null && !(m is TCalculatedMember)).Select(m => m.FCubeMember.UniqueName).ToList();
             if (Address.Measure != null && !Address.Measure.IsCalculated) tuple.Add(Address.Measure.UniqueName);
             AdomdRestrictionCollection r = new AdomdRestrictionCollection();
             r.Add("CUBE_NAME", fCubeName);
