@@ -139,8 +139,8 @@ namespace Microsoft.File.Adapter
                                             fileFormatParameter.SourceFileFullName,
                                             fileFormatParameter.GetDelimiterFromDifferentFileEncoding(),
                                             fileFormatParameter.UseFirstRowAsColumnName ? "-F 2" : " ",
-                                            fileFormatParameter.UseErrorFolder ? " -e " + fileFormatParameter.ErrorFolderPath + "\\" + fileFormatParameter.GetTableNameWithDBAndSchema() + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff").Replace(":", string.Empty) + "_Error.txt" : string.Empty,
-                                            " -f " + formatFilePath,
+                                            fileFormatParameter.UseErrorFolder ? " -e \"" + fileFormatParameter.ErrorFolderPath + "\\" + fileFormatParameter.GetTableNameWithDBAndSchema() + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff").Replace(":", string.Empty) + "_Error.txt\"" : string.Empty,
+                                            string.IsNullOrEmpty(formatFilePath) ? string.Empty : " -f " + formatFilePath,
                                             fileFormatParameter.BulkInsertMaxErrors,
                                             string.IsNullOrEmpty(fileFormatParameter.BulkInsertBatchSize) ? string.Empty : " -b " + fileFormatParameter.BulkInsertBatchSize + " ");
             CurrentSQL = sqlcmd;
@@ -291,8 +291,8 @@ namespace Microsoft.File.Adapter
                                             fileFormatParameter.GetDelimiterFromDifferentFileEncoding(),
                                             fileFormatParameter.UseFirstRowAsColumnName ? "-F 2" : " ",
                                              fileFormatParameter.DestinationServer,
-                                            fileFormatParameter.UseErrorFolder ? " -e " + fileFormatParameter.ErrorFolderPath + "\\" + fileFormatParameter.GetTableNameWithDBAndSchema() + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff").Replace(":", string.Empty) + "_Error.txt" : string.Empty,
-                                            " -f " + formatFilePath,
+                                            fileFormatParameter.UseErrorFolder ? " -e \"" + fileFormatParameter.ErrorFolderPath + "\\" + fileFormatParameter.GetTableNameWithDBAndSchema() + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff").Replace(":", string.Empty) + "_Error.txt\"" : string.Empty,
+                                            string.IsNullOrEmpty(formatFilePath) ? string.Empty : " -f " + formatFilePath,
                                             fileFormatParameter.BulkInsertMaxErrors,
                                             string.IsNullOrEmpty(fileFormatParameter.BulkInsertBatchSize) ? string.Empty : " -b " + fileFormatParameter.BulkInsertBatchSize + " ");
 

@@ -35,6 +35,10 @@ namespace SqlServerStandIn
                 string fieldTerminator = Unescape(Get(options, "FIELDTERMINATOR", "\\t")), rowTerminator = Unescape(Get(options, "ROWTERMINATOR", "\\n"));
                 fields = table.Columns.Select((c, i) => new Field { Column = i + 1, Terminator = i < table.Columns.Count - 1 ? fieldTerminator : rowTerminator }).ToList();
             }
+            // a wide file's terminators given as their UTF-16 bytes ("\r\0\n\0", as the format files of wide data have them) are those characters
+            if(wide)
+                foreach(var f in fields.Where(f => f.Terminator.IndexOf('\0') >= 0 && f.Terminator.Length % 2 == 0 && f.Terminator.All(c => c < 256)))
+                    f.Terminator = Encoding.Unicode.GetString(f.Terminator.Select(c => (byte)c).ToArray());
             if(fields.Any(f => f.Terminator.Length == 0)) throw new SqlError(4824, "Cannot bulk load: the SQL Server stand-in reads terminated fields only.");
             string path = Local(file);
             if(!File.Exists(path)) throw new SqlError(4860, "Cannot bulk load. The file \"" + file + "\" does not exist or you don't have file access rights.");

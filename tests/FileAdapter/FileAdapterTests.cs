@@ -123,14 +123,15 @@ namespace Tests.FileAdapter
         }
 
         [Theory]
-        [InlineData("bcp")]
-        [InlineData("externalbcp")]
-        public void BcpImportLoadsTheRowsWithAFormatFile(string importType)
+        [InlineData("bcp", "false")]
+        [InlineData("externalbcp", "true")]
+        public void BcpImportLoadsTheRowsWithAnErrorFile(string importType, string formatFile)
         {
             string src = Path.Combine(dir, "Sales.txt");
             System.IO.File.WriteAllText(src, Data);
             // the folder ends in '/' so the format file path stays whole after Mono drops the backslash from bcp.exe's arguments
-            var output = FileClient.ImportFile(SalesXml(src, "T_UseBulkInsertFormatFile", "true", "T_BulkInsertFormatFileFolder", dir + "/"), false, importType);
+            var output = FileClient.ImportFile(SalesXml(src, "T_UseBulkInsertFormatFile", formatFile, "T_BulkInsertFormatFileFolder", dir + "/",
+                "T_UseErrorFolder", "true", "T_ErrorFolderPath", Path.Combine(dir, "error")), false, importType);
             Assert.Contains("2 rows copied.", output.Tables[0].Rows.Cast<DataRow>().Select(r => r[0] as string));
             AssertLoaded();
         }
