@@ -118,7 +118,9 @@ namespace SydeMex.CyriTia.WPF.MSAS
         internal override List<TCubeAction> GetCubeActions(ICubeAddress Address)
         {
             if (fConnection == null) return new List<TCubeAction>();
-            List<string> tuple = Address.FLevelsAndMembers.Values.Where(m => m.FCubeMember != null).Select(m => m.FCubeMember.UniqueName).ToList();
+            // Only members the server knows (not calculated or group members) make the coordinate.
+            List<string> tuple = Address.FLevelsAndMembers.Values.Where(m => m.FCubeMember != null && fMemberNames.ContainsKey(m.FCubeMember))
+                .Select(m => fMemberNames[m.FCubeMember]).ToList();
             if (Address.Measure != null && !Address.Measure.IsCalculated) tuple.Add(Address.Measure.UniqueName);
             AdomdRestrictionCollection r = new AdomdRestrictionCollection();
             r.Add("CUBE_NAME", fCubeName);

@@ -117,7 +117,10 @@ namespace SydeMex.CyriTia.WPF.MSAS
                     {
                         TCubeMember cm;
                         if (!MDCube.fMembersByName.TryGetValue(rows[i].Members[j].UniqueName, out cm)) break;
-                        members.Add(cm.RetrieveGridMember(line.Levels[j]).GetParentMember(line.fDepthes[j]));
+                        // The server totals every member itself: a parent-child member below the line's depth is left out, not put over its ancestor's cell.
+                        TMember m = cm.RetrieveGridMember(line.Levels[j]);
+                        if (m.FDepth > line.fDepthes[j]) break;
+                        members.Add(m);
                     }
                     if (members.Count == line.Levels.Count) Put(line, line.fM.GetLineIdx(members), cs.Cells[0, i].Value);
                 }

@@ -92,7 +92,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
         public static string FilterSet(string level, TOLAPFilterType type, TOLAPFilterCondition condition, string first, string second)
         {
             bool date = type == TOLAPFilterType.ftOnDate;
-            string x = date ? "CDate(" + level + ".CurrentMember.MemberValue)" : level + ".CurrentMember.Member_Caption";
+            string x = date ? "CDate(" + level + ".Hierarchy.CurrentMember.MemberValue)" : level + ".Hierarchy.CurrentMember.Member_Caption";
             string a = Literal(first, date), b = Literal(second, date), c;
             switch (condition)
             {

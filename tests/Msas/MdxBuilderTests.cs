@@ -53,10 +53,10 @@ namespace Tests.Msas
         [Fact]
         public void CaptionAndDateFiltersFilterTheLevelsMembers()
         {
-            Assert.Equal("Filter([Store].[City].Members, Left([Store].[City].CurrentMember.Member_Caption, 3) = \"Sa\"\"\")",
+            Assert.Equal("Filter([Store].[City].Members, Left([Store].[City].Hierarchy.CurrentMember.Member_Caption, 3) = \"Sa\"\"\")",
                 TMDXBuilder.FilterSet("[Store].[City]", TOLAPFilterType.ftOnCaption, TOLAPFilterCondition.fcStartsWith, "Sa\"", null));
-            Assert.Equal("Filter([Time].[Day].Members, NOT (CDate([Time].[Day].CurrentMember.MemberValue) >= CDate(\"1997-01-31 00:00:00\") AND " +
-                "CDate([Time].[Day].CurrentMember.MemberValue) <= CDate(\"1997-02-28 00:00:00\")))",
+            Assert.Equal("Filter([Time].[Day].Members, NOT (CDate([Time].[Day].Hierarchy.CurrentMember.MemberValue) >= CDate(\"1997-01-31 00:00:00\") AND " +
+                "CDate([Time].[Day].Hierarchy.CurrentMember.MemberValue) <= CDate(\"1997-02-28 00:00:00\")))",
                 TMDXBuilder.FilterSet("[Time].[Day]", TOLAPFilterType.ftOnDate, TOLAPFilterCondition.fcNotBetween, "01/31/1997", "1997-02-28"));
         }
 
