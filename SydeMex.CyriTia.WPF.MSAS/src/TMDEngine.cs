@@ -138,28 +138,42 @@ namespace SydeMex.CyriTia.WPF.MSAS
 
         /// <summary>
         /// Has the server evaluate the MDX expression of the calculated measure, or else of the
-        /// first calculated member of the address with an expression, at the address.
+        /// first calculated member of the address with an expression, at the address. Each group
+        /// of the address is a member of its hierarchy that the server aggregates from the members
+        /// the group holds.
         /// </summary>
         internal override object DoCalculateExpression(TCustomOLAPGrid Grid, ICubeAddress Address, TEvaluator context)
         {
             TMeasure measure = Address.Measure;
             List<string> tuple = Names(Address.FLevelsAndMembers.Values);
-            string name, expression, column;
+            Dictionary<string, ICollection<string>> groups = new Dictionary<string, ICollection<string>>();
+            foreach (TGroupMember g in Address.FLevelsAndMembers.Values.OfType<TGroupMember>())
+            {
+                string group = g.FLevel.FHierarchy.UniqueName + ".[__Group]";
+                groups.Add(group, Names(g.FGroupedMembers));
+                tuple.Add(group);
+            }
+            string name = null, expression = null, column = measure.UniqueName;
             if (measure.IsCalculated)
             {
                 name = column = "[Measures].[__Expression]";
                 expression = measure.Expression;
             }
-            else
+            else if (context != null)
             {
                 TCalculatedMember cm = context.CalculatedMembers.FirstOrDefault(c => !string.IsNullOrEmpty(c.Expression));
                 if (cm == null) return null;
                 name = cm.FLevel.FHierarchy.UniqueName + ".[__Expression]";
                 expression = cm.Expression;
-                column = measure.UniqueName;
                 tuple.Add(name);
             }
-            return Execute(TMDXBuilder.ExpressionQuery(MDCube.CubeName, name, expression, column, tuple, Filters())).Cells[0].Value;
+            return Execute(TMDXBuilder.ExpressionQuery(MDCube.CubeName, groups, name, expression, column, tuple, Filters())).Cells[0].Value;
+        }
+
+        /// <summary>A group's cell is the server's value for the group; with a calculated member in the address its members' values are folded.</summary>
+        internal override object GroupValue(ICubeAddress a, TGroupMember g)
+        {
+            return a.FLevelsAndMembers.Values.Any(m => m is TCalculatedMember) ? base.GroupValue(a, g) : DoCalculateExpression(FGrid, a, null);
         }
 
         /// <summary>The addresses with each group member replaced by the members it holds.</summary>

@@ -78,7 +78,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
             foreach (DataRow r in schema("MDSCHEMA_LEVELS", null).Rows.Cast<DataRow>().OrderBy(x => Int(x, "LEVEL_NUMBER")))
             {
                 TCubeHierarchy h;
-                if ((Int(r, "LEVEL_TYPE") & 1) != 0) continue; // MDLEVEL_TYPE_ALL
+                if (Int(r, "LEVEL_TYPE") == 1) continue; // MDLEVEL_TYPE_ALL
                 if (!hierarchies.TryGetValue(Str(r, "HIERARCHY_UNIQUE_NAME"), out h)) continue;
                 bool pc = h.Origin == THierarchyOrigin.hoParentChild;
                 if (pc) h.FMDXLevelNames.Add(Str(r, "LEVEL_UNIQUE_NAME"));

@@ -9,7 +9,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
 {
     /// <summary>
     /// Builds the MDX text the server cube sends: the query for one line of cell values, the
-    /// query for one calculated cell, the drillthrough and the writeback statements. Names given
+    /// query for one calculated or group cell, the drillthrough and the writeback statements. Names given
     /// are server unique names; filters are the sets of visible members of filtered hierarchies,
     /// applied as nested subcubes.
     /// </summary>
@@ -63,13 +63,19 @@ namespace SydeMex.CyriTia.WPF.MSAS
         }
 
         /// <summary>
-        /// One cell of an MDX expression: the calculated member Name (a measure, or a member that
-        /// the tuple holds) defined by the expression, the measure Column on columns.
+        /// One cell of query-scoped members, the measure Column on columns: each group (a member
+        /// that the tuple holds, to the members it stands for) is their Aggregate, and Name (a
+        /// measure, or a member that the tuple holds), when given, is the expression, solved over
+        /// the groups.
         /// </summary>
-        public static string ExpressionQuery(string cube, string name, string expression, string column, ICollection<string> tuple, IList<ICollection<string>> filters)
+        public static string ExpressionQuery(string cube, IDictionary<string, ICollection<string>> groups, string name, string expression, string column, ICollection<string> tuple, IList<ICollection<string>> filters)
         {
-            return "WITH MEMBER " + name + " AS '" + expression.Replace("'", "''") + "' SELECT {" + column +
-                "} ON COLUMNS FROM " + From(cube, filters) + Where(tuple);
+            StringBuilder sb = new StringBuilder("WITH");
+            foreach (KeyValuePair<string, ICollection<string>> g in groups)
+                sb.Append(" MEMBER " + g.Key + " AS '" + ("Aggregate(" + Set(g.Value) + ")").Replace("'", "''") + "'");
+            if (name != null)
+                sb.Append(" MEMBER " + name + " AS '" + expression.Replace("'", "''") + "'" + (groups.Count > 0 ? ", SOLVE_ORDER = 1" : ""));
+            return sb + " SELECT {" + column + "} ON COLUMNS FROM " + From(cube, filters) + Where(tuple);
         }
 
         /// <summary>

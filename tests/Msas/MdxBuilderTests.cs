@@ -29,10 +29,24 @@ namespace Tests.Msas
         [Fact]
         public void ExpressionQueryDefinesTheMemberAndQuotesTheExpression()
         {
-            string mdx = TMDXBuilder.ExpressionQuery("Sales", "[Time].[__Expression]", "[Time].[1997] - [Time].[1998] + 'x'",
+            string mdx = TMDXBuilder.ExpressionQuery("Sales", new Dictionary<string, ICollection<string>>(), "[Time].[__Expression]", "[Time].[1997] - [Time].[1998] + 'x'",
                 "[Measures].[Unit Sales]", new[] { "[Store].[USA]", "[Time].[__Expression]" }, null);
             Assert.Equal("WITH MEMBER [Time].[__Expression] AS '[Time].[1997] - [Time].[1998] + ''x''' " +
                 "SELECT {[Measures].[Unit Sales]} ON COLUMNS FROM [Sales] WHERE ([Store].[USA], [Time].[__Expression])", mdx);
+        }
+
+        [Fact]
+        public void GroupsAreAggregatedByTheServerUnderTheCalculatedMeasure()
+        {
+            var groups = new Dictionary<string, ICollection<string>> { { "[Customer].[__Group]", new[] { "[Customer].&[O'Hara]", "[Customer].&[Ann]" } } };
+            Assert.Equal("WITH MEMBER [Customer].[__Group] AS 'Aggregate({[Customer].&[O''Hara], [Customer].&[Ann]})' " +
+                "SELECT {[Measures].[Avg Price]} ON COLUMNS FROM [Sales] WHERE ([Time].[1997], [Customer].[__Group])",
+                TMDXBuilder.ExpressionQuery("Sales", groups, null, null, "[Measures].[Avg Price]", new[] { "[Time].[1997]", "[Customer].[__Group]" }, null));
+            Assert.Equal("WITH MEMBER [Customer].[__Group] AS 'Aggregate({[Customer].&[O''Hara], [Customer].&[Ann]})' " +
+                "MEMBER [Measures].[__Expression] AS '[Measures].[Profit] / [Measures].[Sales]', SOLVE_ORDER = 1 " +
+                "SELECT {[Measures].[__Expression]} ON COLUMNS FROM [Sales] WHERE ([Customer].[__Group])",
+                TMDXBuilder.ExpressionQuery("Sales", groups, "[Measures].[__Expression]", "[Measures].[Profit] / [Measures].[Sales]",
+                "[Measures].[__Expression]", new[] { "[Customer].[__Group]" }, null));
         }
 
         [Fact]

@@ -25,13 +25,15 @@ namespace Tests.Msas
                 case "MDSCHEMA_KPIS": return Rowset("KPI_NAME,KPI_CAPTION,KPI_STATUS_GRAPHIC,KPI_TREND_GRAPHIC",
                     new object[] { "Growth", "Growth", "Gauge", "Status Arrow - Ascending" });
                 case "MDSCHEMA_DIMENSIONS": return Rowset("DIMENSION_CAPTION,DIMENSION_UNIQUE_NAME,DIMENSION_TYPE",
-                    new object[] { "Measures", "[Measures]", 2 }, new object[] { "Time", "[Time]", 1 }, new object[] { "Staff", "[Staff]", 3 });
+                    new object[] { "Measures", "[Measures]", 2 }, new object[] { "Time", "[Time]", 1 }, new object[] { "Staff", "[Staff]", 3 },
+                    new object[] { "Store", "[Store]", 3 });
                 case "MDSCHEMA_HIERARCHIES": return Rowset("DIMENSION_UNIQUE_NAME,HIERARCHY_CAPTION,HIERARCHY_UNIQUE_NAME,STRUCTURE",
-                    new object[] { "[Time]", "Time", "[Time]", 0 }, new object[] { "[Staff]", "Staff", "[Staff]", 2 });
+                    new object[] { "[Time]", "Time", "[Time]", 0 }, new object[] { "[Staff]", "Staff", "[Staff]", 2 },
+                    new object[] { "[Store]", "Store", "[Store]", 0 });
                 case "MDSCHEMA_LEVELS": return Rowset("HIERARCHY_UNIQUE_NAME,LEVEL_CAPTION,LEVEL_UNIQUE_NAME,LEVEL_NUMBER,LEVEL_TYPE",
                     new object[] { "[Time]", "Quarter", "[Time].[Quarter]", 2, 0 }, new object[] { "[Time]", "(All)", "[Time].[(All)]", 0, 1 },
                     new object[] { "[Time]", "Year", "[Time].[Year]", 1, 20 }, new object[] { "[Staff]", "Level 01", "[Staff].[Level 01]", 0, 0 },
-                    new object[] { "[Staff]", "Level 02", "[Staff].[Level 02]", 1, 0 });
+                    new object[] { "[Staff]", "Level 02", "[Staff].[Level 02]", 1, 0 }, new object[] { "[Store]", "Country", "[Store].[Country]", 1, 0x2003 });
                 case "MDSCHEMA_PROPERTIES": return Rowset("LEVEL_UNIQUE_NAME,PROPERTY_NAME,PROPERTY_CAPTION,PROPERTY_ORIGIN",
                     new object[] { "[Time].[Year]", "Leap", "Leap year", 1 }, new object[] { "[Time].[Year]", "KEY", "Key", 2 });
                 default: return hierarchy == "[Staff]" ? Rowset("LEVEL_UNIQUE_NAME,LEVEL_NUMBER,MEMBER_CAPTION,MEMBER_UNIQUE_NAME,PARENT_UNIQUE_NAME",
@@ -64,6 +66,7 @@ namespace Tests.Msas
             Assert.Equal("[Time].[1997].[Q1]", q1.UniqueName);
             Assert.Equal("[Time].[Quarter]", h.Levels[1].UniqueName);
             Assert.Equal(SydeMex.CyriTia.WPF.Common.TFunction.DistinctCount, r.Measures[1].AggregateFunction);
+            Assert.Equal("Country", r.Dimensions[2].Hierarchies[0].Levels.Single().DisplayName);
         }
 
         [Fact]

@@ -175,7 +175,7 @@ namespace SydeMex.CyriTia.WPF
         /// into the group (the desktop engine); else its members' values folded by the measure's
         /// aggregate function, where their values are enough for it.
         /// </summary>
-        private object GroupValue(ICubeAddress a, TGroupMember g)
+        internal virtual object GroupValue(ICubeAddress a, TGroupMember g)
         {
             TLine line = a.IsCalculatedByExpression ? null : RetrieveLine(a);
             object v;

@@ -6,7 +6,8 @@ namespace SydeMex.CyriTia.WPF
     /// <summary>
     /// A member as the grid shows it: a cube member (or a calculated/group member without one) on
     /// a grid level, with its visibility (filter) state. Parent is the member above it: the
-    /// member of the previous level, or of the same level in a parent-child hierarchy.
+    /// member of the previous level, or of the same level in a parent-child hierarchy; while the
+    /// member is moved into a group, the group.
     /// </summary>
     public class TMember
     {
@@ -50,7 +51,7 @@ namespace SydeMex.CyriTia.WPF
 
         public TLevel Level { get { return FLevel; } }
         public TCubeMember CubeMember { get { return FCubeMember; } }
-        public TMember Parent { get { return FParent; } }
+        public TMember Parent { get { return (TMember)FGroup ?? FParent; } }
         /// <summary>Members one step down on the same level (parent-child hierarchies).</summary>
         public TMembers Children { get { return FChildren; } }
         /// <summary>Members of the next level whose parent this member is.</summary>
