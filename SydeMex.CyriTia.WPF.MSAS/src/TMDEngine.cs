@@ -170,10 +170,23 @@ namespace SydeMex.CyriTia.WPF.MSAS
             return Execute(TMDXBuilder.ExpressionQuery(MDCube.CubeName, groups, name, expression, column, tuple, Filters())).Cells[0].Value;
         }
 
-        /// <summary>A group's cell is the server's value for the group; with a calculated member in the address its members' values are folded.</summary>
+        /// <summary>
+        /// A group's cell is the server's value for the group; with a calculated member that the
+        /// program calculates (one without an expression) its members' values are folded.
+        /// </summary>
         internal override object GroupValue(ICubeAddress a, TGroupMember g)
         {
-            return a.FLevelsAndMembers.Values.Any(m => m is TCalculatedMember) ? base.GroupValue(a, g) : DoCalculateExpression(FGrid, a, null);
+            if (!a.IsCalculatedByExpression) return DoCalculateExpression(FGrid, a, null);
+            if (a.FLevelsAndMembers.Values.OfType<TCalculatedMember>().Any(c => string.IsNullOrEmpty(c.Expression))) return base.GroupValue(a, g);
+            try
+            {
+                return DoCalculateExpression(FGrid, a, new TEvaluator(FGrid, a));
+            }
+            catch (Exception)
+            {
+                // As in any calculated cell, a wrong expression leaves the cell empty instead of stopping the whole grid.
+                return null;
+            }
         }
 
         /// <summary>The addresses with each group member replaced by the members it holds.</summary>
