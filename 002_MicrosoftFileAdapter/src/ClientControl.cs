@@ -75,6 +75,8 @@ namespace Microsoft.File.Adapter
                         SystemDataAccess = Microsoft.SqlServer.Server.SystemDataAccessKind.Read)]
         public static string ImportFileToDatabase(string xmlstring)
         {
+            lock(_lock)
+            {
             try
             {
                 ExcutionResult = string.Empty;
@@ -87,6 +89,7 @@ namespace Microsoft.File.Adapter
             catch(Exception ex)
             {
                 return ExcutionResult +Environment.NewLine + ex.Message;
+            }
             }
         }
 
@@ -157,8 +160,8 @@ namespace Microsoft.File.Adapter
                                                 string sql = SheetName[i];
                                                 if(sql.Contains("1000000"))
                                                 {
-                                                    int recordCount = _excelClient.readSheetRecords("select * from " + sql.Split('$')[0] + "]");
-                                                    myDataTable = _excelClient.readSpecificSheet("select * from " + SheetName[i].Replace("{", "<").Replace("}", ">").Replace("1000000", recordCount.ToString()));
+                                                    int recordCount = _excelClient.readSheetRecords(sql.Split('$')[0] + "]");
+                                                    myDataTable = _excelClient.readSpecificSheet(SheetName[i].Replace("!=", "<>").Replace("{", "<").Replace("}", ">").Replace("1000000", recordCount.ToString()));
                                                 }
                                                 else
                                                     myDataTable = _excelClient.readSpecificSheet(SheetName[i].Replace("!=", "<>").Replace("{", "<").Replace("}", ">"));
@@ -272,10 +275,9 @@ namespace Microsoft.File.Adapter
                 ExcutionTime = "0";
                 ExcutionTime = sw.Elapsed.Seconds.ToString();
                 //Write log into log file
-                string logFilePath = Path.Combine(Path.GetDirectoryName(_processFolderPath), "MsFileAdapterLog.txt");
-
-                if(_parameter.UseWorkFolder)
+                if(_parameter != null && _parameter.UseWorkFolder && !string.IsNullOrEmpty(_processFolderPath))
                 {
+                    string logFilePath = Path.Combine(Path.GetDirectoryName(_processFolderPath), "MsFileAdapterLog.txt");
                     if(System.IO.File.Exists(logFilePath)) System.IO.File.Delete(logFilePath);
 
                     LogHelper.WriteLogDetails(logFilePath, "******************************************************");
