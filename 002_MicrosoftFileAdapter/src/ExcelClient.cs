@@ -160,12 +160,12 @@ namespace Microsoft.File.Adapter
             catch (Exception r)
             {
                 // On failure the message includes the stack trace, the query text and the full
-                // connection string. This uses _ConnectionToExcel, so it throws a
-                // NullReferenceException here if openConnection was never called.
+                // connection string. The connection string is left empty if openConnection
+                // was never called.
                 _ReturnMessage = "ERROR-come from ExcelClient.cs readSpecificSheet " + Environment.NewLine + r.Message 
                                  + Environment.NewLine + r.StackTrace + Environment.NewLine + r.InnerException
                                  + Environment.NewLine + r.Source + Environment.NewLine + query 
-                                 + Environment.NewLine + _ConnectionToExcel.ConnectionString.ToString()
+                                 + Environment.NewLine + (_ConnectionToExcel == null ? "" : _ConnectionToExcel.ConnectionString)
                                  + Environment.NewLine;
                 return null;
             }
