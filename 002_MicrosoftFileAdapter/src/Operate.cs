@@ -41,7 +41,10 @@ namespace Microsoft.File.Adapter {
         /// <param name="encode">Encode Format</param>
         public static void Write(string file, string contents, Encoding encode) {
             //Check whether path exist
-            CreateDirectory(file.Substring(0, file.LastIndexOf("\\")));
+            string directory = Path.GetDirectoryName(file);
+            if(!string.IsNullOrEmpty(directory)) {
+                CreateDirectory(directory);
+            }
             System.IO.File.WriteAllText(file, contents, encode);
         }
 
