@@ -419,7 +419,7 @@ namespace Microsoft.File.Adapter
 						indexColumnNvarcharLength = xnValue;
 					}
 					WorkFileName = SourceFileName;
-					SQLServerAuthentication = "Windows";
+					if (SQLServerAuthentication == null) { SQLServerAuthentication = "Windows"; }
 				}
 			}
 			catch (Exception ex)
@@ -455,11 +455,14 @@ namespace Microsoft.File.Adapter
 					{
 						byte[] bom = new byte[4];
 						FS.Read(bom, 0, 4);
-						// Any of these byte order marks makes the method return Encoding.Unicode,
-						// and anything else gives ASCII. A file shorter than four bytes leaves the
-						// rest of the buffer at zero.
-						if (bom[0] == 0xEF && bom[1] == 0xBB && bom[2] == 0xBF ||
-							bom[0] == 0xFF && bom[1] == 0xFE ||
+						// A UTF-8 byte order mark gives Encoding.UTF8, the other marks below make the
+						// method return Encoding.Unicode, and anything else gives ASCII. A file
+						// shorter than four bytes leaves the rest of the buffer at zero.
+						if (bom[0] == 0xEF && bom[1] == 0xBB && bom[2] == 0xBF)
+						{
+							encoding = System.Text.Encoding.UTF8;
+						}
+						else if (bom[0] == 0xFF && bom[1] == 0xFE ||
 							bom[0] == 0xFE && bom[1] == 0xFF ||
 							bom[0] == 0 && bom[1] == 0 && bom[2] == 0xFE && bom[3] == 0xFF)
 						{
@@ -750,6 +753,8 @@ namespace Microsoft.File.Adapter
 			string borderString = "\"";
 			string delimiterString = ",";
 			string currentString = string.Empty;
+			while (true)
+			{
 			if (string.IsNullOrEmpty(remainString))
 			{
 				if (!string.IsNullOrEmpty(delimiter) || !string.IsNullOrEmpty(columnName))
@@ -872,7 +877,7 @@ namespace Microsoft.File.Adapter
 						}
 					}
 				}
-				GetCSVDelimiter(results, remainString, isQuoteContent, seq, columnName, delimiter);
+			}
 			}
 		}
 		public string GetRowDelimiter(string source)
