@@ -377,7 +377,7 @@ namespace Microsoft.File.Adapter
                 if (columnNames != null)
                 {
                     DataView view = sourceTable.DefaultView;
-                    table = view.ToTable("sourceTable", true, columnNames);
+                    table = view.ToTable("sourceTable", false, columnNames);
                 }
             }
 
@@ -469,7 +469,7 @@ namespace Microsoft.File.Adapter
             foreach (string key in keys)
             {
                 string keyValue = "[" + key.Replace("[", "").Replace("]", "").Trim() + "]";
-                onValue += "Target." + keyValue + " = Source." + keyValue + ",";
+                onValue += (onValue.Length > 0 ? " AND " : "") + "Target." + keyValue + " = Source." + keyValue;
             }
             foreach (string column in columns)
             {
@@ -492,7 +492,7 @@ namespace Microsoft.File.Adapter
                 }
                 insertValue += "Source." + columnValue + ",";
             }
-            string sql = string.Format(parameter, destinationTableName, sourceTableName, onValue.Substring(0, onValue.Length - 1), update.Substring(0, update.Length - 1), destinationValue.Substring(0, destinationValue.Length - 1), setValue.Substring(0, setValue.Length - 1), fileFormatParameter.MergeColumns, insertValue.Substring(0, insertValue.Length - 1));
+            string sql = string.Format(parameter, destinationTableName, sourceTableName, onValue, update.Substring(0, update.Length - 1), destinationValue.Substring(0, destinationValue.Length - 1), setValue.Substring(0, setValue.Length - 1), fileFormatParameter.MergeColumns, insertValue.Substring(0, insertValue.Length - 1));
 
             SqlResourceHelper.Execute(GetConnectionString(fileFormatParameter), sql);
         }
