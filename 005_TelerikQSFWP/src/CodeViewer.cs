@@ -188,9 +188,18 @@ namespace Telerik.QSF.WP
         {
             this.code = code;
             this.extension = extension;
-            // Only the fields are reset here; nothing rebuilds the text unless the template is
-            // reapplied or the first layout pass has not yet happened.
+            // Before the first layout pass only the fields are reset; once loaded, the text is
+            // rebuilt here.
             this.isUpdated = false;
+
+            if (this.isLoaded && this.panel != null)
+            {
+                this.panel.Children.Clear();
+                if (!string.IsNullOrEmpty(this.code))
+                {
+                    this.BuildTextBlocks();
+                }
+            }
         }
 
         // Creates a code fragmen that can be used 
