@@ -140,7 +140,7 @@ namespace Telerik.QSF.WP
 
             // Guards against an index outside the example list, such as -1 while nothing is
             // selected.
-            if (selectedIndex < examples.Count)
+            if (selectedIndex >= 0 && selectedIndex < examples.Count)
             {
                 group.CurrentExample = examples[selectedIndex];
                 this.UpdateFavoritesMenuText();
