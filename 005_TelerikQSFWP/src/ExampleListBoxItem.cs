@@ -125,6 +125,7 @@ namespace Telerik.QSF.WP
             infoButton = ElementTreeHelper.FindVisualDescendant<Button>(this);
             if (infoButton != null && infoButton.Visibility != Visibility.Collapsed)
             {
+                infoButton.Click -= this.OnInfoButtonClick;
                 infoButton.Click += this.OnInfoButtonClick;
             }
         }
