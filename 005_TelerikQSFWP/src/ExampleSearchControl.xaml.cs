@@ -56,6 +56,7 @@ namespace Telerik.QSF.WP
             }
 
             this.dataSource.SetData(MainViewModel.Instance.Examples);
+            this.ManageInfoMessages();
         }
 
         private void PerformSearch()
