@@ -149,7 +149,9 @@ namespace SydeMex.CyriTia.WPF
       return;
      }
 
-    OnBeginPrint(new System.Drawing.Printing.PrintEventArgs());
+    System.Drawing.Printing.PrintEventArgs aBeginArgs=new System.Drawing.Printing.PrintEventArgs();
+    OnBeginPrint(aBeginArgs);
+    if (aBeginArgs.Cancel) return;
     for (int iCurrPage=0; iCurrPage<CountPages; iCurrPage++)
      {
       // Skipped pages still advance the page counter, so PrintedPage keeps matching iCurrPage for
@@ -219,11 +221,13 @@ namespace SydeMex.CyriTia.WPF
     try
      {
      ms=new System.IO.MemoryStream();
-     System.Drawing.Bitmap aBitmap=new System.Drawing.Bitmap(ppea.PageBounds.Width, ppea.PageBounds.Height);
-     System.Drawing.Graphics aGraph=System.Drawing.Graphics.FromImage(aBitmap);
+     using (System.Drawing.Bitmap aBitmap=new System.Drawing.Bitmap(ppea.PageBounds.Width, ppea.PageBounds.Height))
+     using (System.Drawing.Graphics aGraph=System.Drawing.Graphics.FromImage(aBitmap))
+     {
      System.Drawing.Printing.PrintPageEventArgs aNewArgs=new System.Drawing.Printing.PrintPageEventArgs(aGraph, ppea.MarginBounds, ppea.PageBounds, ppea.PageSettings);
      base.OnPrintPage(aNewArgs);
      aBitmap.Save(ms, _ConvertType.ImageFormat);
+     }
      // The stream is rewound so readers of Streams start at the image data.
      ms.Position=0;
      _ListStreams.Add(ms);
