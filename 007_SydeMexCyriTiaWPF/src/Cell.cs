@@ -316,6 +316,7 @@ namespace SydeMex.CyriTia.WPF
                 Grid.iGrid.fixedSizes[sizeChanging.Cell] = Grid.iGrid.fixedStartSizes[sizeChanging.Cell];
 
             sizeChanging = null;
+            ReleaseMouseCapture();
 
             Grid.iGrid.Mode = TInternalGridMode.Normal;
 
@@ -465,7 +466,12 @@ namespace SydeMex.CyriTia.WPF
                     }
 
                     if (String.IsNullOrEmpty(sizeChanging.Cell))
-                        DoLostMouseCapture(e);
+                    {
+                        Grid.iGrid.cChangeCellSize.Visibility = Visibility.Hidden;
+                        sizeChanging = null;
+                        Grid.iGrid.Mode = TInternalGridMode.Normal;
+                        ReleaseMouseCapture();
+                    }
                     else
                     {
                         var pos = e.GetPosition(Grid.iGrid.cChangeCellSize);
@@ -547,7 +553,12 @@ namespace SydeMex.CyriTia.WPF
                     }
 
                     if (String.IsNullOrEmpty(sizeChanging.Cell))
-                        DoLostMouseCapture(e);
+                    {
+                        Grid.iGrid.cChangeCellSizeY.Visibility = Visibility.Hidden;
+                        sizeChanging = null;
+                        Grid.iGrid.Mode = TInternalGridMode.Normal;
+                        ReleaseMouseCapture();
+                    }
                 }
             }
         }
