@@ -491,7 +491,7 @@ namespace SydeMex.CyriTia.WPF
                                  "");
 
                             // A reply of exactly "1" ends the handler without filtering.
-                            if (s.Equals("1"))
+                            if (string.IsNullOrEmpty(s) || s.Equals("1"))
                                 return;
 
                             // The '%' is dropped and the rest is trimmed before conversion. For
@@ -582,7 +582,7 @@ namespace SydeMex.CyriTia.WPF
                             // or the '%' are accepted.
                             s = s.Trim();
 
-                            if (s.Equals("1"))
+                            if (s.Length == 0 || s.Equals("1"))
                                 return;
 
                             if (s[s.Length - 1] == '%')
@@ -643,9 +643,9 @@ namespace SydeMex.CyriTia.WPF
                                  "",
                                  GrName);
 
-                            // Keeping the default name cancels. A group is created only under a
-                            // name the user changed.
-                            if (!RadarUtils.GetResStr("repNewGroupName").Equals(GrName))
+                            // Keeping the default name or entering a blank one cancels. A group
+                            // is created only under a name the user changed.
+                            if (!RadarUtils.GetResStr("repNewGroupName").Equals(GrName) && !string.IsNullOrWhiteSpace(GrName))
                             {
                                 M.Level.Hierarchy.CreateGroup(
                                     GrName,
@@ -819,9 +819,9 @@ namespace SydeMex.CyriTia.WPF
                             (RadarUtils.GetResStr("repEnterGroupName"),
                              "",
                              GrOldName);
-                        // The name is set only when it changed, so closing the box with the old
-                        // name writes nothing.
-                        if (GrName != G.DisplayName)
+                        // The name is set only when it changed and is not blank, so closing the
+                        // box with the old name, or cancelling it, writes nothing.
+                        if (GrName != G.DisplayName && !string.IsNullOrWhiteSpace(GrName))
                         {
                             G.DisplayName = GrName;
                         }
