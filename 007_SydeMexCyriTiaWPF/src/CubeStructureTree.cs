@@ -97,8 +97,6 @@ namespace SydeMex.CyriTia.WPF
 			tbFind.TextChanged += new System.Windows.Controls.TextChangedEventHandler(tbFind_TextChanged);
 			tbFind.GotFocus += new RoutedEventHandler(tbFind_GotFocus);
 			tbFind.LostFocus += new RoutedEventHandler(tbFind_LostFocus);
-			if (Grid != null)
-				RebuildTree();
 
 			// a4 fades the search panel out and a3 fades it to 0.6 over 700 ms; both target
 			// pnFindBorder by name, so the border must have a Name in the template.
@@ -119,9 +117,10 @@ namespace SydeMex.CyriTia.WPF
 
 
 			// tree_v holds the built nodes; RebuildTree returns early until it exists, so a grid
-			// set before the template is applied is handled by the rebuild call above only after
-			// this line on later rebuilds.
+			// set before the template is applied is handled by the rebuild call after this line.
 			tree_v = new RadarTree();
+			if (Grid != null)
+				RebuildTree();
 
 
 
@@ -367,22 +366,28 @@ namespace SydeMex.CyriTia.WPF
 			}
 			else
 			{
+				bool found = false;
 				if (item.Items.Count > 0)
 				{
 					// Setting Filter on the child collection runs this predicate on every child at
-					// once. While many is true a matching child only sets counter, and many is
-					// reset before counter is read below.
+					// once. While many is true a matching child only sets counter; the outer flags
+					// are saved and restored around the nested filtering.
+					bool wasMany = many;
+					bool wasCounter = counter;
 					many = true;
 					counter = false;
 					item.Items.Filter = obj;
-					many = false;
+					found = counter;
+					many = wasMany;
+					counter = wasCounter;
 				};
 
-				// A non-matching parent is kept only when at least one child matched; counter is
-				// reset so the next sibling starts clean.
-				if ((counter == true) && !(many))
+				// A non-matching parent is kept only when at least one child matched, and then
+				// counts as a match for its own parent.
+				if (found)
 				{
-					counter = false;
+					if (many)
+						counter = true;
 					return true;
 				}
 			}
