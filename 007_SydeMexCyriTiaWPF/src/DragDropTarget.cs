@@ -17,7 +17,7 @@ namespace SydeMex.CyriTia.WPF
             // The template must define a Storyboard resource keyed "Storyboard1"; a missing key
             // gives null here and the next line then throws.
             this.Storyboard1 = ((Storyboard)(this.Template.Resources["Storyboard1"]));
-            this.Storyboard1.Begin(((FrameworkElement)((Border)(this.GetTemplateChild("LayoutRoot")))));
+            this.Storyboard1.Begin(((FrameworkElement)((Border)(this.GetTemplateChild("LayoutRoot")))), true);
         }
 
         internal void StopAnimation()
@@ -25,7 +25,7 @@ namespace SydeMex.CyriTia.WPF
             if ((this.Storyboard1 != null))
             {
                 // Stop needs the same object Begin used; Stop() without arguments may not end it.
-                this.Storyboard1.Stop();
+                this.Storyboard1.Stop(((FrameworkElement)((Border)(this.GetTemplateChild("LayoutRoot")))));
             }
         }
 
