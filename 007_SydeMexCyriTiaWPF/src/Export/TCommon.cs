@@ -405,23 +405,21 @@ namespace SydeMex.CyriTia.WPF.Export
 
             try
             {
-                // Returns true when the value converts to int; the conversion exceptions are
-                // rethrown to the caller and do not return false.
+                // Returns true when the value converts to int; the conversion exceptions
+                // return false.
                 Convert.ToInt32(o);
             }
-            catch (ArgumentException ae)
+            catch (ArgumentException)
             {
                 result = false;
-                throw ae;
             }
-            catch (FormatException fe)
+            catch (FormatException)
             {
                 result = false;
-                throw fe;
             }
-            catch (OverflowException oe)
+            catch (OverflowException)
             {
-                throw oe;
+                result = false;
             }
 
             return result;
