@@ -122,6 +122,36 @@ namespace SydeMex.CyriTia.WPF.Export
 			{
 				FWordWrap.ResetValues(FSettings.AllowHyphernation);
 			}
+
+			if( FBoundImages != null )
+			{
+				FBoundImages.ResetValues( FSettings.BorderWidth);
+			}
+
+			if( FOuterLight != null )
+			{
+				FOuterLight.ResetValues( FSettings.OutingLight);
+			}
+
+			if( FInnerLight != null )
+			{
+				FInnerLight.ResetValues( FSettings.InnerLight);
+			}
+
+			if( FShadow != null )
+			{
+				FShadow.ResetValues( FSettings.Shadow);
+			}
+
+			if( FImageStretch != null )
+			{
+				FImageStretch.ResetValues( FSettings.ImageStretch);
+			}
+
+			if( FTextGap != null )
+			{
+				FTextGap.ResetValues( FSettings.TextGap);
+			}
 			// Listeners are told on every settings change, even when no tracked property existed
 			// to reset.
 			Changed( this , EventArgs.Empty );
@@ -297,15 +327,12 @@ namespace SydeMex.CyriTia.WPF.Export
 			// identical base values before the tracked state is copied across.
 			TDrawDataChangeAbleCell res=new TDrawDataChangeAbleCell(CCS);
 			ISettings AT=this;
-			// When a reset is requested, the pending changes are dropped on this instance before
-			// copying, so the copy receives default values rather than the edited ones.
-			if( ResetToDefault )
+			// When a reset is requested, the edited values are not copied, so the copy keeps the
+			// values its constructor read from the settings and this instance keeps its edits.
+			if( !ResetToDefault )
 			{
-				ResetChanges();
+				LoadToClone( res , AT );
 			}
-			// Copying happens after the optional reset, so reversing these two steps would carry
-			// the edits into the copy.
-			LoadToClone( res , AT );
 			return res;
 		}
 		#endregion Clone
