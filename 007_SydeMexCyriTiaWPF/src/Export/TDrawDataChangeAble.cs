@@ -294,9 +294,8 @@ namespace SydeMex.CyriTia.WPF.Export
             {
                 return false;
             }
-            // Here the value's own Equals is called directly, so a null FLines3D.Item on this side
-            // would throw instead of returning false.
-            if (!FLines3D.Item.Equals(p.FLines3D.Item))
+            // FLines3D.Item may be null, so object.Equals compares it without throwing.
+            if (!object.Equals(FLines3D.Item, p.FLines3D.Item))
             {
                 return false;
             }
@@ -395,7 +394,7 @@ namespace SydeMex.CyriTia.WPF.Export
                     }
 
                     // The properties are gathered into a temporary list and disposed in order. A
-                    // null entry, for example a property never created, throws inside the loop.
+                    // null entry, for example a property never created, is skipped.
                     List<IDisposable> localList = new List<IDisposable>();
                     localList.AddRange(new IDisposable[]{
                 FInnerColor, FOuterColor, FBoundColor,  FLines3D, FFillType,
@@ -406,7 +405,8 @@ namespace SydeMex.CyriTia.WPF.Export
 
                     foreach (IDisposable item in localList)
                     {
-                        item.Dispose();
+                        if (item != null)
+                            item.Dispose();
                     }
                     localList.Clear();
                 }
@@ -468,6 +468,7 @@ namespace SydeMex.CyriTia.WPF.Export
             }
 
             clone.FImagePosition = new TChangableProperty<TImagePosition>(DBR.ImagePosition, clone.ListPropertyes);
+            clone.FImageStretch = new TChangableProperty<bool>(DBR.ImageStretch, clone.ListPropertyes);
             clone.FForeColor = new TChangableProperty<Color>(DBR.ForeColor, clone.ListPropertyes);
             clone.FFontText = new TChangableProperty<Font>(DBR.Font, clone.ListPropertyes);
 
