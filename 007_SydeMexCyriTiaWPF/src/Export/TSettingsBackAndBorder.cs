@@ -120,12 +120,7 @@ namespace SydeMex.CyriTia.WPF.Export
                     this._Gradient = null;
 
                 if (A1.Radiuses != null)
-                {
-                    if (this._Radiuses is null)
-                    {
-                        this._Radiuses = new TRadiuses(A1.Radiuses);
-                    }
-                }
+                    this._Radiuses = new TRadiuses(A1.Radiuses);
                 else
                     this._Radiuses = null;
 
@@ -175,12 +170,7 @@ namespace SydeMex.CyriTia.WPF.Export
                     this._Gradient = null;
 
                 if (A._Radiuses != null)
-                {
-                    if (this._Radiuses is null)
-                    {
-                        this._Radiuses = new TRadiuses(A._Radiuses);
-                    }
-                }
+                    this._Radiuses = new TRadiuses(A._Radiuses);
                 else
                     this._Radiuses = null;
 
@@ -260,7 +250,7 @@ namespace SydeMex.CyriTia.WPF.Export
             } 
             [MethodImpl(MethodImplOptions.NoInlining)] set { this._Font = value; } 
         }
-        StringFormat ISettingsText.StringFormat { [MethodImpl(MethodImplOptions.NoInlining)] get { return StringFormat.GenericDefault; } [MethodImpl(MethodImplOptions.NoInlining)] set { } }
+        StringFormat ISettingsText.StringFormat { [MethodImpl(MethodImplOptions.NoInlining)] get { return this._StringFormat; } [MethodImpl(MethodImplOptions.NoInlining)] set { } }
         Padding ISettingsText.TextGap { [MethodImpl(MethodImplOptions.NoInlining)] get { return Padding.Empty; } [MethodImpl(MethodImplOptions.NoInlining)] set { } }
         /// <summary>
         /// Routes through the internal BorderWidth, so interface callers read and write the same
