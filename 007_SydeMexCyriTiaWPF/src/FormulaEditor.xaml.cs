@@ -141,7 +141,7 @@ namespace SydeMex.CyriTia.WPF
                 .SelectMany(item => item.DisplayFolder.Split(';').Select(g1 => new ck<string, TMeasure>(g1, item)))
                 .ToLookup(item => item.Grp, item2 => item2.Measure).OrderBy(item => item.Key, new SmartStringComparer());
 
-            Dictionary<string, StructureTreeItem> dictionary = new Dictionary<string, StructureTreeItem>();
+            Dictionary<string, TreeViewItem> dictionary = new Dictionary<string, TreeViewItem>();
 
             foreach (var foldermeasure in allmeasures)
             {
@@ -160,16 +160,21 @@ namespace SydeMex.CyriTia.WPF
                             key += "\\";
                         key += s;
 
-                        StructureTreeItem res;
+                        TreeViewItem res;
                         if (!dictionary.TryGetValue(key, out res))
                         {
                             TreeViewItem newItem = new TreeViewItem();
                             newItem.Header = GetElementPanel(new Uri(@"/SydeMex.CyriTia.WPF;component/images/ntFolder.png", UriKind.Relative), s);
-                            dictionary.Add(key, res);
-                            measure.Items.Add(newItem);
+                            dictionary.Add(key, newItem);
+                            if (foldertree.Tag != null)
+                                foldertree.Items.Add(newItem);
+                            else
+                                measure.Items.Add(newItem);
                             foldertree = newItem;
                             foldertree.Tag = newItem;
                         }
+                        else
+                            foldertree = res;
                     }
                 }
                 foreach (TMeasure m in foldermeasure.OrderBy(item => item.DisplayName))
@@ -177,8 +182,8 @@ namespace SydeMex.CyriTia.WPF
                     TreeViewItem newItem = new TreeViewItem();
                     newItem.Header = GetElementPanel(new Uri(@"/SydeMex.CyriTia.WPF;component/images/ntMeasure.png", UriKind.Relative), m.DisplayName);
 
-                    // Only a folder node created in this pass has a non-null Tag; measures with no
-                    // folder key go directly under the Measures root.
+                    // Only a folder node, created or found in this pass, has a non-null Tag;
+                    // measures with no folder key go directly under the Measures root.
                     if (foldertree.Tag != null)
                     {
                         foldertree.Items.Add(newItem);
