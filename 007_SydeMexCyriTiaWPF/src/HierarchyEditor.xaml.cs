@@ -34,6 +34,11 @@ namespace SydeMex.CyriTia.WPF
         Dictionary<TMember, Wrapper<bool?>> members = new Dictionary<TMember, Wrapper<bool?>>();
 
         /// <summary>
+        /// True once the user has clicked the root checkbox in this session.
+        /// </summary>
+        bool rootClicked = false;
+
+        /// <summary>
         /// Constructs new instance of the HierarchyEditor.
         /// </summary>
         public HierarchyEditor(THierarchy h)
@@ -79,6 +84,7 @@ namespace SydeMex.CyriTia.WPF
             {
                 // The root click applies the state at once to UnfetchedMembersVisible and to all
                 // loaded descendants.
+                rootClicked = true;
                 Hierarchy.UnfetchedMembersVisible = root.IsChecked == true ? true : false;
                 SyncDown((TreeViewItem)tree.Items[0], root.IsChecked == true ? true : false);
             };
@@ -128,14 +134,16 @@ namespace SydeMex.CyriTia.WPF
             {
                 TMember m = treeViewItem.Header.ConvertTag<TMember>();
 
-                // For a member, only descendants that already have an entry are updated. The
-                // others follow through GetCheckedState's ancestor lookup.
+                // For a member, every fetched descendant takes the state, also those not shown
+                // yet, so that the OK handler applies it to them too.
                 foreach (TMember k in m.GetDescendants(true))
                 {
                     Wrapper<bool?> wr;
 
                     if (members.TryGetValue(k, out wr))
                         wr.Value = state;
+                    else
+                        members.Add(k, new Wrapper<bool?>(state));
                 }
             }
             foreach (TreeViewItem w in treeViewItem.GetDescendants(false))
@@ -261,7 +269,7 @@ namespace SydeMex.CyriTia.WPF
                     if (!Hierarchy.UnfetchedMembersVisible)
                         cb.IsChecked = false;//For those ones, which are processed by linked Slicer, but member is from GRID
                     else if (!members.ContainsKey(m) && m.Filtered == true) //if level is "All" and have filter
-                        cb.IsChecked = false;//not itself, but their children should be filtered
+                        cb.IsChecked = null;//not itself, but their children should be filtered
                     else if (members.ContainsKey(m))
                         cb.IsChecked = GetCheckedState(m);
                     else
@@ -569,9 +577,10 @@ namespace SydeMex.CyriTia.WPF
             // null (mixed) state are skipped, and their children carry the decision.
             Hierarchy.BeginUpdate();
             Hierarchy.UnfetchedMembersVisible = IsRootChecked;
-            // The root state is applied to the whole hierarchy first. Explicit member decisions
-            // then override it.
-            Hierarchy.DoSetFilter(IsRootChecked);
+            // When the root was clicked, its state is applied to the whole hierarchy first.
+            // Explicit member decisions then override it.
+            if (rootClicked)
+                Hierarchy.DoSetFilter(IsRootChecked);
             foreach (KeyValuePair<TMember, Wrapper<bool?>> p in members)
                 if (p.Value.Value != null)
                     p.Key.Visible = (bool)p.Value.Value;
