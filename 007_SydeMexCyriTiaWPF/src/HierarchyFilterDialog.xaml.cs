@@ -309,6 +309,7 @@ namespace SydeMex.CyriTia.WPF
             _lvl.Hierarchy.BeginUpdate();
             if (_filter.FilterType == TOLAPFilterType.ftMeasure)
                 _filter.fMeasureName = (string)((TextBlock)cbMeasures.SelectedItem).Tag;
+            _filter.FilterCondition = Condition;
             if (Condition == TOLAPFilterCondition.fcFirstTen)
             {
                 _filter.FirstValue = tbFirstCount.Text;
