@@ -463,8 +463,9 @@ namespace SydeMex.CyriTia.WPF
                 {
                     if (((IDataCell)c).Data != null)
                     {
-                        double val = Convert.ToDouble(((IDataCell)c).Data);
-                        lrank.Add(c, (val - min) / denominator);
+                        double val;
+                        if (double.TryParse(((IDataCell)c).Data.ToString(), out val))
+                            lrank.Add(c, (val - min) / denominator);
                     }
                 }
             }
@@ -686,10 +687,10 @@ namespace SydeMex.CyriTia.WPF
                         var newSelection = new Int32Rect();
                         newSelection.X = Grid.CellSet.FixedColumns;
                         newSelection.Y = Grid.CellSet.FixedRows;
-                        // Ctrl+A selects from the first data cell and takes one less than the
-                        // remaining columns and rows as width and height.
-                        newSelection.Width = Grid.CellSet.ColumnCount - newSelection.X - 1;
-                        newSelection.Height = Grid.CellSet.RowCount - newSelection.Y - 1;
+                        // Ctrl+A selects from the first data cell and takes the remaining
+                        // columns and rows as width and height.
+                        newSelection.Width = Grid.CellSet.ColumnCount - newSelection.X;
+                        newSelection.Height = Grid.CellSet.RowCount - newSelection.Y;
 
                         OnSelectionChanged(newSelection);
                         break;
