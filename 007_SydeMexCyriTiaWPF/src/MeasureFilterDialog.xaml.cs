@@ -158,7 +158,7 @@ namespace SydeMex.CyriTia.WPF
                     ? TMeasureFilterRestriction.mfrAggregatedValues : TMeasureFilterRestriction.mfrFactTable;
             // The filter stores the texts exactly as typed, not the parsed numbers.
             measure.Filter = new TMeasureFilter(measure, fc, tbFirst.Text,
-                tbSecond.Text);
+                tbSecond.Text) { RestrictsTo = restr };
             DialogResult = true;
         }
 
