@@ -153,8 +153,8 @@ namespace SydeMex.CyriTia.WPF
 
                     // Grid.D is the data range of the filtered measure. Without it no value can be
                     // shown, so the tooltips and bounds keep their old text.
-                    if (Grid.D == null)
-                        return;
+                    if (Grid.D != null)
+                    {
 
                     // Position to value example: D = (100, 300), Maximum 10000, position 2500
                     // gives 200/10000*2500 + 100 = 150.
@@ -177,6 +177,7 @@ namespace SydeMex.CyriTia.WPF
                     tbDataMin.Tag = rSlider.LowerValue;
                     tbDataMax.Text = rSlider.UpperSlider.ToolTip.ToString();
                     tbDataMax.Tag = rSlider.UpperValue;
+                    }
                 }
             }
 
@@ -321,6 +322,9 @@ namespace SydeMex.CyriTia.WPF
                         tbDataMin.Text = rSlider.LowerSlider.ToolTip.ToString();
                     }
                 }
+                // Clicking the upper box enters its edit mode (sky-blue border) before this box
+                // loses focus, so the shared flag stays set while that box is edited.
+                EditMode = tbDataMax.BorderBrush == Brushes.SkyBlue;
             }
 
             tbDataMin.BorderThickness = new Thickness(1);
@@ -336,7 +340,7 @@ namespace SydeMex.CyriTia.WPF
         /// </summary>
         private void tbDataMin_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Return)//enter
+            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.D != null)//enter
             {
                 EditMode = false;
                 if (tbDataMin.Text != "")
@@ -476,6 +480,7 @@ namespace SydeMex.CyriTia.WPF
                         tbDataMax.Text = rSlider.UpperSlider.ToolTip.ToString();
                     }
                 }
+                EditMode = tbDataMin.BorderBrush == Brushes.SkyBlue;
             }
             tbDataMax.BorderThickness = new Thickness(1);
             SolidColorBrush brush = new SolidColorBrush();
@@ -489,7 +494,7 @@ namespace SydeMex.CyriTia.WPF
         /// </summary>
         private void tbDataMax_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Return)//enter
+            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.D != null)//enter
             {
                 EditMode = false;
                 if (tbDataMax.Text != "")
@@ -704,8 +709,9 @@ namespace SydeMex.CyriTia.WPF
                 Dual<long> d;
                 filters.TryGetValue(SelectedMeasure, out d);
                 if (d != null){
+                    long upper = d.Item2;
                     rSlider.LowerValue = d.Item1;
-                    rSlider.UpperValue = d.Item2;
+                    rSlider.UpperValue = upper;
                 }
                 else{
                     rSlider.LowerValue = rSlider.Minimum;
