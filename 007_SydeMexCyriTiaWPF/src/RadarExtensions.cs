@@ -101,6 +101,8 @@ namespace SydeMex.CyriTia.WPF
 					yield return tvi;
 				}
 			}
+
+			if (returnSelf) yield return item;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -189,6 +191,8 @@ namespace SydeMex.CyriTia.WPF
             // Linear blend between the nearest stops below and above. Example: stops at 0 (R=0)
             // and 1 (R=255) with position 0.25 give division 0.25, so R = 0.25*255 = 63.75, which
             // Convert.ToByte rounds to 64.
+            if (minustop == null) return plustop.Color;
+            if (plustop == null) return minustop.Color;
             double division = (position - minustop.Offset) / (plustop.Offset - minustop.Offset);
             System.Windows.Media.Color plus = plustop.Color;
             System.Windows.Media.Color minus = minustop.Color;
