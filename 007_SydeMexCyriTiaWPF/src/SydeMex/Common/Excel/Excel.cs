@@ -579,7 +579,7 @@ namespace SydeMex.Common.Excel
     [MethodImplAttribute(MethodImplOptions.NoInlining)]
     internal void FillXMLAttribute(XmlElement node)
     {
-      if (FColor != "") node.SetAttribute("Color", FColor);
+      if (FColor != "") node.SetAttribute("Color", "urn:schemas-microsoft-com:office:spreadsheet", FColor);
 
       String n = "";
       switch (FLineStyle)
