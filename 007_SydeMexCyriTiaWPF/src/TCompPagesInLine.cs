@@ -77,7 +77,7 @@ namespace SydeMex.CyriTia.WPF
 					if (c < this.ExportMain.Cells2Dim.ColWidths[i + 1])
 						break;
 					else
-						c -= this.ExportMain.Cells2Dim.ColWidths[i++];
+						c -= this.ExportMain.Cells2Dim.ColWidths[++i];
 				}
 				ColBreak.Add(i++);
 			}
@@ -98,7 +98,7 @@ namespace SydeMex.CyriTia.WPF
 					if (c < this.ExportMain.Cells2Dim.RowHeights[i + 1])
 						break;
 					else
-						c -= this.ExportMain.Cells2Dim.RowHeights[i++];
+						c -= this.ExportMain.Cells2Dim.RowHeights[++i];
 				}
 				RowBreak.Add(i++);
 			}
