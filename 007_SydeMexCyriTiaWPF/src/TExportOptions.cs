@@ -177,7 +177,7 @@ namespace SydeMex.CyriTia.WPF
     [DefaultValue(true)]
     public bool ShowLegend
     {
-      get { return false; }
+      get { return _ShowLegend; }
       set { _ShowLegend = value; }
     }
 
