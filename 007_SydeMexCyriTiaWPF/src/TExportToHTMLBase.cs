@@ -236,7 +236,7 @@ namespace SydeMex.CyriTia.WPF
                AText = String.Format("<{0}>{1}</{0}>",S,AText); 
         
          // Convert.ToInt32 rounds halves to even, so 10.5 pt becomes 10 and 11.5 pt becomes 12.
-         AText = String.Format("<FONT STYLE=\"font-family:{0}; font-size:{1} pt; color:#{2}\" {3}>{4}</FONT>", 
+         AText = String.Format("<FONT STYLE=\"font-family:{0}; font-size:{1}pt; color:#{2}\" {3}>{4}</FONT>", 
                                 ATF.Font.FontFamily.Name, Convert.ToInt32(ATF.Font.Size), ColorToHTML(ATF.ForeColor), _Attributes.ToString(), AText);
       return AText; 
       }
@@ -313,7 +313,7 @@ namespace SydeMex.CyriTia.WPF
                _Text = "<"+S+">"+_Text+"</"+S+">"; 
 
          _Text = "<FONT STYLE=\"font-family:"+_cv.Font.FontFamily.Name+"; font-size:"+Convert.ToInt32(_cv.Font.Size)+
-                   " pt; color:#"+ ColorToHTML(_cv.ForeColor)+"\">" + _Text + "</FONT>";
+                   "pt; color:#"+ ColorToHTML(_cv.ForeColor)+"\">" + _Text + "</FONT>";
 
         IImagable _iim = (ACell.Cell as IImagable);
         Image _image = (_iim != null) ? _iim.Image : null;
@@ -391,7 +391,7 @@ namespace SydeMex.CyriTia.WPF
                 S = "<"+S1+">"+S+"</"+S1+">";
 
          S = "<FONT STYLE=\"font-family:"+view.Font.FontFamily.Name+"; font-size:"+Convert.ToInt32(view.Font.Size)+
-                   " pt; color:#"+ ColorToHTML(view.ForeColor)+"\">" + S + "</FONT>";
+                   "pt; color:#"+ ColorToHTML(view.ForeColor)+"\">" + S + "</FONT>";
         return _Attributes;
       }
  }
