@@ -793,7 +793,7 @@ namespace SydeMex.CyriTia.WPF
                 {
                     try
                     {
-                        FS = new FileStream(FN, FileMode.Open);
+                        FS = new FileStream(FN, FileMode.Open, FileAccess.Read);
                         res = new byte[FS.Length];
                         FS.Read(res, 0, Convert.ToInt32(FS.Length));
                     }
@@ -820,7 +820,7 @@ namespace SydeMex.CyriTia.WPF
                 using (System.Drawing.Graphics GrFX = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
                 {
                     HDC = GrFX.GetHdc();
-                    SelectObject(HDC, hFont);
+                    IntPtr hOldFont = SelectObject(HDC, hFont);
                     LSize = 0;
                     try
                     {
@@ -846,8 +846,10 @@ namespace SydeMex.CyriTia.WPF
                         res = new byte[LSize];
                         GetFontData(HDC, 0, 0, res, (int)LSize);
                     }
+                    SelectObject(HDC, hOldFont);
                     GrFX.ReleaseHdc(HDC);
                 }
+                DeleteObject(hFont);
             }
             catch (System.Security.SecurityException SE)
             {
@@ -861,6 +863,10 @@ namespace SydeMex.CyriTia.WPF
         }
         [DllImport("gdi32.dll", EntryPoint = "SelectObject")]
         public static extern System.IntPtr SelectObject([In] System.IntPtr hdc, [In] System.IntPtr obj);
+
+        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject([In] System.IntPtr hObject);
 
         [DllImport("gdi32.dll", EntryPoint = "GetFontData")]
         public static extern uint GetFontData(IntPtr hdc, int dwTable, int dwOffset,
