@@ -169,7 +169,7 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>
         /// Align alignment horisontal
         ///</summary>
-        [DefaultValue(StringAlignment.Center)]
+        [DefaultValue(StringAlignment.Near)]
         public override StringAlignment AlignText
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -183,7 +183,7 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>
         /// Align alignment vertical
         ///</summary>
-        [DefaultValue(StringAlignment.Center)]
+        [DefaultValue(StringAlignment.Far)]
         public override StringAlignment AlignLine
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
