@@ -94,7 +94,7 @@ namespace SydeMex.CyriTia.WPF
             }
 
             i = left;
-            return true;
+            return false;
         }
 
         /// <summary>
