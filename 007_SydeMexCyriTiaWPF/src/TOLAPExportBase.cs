@@ -152,8 +152,8 @@ using SydeMex.CyriTia.WPF.Export;
 			
 			[MethodImpl(MethodImplOptions.NoInlining)]
             set {
-				// The handler is detached here only when the grid is cleared to null.
-				if ((value == null) && (FGrid != null))
+				// The handler is detached from the previous grid whenever one is attached.
+				if (FGrid != null)
 				{
 					FGrid.OnGridEvent -= Grid_OnGridEvent;
 				}
@@ -185,7 +185,7 @@ using SydeMex.CyriTia.WPF.Export;
                 FHashICells.Clear(GridInner.CellSetInterface);
         }
 
-        [DefaultValue(TSkinType.Office),
+        [DefaultValue(TSkinType.Blue),
         RefreshPropertiesAttribute(RefreshProperties.Repaint)]
         public TSkinType Skin
         {
