@@ -403,6 +403,7 @@ namespace SydeMex.CyriTia.WPF
 
 					this.MouseLeftButtonUp += DragAction_MouseLeftButtonUp;
 					this.MouseMove += DragAction_MouseMove;
+					this.LostMouseCapture += DragAction_LostMouseCapture;
 					// The helper canvas covers the whole control so drop-target highlights can be
 					// placed in this control's coordinates.
 					cDragDropHelpers.Width = this.ActualWidth;
