@@ -24,9 +24,9 @@ namespace SydeMex.CyriTia.WPF.Chart
           availableSize = new Size(double.PositiveInfinity,
             double.PositiveInfinity);
         }
+        child.Measure(availableSize);
         if (!(child is Cell))
         {
-          child.Measure(availableSize);
           continue;
         }
         var cell = (Cell) child;
@@ -208,7 +208,9 @@ namespace SydeMex.CyriTia.WPF.Chart
         Children.Add(p);
         if (!isX)
         {
-          Children.Add(new Canvas());
+          var cv = new Canvas();
+          Children.Add(cv);
+          SetRow(cv, row);
         }
         p.HorizontalAlignment = HorizontalAlignment.Stretch;
         p.Background = new SolidColorBrush(cl);
