@@ -236,6 +236,11 @@ namespace SydeMex.CyriTia.WPF.Chart
                 int PresetIndex = mcps.PresetIndex;
 
                 cbStepped.IsChecked = IsStepped;
+                // Setting IsChecked raises no Click, so the presets take the restored mode here;
+                // cbStepped_Checked would rebuild the chart, and Init runs inside Rebuild.
+                nStepsCount.Visibility = IsStepped ? Visibility.Visible : Visibility.Collapsed;
+                foreach (ComboBoxItem item in cbPresets.Items)
+                    (item.Content as ColorBar).Stepped = IsStepped;
                 nStepsCount.Value = StepsCount;
                 cbPresets.SelectedIndex = PresetIndex;
             }
