@@ -43,6 +43,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 
         private void iColor_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (!fAllowChangeColor)
+                return;
             // The dialog starts from the swatch's current colour, which assumes the template gives
             // the swatch a SolidColorBrush background.
             var cd = new ColorDialog();
