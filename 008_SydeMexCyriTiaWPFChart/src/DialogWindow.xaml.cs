@@ -13,6 +13,8 @@ namespace SydeMex.CyriTia.WPF.Chart
         /// </summary>
         public event EventHandler OkClick;
 
+        private bool isModeless;
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public DialogWindow(InternalGridChart _grid)
         {
@@ -33,20 +35,24 @@ namespace SydeMex.CyriTia.WPF.Chart
             this.Title = title;
             this.btCancel.Content = RadarUtils.GetResStr("rsCancel");
             this.btOk.Content = RadarUtils.GetResStr("rsOk");
+            isModeless = true;
             this.Show();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void btOk_Click(object sender, RoutedEventArgs e)
         {
-            DialogResult = true;
+            if (!isModeless)
+                DialogResult = true;
             // Subscribers can still read the hosted content here, because it is cleared only
             // afterwards.
-            if (OkClick != null && this.DialogResult == true)
+            if (OkClick != null && (isModeless || this.DialogResult == true))
             {
                 OkClick(this, new EventArgs());
             }
             cnt.Content = null;
+            if (isModeless)
+                this.Close();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
