@@ -1003,9 +1003,9 @@ namespace SydeMex.CyriTia.WPF.Chart
 			foreach (AxisGrid axis in this.cXAxis.Children)
 			{
 				System.Windows.Controls.Canvas.SetLeft(axis, startCol);
-				// The index advances by one per header rather than by ColSpan, so spanning headers
-				// read the wrong columns.
-				double width = 1 * this.PartialSum(this.li, fixedCol++, axis.fCell.OLAPCell.ColSpan);
+				// The index advances by ColSpan per header, so each header reads its own columns.
+				double width = 1 * this.PartialSum(this.li, fixedCol, axis.fCell.OLAPCell.ColSpan);
+				fixedCol = fixedCol + axis.fCell.OLAPCell.ColSpan;
 				axis.Width = width;
 				axis.Height = xAxisHeight;
 				startCol = startCol + width;
@@ -1020,7 +1020,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 				foreach (AxisGrid asix in this.cYAxis.Children)
 				{
 					System.Windows.Controls.Canvas.SetTop(asix, startRow);
-					double height = 1 * this.PartialSum(this.lj, fixedRow++, asix.fCell.OLAPCell.RowSpan);
+					double height = 1 * this.PartialSum(this.lj, fixedRow, asix.fCell.OLAPCell.RowSpan);
+					fixedRow = fixedRow + asix.fCell.OLAPCell.RowSpan;
 					asix.Height = height;
 					asix.Width = yAxisWidth;
 					startRow = startRow + height;
