@@ -167,6 +167,10 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             // Example: left at 0.0 with R=0, right at 1.0 with R=200, position 0.25 gives k=0.25
             // and R=50. A position outside the stop range leaves left or right null.
+            if (left == null)
+                return right.Color;
+            if (right == null)
+                return left.Color;
             double k = (position - left.Offset) / (right.Offset - left.Offset);
             Color r = right.Color;
             Color l = left.Color;
