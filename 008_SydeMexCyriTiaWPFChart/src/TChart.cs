@@ -116,6 +116,7 @@ namespace SydeMex.CyriTia.WPF.Chart
       // Existing series are discarded, so each call fully replaces the chart content. Every items
       // source of every mediator becomes its own series.
       this.Series.Clear();
+      k = 1;
       TrendWrapper w;
       // If no trend is stored for uniquename, w stays null and TrendManager receives null.
       IGrid.States.trends.TryGetValue(uniquename, out w);
@@ -142,8 +143,8 @@ namespace SydeMex.CyriTia.WPF.Chart
               // Each pie series after the first is drawn at a smaller diameter factor so the pies
               // nest. With five or fewer mediators the factor drops by 0.2 per series (1, 0.8,
               // 0.6, 0.4, 0.2). With more it drops by 0.8/(n-1), so with 9 mediators it steps by
-              // 0.1 from 1 down to 0.2. k is a field and is never reset here, so a second FillFrom
-              // on the same chart starts from the value the last call left.
+              // 0.1 from 1 down to 0.2. k is reset to 1 at the start of each FillFrom, so every
+              // call on the same chart starts from full size.
               k -= AMediator.Count() <= 5 ? standart : 0.8 / (AMediator.Count() - 1);
             }
             this.AddSeries(temp);
