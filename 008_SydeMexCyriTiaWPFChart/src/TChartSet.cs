@@ -434,6 +434,13 @@ namespace SydeMex.CyriTia.WPF.Chart
         public void EndInit()
         {
             this.Batch.EndInit();
+            if (!IsUpdate)
+            {
+                foreach (Axis iter in AxisXY())
+                {
+                    iter.Batch.EndInit();
+                }
+            }
         }
         /// <summary>
         /// Applies this set's pending batch first, then the pending batch of every X and Y axis.
