@@ -252,7 +252,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                                         // the byte conversion stays in range.
                                         if (value > maxRange)
                                         {
-                                            ret = Math.Max(0, 1.1*maxRange-value)/(maxRange*0.1);
+                                            ret = maxRange > 0 ? Math.Max(0, 1.1*maxRange-value)/(maxRange*0.1) : 0;
                                         }
                                     }
 
