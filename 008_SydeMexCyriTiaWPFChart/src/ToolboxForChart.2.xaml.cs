@@ -208,8 +208,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 		/// <summary>
 		/// Applies one trend kind to every Y measure of this chart, then rebuilds once. Assumes the
-		/// chart set is in the list and the chart has a series; an index of -1 or an empty series
-		/// list throws here.
+		/// chart set is in the list; an index of -1 throws here.
 		/// </summary>
 		private void ChangeTrendRepresentation(TrendType ATrendType)
 		{
@@ -222,11 +221,11 @@ namespace SydeMex.CyriTia.WPF.Chart
 				internalGrid.States.trends.TryGetValue(measure.UniqueName, out trendWrapper);
 
 			foreach (TMeasure measure in measures) {
-				if (!(fChart.Series[0] is PieSeries))
+				if (fChart.Series.Count == 0 || !(fChart.Series[0] is PieSeries))
 					TrendManager.ChangeTrendManager(measure.UniqueName, ATrendType, fChart.IGrid);
 			}
 
-			if (!(fChart.Series[0] is PieSeries))
+			if (fChart.Series.Count == 0 || !(fChart.Series[0] is PieSeries))
 				fChart.IGrid.Rebuild();
 
 		}
