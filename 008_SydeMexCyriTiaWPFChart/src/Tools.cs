@@ -32,6 +32,8 @@ namespace SydeMex.CyriTia.WPF.Chart
                 // An "as" cast yields null rather than throwing, so mdxLevel is null when the
                 // entry is not a TLevel and the catch does not apply.
                 mdxLevel = lastLevelOrHierarhy as TLevel;
+                if (mdxLevel == null)
+                    return lastLevelOrHierarhy;
             }
             catch
             {
