@@ -22,7 +22,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         internal static bool Contains(String s, InternalGridChart iGrid)
         {
             if (String.IsNullOrEmpty(s)) s = "__EMPTYNAME_MANAGER";
-            return iGrid.States.SeriesTypes.ContainsKey(s);
+            return iGrid.States.trends.ContainsKey(s);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -34,7 +34,8 @@ namespace SydeMex.CyriTia.WPF.Chart
             {
                 return sw;
             }
-            ChangeTrendManager(s, sw.Value2, iGrid);
+            ChangeTrendManager(s, default(TrendType), iGrid);
+            sw = iGrid.States.trends[s];
             return sw;
         }
 
