@@ -78,10 +78,15 @@ namespace SydeMex.CyriTia.WPF.Chart {
 			xBMI.Header = "Export settings";
 			xBMI.Click += (object sender1, System.Windows.RoutedEventArgs e1) => { Grid.OLAPExport.ShowSettings(); };
 			btnExportTo.Items.Add(xBMI);
-			fVisiblePanels = new gVisiblePanels();
-			// Column 0's width is captured once here so that later restores have a non-zero width
-			// to return to after column 0 has been collapsed to 0.
-			fVisiblePanels.colWidth = Grid.mainGrid.ColumnDefinitions[0].Width;
+			// Column 0's width is captured here while it is open so that later restores have a
+			// non-zero width to return to after column 0 has been collapsed to 0.
+			if(fVisiblePanels == null) {
+				fVisiblePanels = new gVisiblePanels();
+				fVisiblePanels.colWidth = Grid.mainGrid.ColumnDefinitions[0].Width;
+			}
+			else if(Grid.mainGrid.ColumnDefinitions[0].Width.Value != 0) {
+				fVisiblePanels.colWidth = Grid.mainGrid.ColumnDefinitions[0].Width;
+			}
 
 			Grid.ShowColorPanel += new System.EventHandler(Grid_ShowColorPanel);
 			Grid.HideColorPanel += new System.EventHandler(Grid_HideColorPanel);
