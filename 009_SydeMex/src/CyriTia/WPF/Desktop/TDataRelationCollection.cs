@@ -23,8 +23,13 @@ namespace SydeMex.CyriTia.WPF.Desktop
 
 		private string GenerateRelationName()
 		{
-			// The counter does not check for a user-supplied name that already uses the same text.
-			return rsDefaultRelationName + fObjectCounter++;
+			// Names already used by a relation in the collection are skipped.
+			string name;
+			do
+			{
+				name = rsDefaultRelationName + fObjectCounter++;
+			} while (GetRelation(name) != null);
+			return name;
 		}
 
 		/// <summary>
