@@ -1382,8 +1382,9 @@ namespace SydeMex.CyriTia.WPF.Desktop
 			}
 			else if (fDbCommand != null)
 			{
-				cube.OnFilterDataSource<IDbCommand>(fDbCommand).Connection.Open();
-				reader = fDbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+				IDbCommand command = cube.OnFilterDataSource<IDbCommand>(fDbCommand);
+				command.Connection.Open();
+				reader = command.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			int rownumber = 0;
 			// This array contains mapping, because ordinal numbers that returned ExecuteReader()
