@@ -124,12 +124,14 @@ namespace SydeMex.CyriTia.WPF.Desktop
 			// A null table is ignored. So is a table whose name is already in the index: nothing
 			// is added, no exception is thrown, and that table's fDataSet and ordinal stay as they
 			// were.
-			if ((DataTable != null) && (!fTableNameIdx.ContainsKey(DataTable.fTableName)))
+			if ((DataTable != null) && (string.IsNullOrEmpty(DataTable.fTableName) || !fTableNameIdx.ContainsKey(DataTable.fTableName)))
 			{
 				DataTable.fDataSet = fDataSet;
 				if (string.IsNullOrEmpty(DataTable.fTableName))
 				{
-					DataTable.fTableName = GenerateTableName();
+					do
+						DataTable.fTableName = GenerateTableName();
+					while (fTableNameIdx.ContainsKey(DataTable.fTableName));
 				}
 				// The ordinal is taken from Count before the append, so it equals the table's
 				// 0-based position. IndexOf returns this stored value rather than searching the
