@@ -112,7 +112,7 @@ internal class TIndexPage {
     uint pageAddr = this.PageAddress;
     // Pads the file with zeros up to the page start when the page lies past the current end.
     int toExpand = (int)(pageAddr - (uint)stream.Length);
-    if (toExpand > 0) writer.Write(new byte[toExpand]);
+    if (toExpand > 0) { stream.Seek(0, System.IO.SeekOrigin.End); writer.Write(new byte[toExpand]); }
     stream.Seek(pageAddr, System.IO.SeekOrigin.Begin);
     writer.Write(this.fFlags);
     writer.Write(this.fLeftPage);
@@ -275,6 +275,16 @@ internal class TIndexPage {
     }
     UpdateMemoryUsage(); // updates memory usage of the old page
     newPage.UpdateMemoryUsage(); // updates memory usage of the new page
+    if (!newPage.IsLeaf) {
+      for (int i = 0; i < newPage.fKeyCount; i++) {
+        TIndexPage child = this.fIndexTree.GetPage((int)newPage.fPageItems[i].Value);
+        child.fParentPage = newPage.fPageID;
+        child.fWantsFlushing = true;
+      }
+    }
+    // A new first key in a leaf becomes the least key on the path down from the root.
+    if (this.IsLeaf && Index == 0)
+      this.fIndexTree.SetNewLeastKey(Key);
 
     // Splitting the root makes a new root with two entries: the old page's least key and the new
     // page's least key.
@@ -312,7 +322,7 @@ internal class TIndexPage {
   [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
   internal void BalancePage() {
     TIndexPage leftPage = this.fIndexTree.GetPage(this.fLeftPage);
-    if (leftPage != null && !leftPage.FilledUp) {
+    if (leftPage != null && !leftPage.FilledUp && leftPage.fParentPage == this.fParentPage) {
       // Moves about half the size difference, counted in whole max-size keys; 0 means no move to
       // the left.
       int n = (int)(this.fMemoryUsage - leftPage.fMemoryUsage) / 2 / (int)(this.fIndexTree.fMaxKeySize);
@@ -323,6 +333,13 @@ internal class TIndexPage {
         fKeyCount -= n;
         leftPage.fKeyCount += n;
         Array.Clear(this.fPageItems, this.fKeyCount, n);
+        if (!this.IsLeaf) {
+          for (int i = leftPage.fKeyCount - n; i < leftPage.fKeyCount; i++) {
+            TIndexPage child = this.fIndexTree.GetPage((int)leftPage.fPageItems[i].Value);
+            child.fParentPage = leftPage.fPageID;
+            child.fWantsFlushing = true;
+          }
+        }
         // update the parent page
         TIndexPage parentPage = this.fIndexTree.GetPage(this.fParentPage);
         // This page's least key changed, so its entry in the parent is replaced, using the
@@ -336,7 +353,7 @@ internal class TIndexPage {
     }
 
     TIndexPage rightPage = this.fIndexTree.GetPage(this.fRightPage);
-    if (rightPage != null && !rightPage.FilledUp) {
+    if (rightPage != null && !rightPage.FilledUp && rightPage.fParentPage == this.fParentPage) {
       // Unlike the left case, n is not checked here, so n may be 0 and then only the parent entry
       // is rewritten.
       int n = (int)(this.fMemoryUsage - rightPage.fMemoryUsage) / 2 / (int)(this.fIndexTree.fMaxKeySize);
@@ -346,6 +363,13 @@ internal class TIndexPage {
       fKeyCount -= n;
       rightPage.fKeyCount += n;
       Array.Clear(this.fPageItems, this.fKeyCount, n);
+      if (!this.IsLeaf) {
+        for (int i = 0; i < n; i++) {
+          TIndexPage child = this.fIndexTree.GetPage((int)rightPage.fPageItems[i].Value);
+          child.fParentPage = rightPage.fPageID;
+          child.fWantsFlushing = true;
+        }
+      }
       // update the parent page
       TIndexPage parentPage = this.fIndexTree.GetPage(this.fParentPage);
       // The right page got new least keys, so the slot after this page's in the parent takes its
