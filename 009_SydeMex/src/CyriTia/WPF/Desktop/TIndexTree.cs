@@ -223,10 +223,10 @@ internal class TIndexTree {
     foreach (var page in this.fBuffer)
       page.Flush();
     // The root is looked up before Clear and added back, so it stays cached; if the root id is
-    // negative, a null entry is added.
+    // negative, nothing is added.
     var root = this.GetPage(this.fRootPageID);
     this.fBuffer.Clear();
-    this.fBuffer.Add(root);
+    this.PutInBuffer(root);
   }
   [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
   internal TIndexPage GetPage(int PageID) {
