@@ -172,7 +172,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             TStreamUtils.WriteString(writer, fCustomDirectory);
             
             TStreamUtils.WriteTag(writer, Tags.tsRandomDirectory);
-            // The random folder is written, but ReadStream skips every value, so a restored
+            // The random folder is written, but ReadStream skips it, so a restored
             // instance always picks a new one.
             TStreamUtils.WriteString(writer, fRandomDirectory);
             
@@ -196,8 +196,15 @@ namespace SydeMex.CyriTia.WPF.Desktop
                         done = true;
                         break;
 
-                    // No setting is restored; every value up to the end tag is skipped, so the
-                    // defaults remain.
+                    case Tags.tsUseSystemTemp:
+                        fUseSystemTemp = TStreamUtils.ReadBoolean(reader);
+                        break;
+
+                    case Tags.tsCustomDirectory:
+                        fCustomDirectory = TStreamUtils.ReadString(reader);
+                        break;
+
+                    // Any other value up to the end tag is skipped.
                     default:
                         TStreamUtils.SkipValue(reader);
                         break;
