@@ -226,7 +226,7 @@ namespace SydeMex.CyriTia.WinForms.Common
       if (DrawData == null) { base.OnPaint(e); return; }
       TDrawRouting.DrawBackground(e.Graphics, DrawData, r);
       // Resets Name from resources so the caption drawn below follows the list type.
-      Init(_List);
+      Init(_List, _Item);
       DrawData.TextSTART = this.Name;
       r.Inflate(-1, -1);
       if (this.Image != null)
