@@ -168,7 +168,8 @@ namespace SydeMex.CyriTia.WinForms.Common
       // The flag is true only during the Manager.DoDrag call above, and it is reset after every
       // move.
       _DragAvaliable = false;
-      _StartMouse = Point.Empty;
+      if (e.Button != System.Windows.Forms.MouseButtons.Left)
+        _StartMouse = Point.Empty;
       }
 
     public override void Init(TOLAPGridGeneric AGrid)
