@@ -341,7 +341,7 @@ private bool _KPIFill = false;
               }
             }
           }
-          if(TmpNode.Nodes.Count == 1)
+          if(TmpNode.Nodes.Count == 1 && TmpNode.Nodes[0].Nodes.Count <= 1)
           {
             if(StoredHierarchy != null) { CurrentHierarchy = StoredHierarchy; }
             TmpNode.Nodes.Clear();
