@@ -333,11 +333,11 @@ namespace SydeMex.CyriTia.WinForms
         {
             get
             {
-                return MinSize;
+                return MaxSize;
             }
             set
             {
-                MinSize = value;
+                MaxSize = value;
             }
         }
         Size IMinSizeable.MinSize
