@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Linq;
 using System.Data;
@@ -24,7 +25,7 @@ namespace MDX
 
         /// <summary>
         /// The single instance that every InvokeMember call targets. Its context field is
-        /// overwritten on each top-level Calculate, so nested evaluations share it.
+        /// set on each Calculate and restored when that call returns.
         /// </summary>
         private static Evaluator2 _instance = new Evaluator2();
 
@@ -46,6 +47,7 @@ namespace MDX
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static object Calculate(SydeMex.CyriTia.WPF.TEvaluator eval)
         {
+            SydeMex.CyriTia.WPF.TEvaluator previousContext = _instance.context;
             // The finally block decrements loopbackCount even when parsing or evaluation throws.
             // Without it the depth would drift upward and later calls would fail falsely.
             try
@@ -120,6 +122,7 @@ namespace MDX
             finally
             {
                 loopbackCount--;
+                _instance.context = previousContext;
             }
         }
 
@@ -216,9 +219,9 @@ namespace MDX
             {
                 string s = probe.ToString();
                 double probe2;
-                // Double.TryParse uses the current culture, so the decimal separator in formula
-                // text follows the thread culture.
-                if (Double.TryParse(s, out probe2))
+                // Number literals in formula text are read with the invariant culture, so the
+                // decimal separator is a dot.
+                if (Double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out probe2))
                 {
                     return probe2;
                 }
@@ -782,15 +785,15 @@ namespace MDX
             int n = m.CubeMember.ParentLevel.Members.IndexOf(m.CubeMember);
             if (number > 0)
             {
-                n = Math.Max(0, n - number + 1);
+                number = Math.Min(number, n + 1);
+                n = n - number + 1;
             }
             else
             {
                 number = -number;
             }
             // GetRange throws ArgumentException when the range passes the end of the level. This
-            // happens with a negative count near the end, or with a positive count clamped at 0
-            // (index 2 and count 5 asks for 5 items from 0).
+            // happens with a negative count near the end.
             return m.CubeMember.ParentLevel.Members.GetRange(n, number).Select(item => m.Level.FindMember(item.UniqueName)).ToList();
         }
 
@@ -1656,7 +1659,7 @@ namespace MDX
 
             //Create dataset with values
             List<double> values = _setToValues(fromset, ctx);
-            return values.Max();
+            return values.Count == 0 ? null : (object)values.Max();
         }
 
         /// <summary>
@@ -1688,8 +1691,8 @@ namespace MDX
 
             //Create dataset with values
             List<double> values = _setToValues(fromset, ctx);
-            // Throws InvalidOperationException when every cell in the set is empty.
-            return values.Min();
+            // Returns null when every cell in the set is empty.
+            return values.Count == 0 ? null : (object)values.Min();
         }
 
         /// <summary>
