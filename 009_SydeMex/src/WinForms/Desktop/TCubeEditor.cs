@@ -871,6 +871,14 @@ namespace SydeMex.WinForms.Desktop
 
                 if (FNode != null)
                 {
+                    // Works out, before removal, whether the focused table item shows the deleted element.
+                    TRadarListItem focusedItem = _CubeTables.FocusedListItem;
+                    TRadarListItem relatedItem = GetItemsByData(FNode.Tag);
+                    TCubeDimension delDim = FNode.Tag as TCubeDimension;
+                    bool focusedRelated = focusedItem != null &&
+                        (ReferenceEquals(focusedItem.Data, FNode.Tag) || ReferenceEquals(focusedItem, relatedItem) ||
+                         (delDim != null && focusedItem.Hierarchy != null && delDim.Hierarchies.Contains(focusedItem.Hierarchy)));
+
                     switch (FNode.TreeNodeType)
                     {
                         case TTreeNodeType.ntHierAttr:
@@ -904,7 +912,7 @@ namespace SydeMex.WinForms.Desktop
                     // separately.
                     if (lItem != null && lItem.ItemsType != TItemsType.itUDDateTime)
                     {
-                        if (changeTable)
+                        if (changeTable && focusedRelated)
                         {
                             _CubeTables.FocusedListItem.Measure = null;
                             _CubeTables.FocusedListItem.Hierarchy = null;
@@ -1495,6 +1503,7 @@ namespace SydeMex.WinForms.Desktop
 
                             TCubeDimension parentDim = targetNode.Tag as TCubeDimension;
                             chObj = DragNode.Tag as TCubeHierarchy;
+                            if (parentDim == null) break;
                             if (parentDim.Hierarchies.Contains(chObj)) return;
                             e.Effect = DragDropEffects.Move;
                             e.Data.SetData("DMA", new TDragManagerArgs(TDragActionType.dtFromDimToDim, chObj, parentDim));
@@ -1510,6 +1519,7 @@ namespace SydeMex.WinForms.Desktop
                                         TCubeDimension parentDim = targetNode.Tag as TCubeDimension;
                                         chObj = DragNode.Tag as TCubeHierarchy;
 
+                                        if (parentDim == null) break;
                                         if (parentDim.Hierarchies.Contains(chObj)) return;
                                         if (isDim && !System.Object.ReferenceEquals(chObj.Dimension, parentDim) ) return;
 
@@ -1973,6 +1983,8 @@ namespace SydeMex.WinForms.Desktop
             }
 
             TCubeEditor_SizeChanged(this, EventArgs.Empty);
+
+            _Cube.Active = _OLDActivity;
         }
 
 
