@@ -812,7 +812,7 @@ namespace SydeMex.WinForms.Desktop
       TCubeTable cubeTable = e.CubeTable;
       TRadarListItem rli = new TRadarListItem(_CubeEditor, cubeTable.RadarList, null, cubeTable);
       rli.Measure = newMeasure;
-      rli.Text = e.CubeTable.TableName;
+      rli.Text = newMeasure.FDisplayName;
       cubeTable.RadarList.Add(rli);
       cubeTable.WasChanged = true;
       AfterManaring(this, new TEventAfterManageringArgs());
