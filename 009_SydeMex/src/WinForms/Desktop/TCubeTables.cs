@@ -592,6 +592,8 @@ namespace SydeMex.WinForms.Desktop
       this.Name = "TCubeTables";
       this.Size = new System.Drawing.Size(254, 280);
       this.Paint += new System.Windows.Forms.PaintEventHandler(this.rsCubeTables_Paint);
+      this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.rsCubeTables_MouseDown);
+      this.Scroll += new System.Windows.Forms.ScrollEventHandler(this.rsCubeTables_Scroll);
       this.ResumeLayout(false);
 
     }
