@@ -367,9 +367,9 @@ namespace SydeMex.WinForms.Desktop
                 list.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
                 list.ShowEditor();
             }
-            // The same condition as the block above, so a qualifying double-click runs this editor
-            // code twice.
-            if (((e.Clicks == 2) && ((e.Button == MouseButtons.Left) && (this.ItemsType == TItemsType.itUDDateTime))) && (this.Data != null))
+            // The same condition as the block above, so a qualifying double-click runs the editor
+            // code only once.
+            else if (((e.Clicks == 2) && ((e.Button == MouseButtons.Left) && (this.ItemsType == TItemsType.itUDDateTime))) && (this.Data != null))
             {
                 rsCubeEditBIList list2 = new rsCubeEditBIList(this) {
                     HierExist = this._Hierarchy != null
