@@ -62,10 +62,12 @@ namespace SydeMex.CyriTia.WPF.Grid
 				this.Grid.OLAPExport.ShowSettings();
 			};
 			this.btnExportTo.Items.Add(exportSettings);
-			fVisiblePanels = new gVisiblePanels();
+			if (fVisiblePanels == null)
+				fVisiblePanels = new gVisiblePanels();
 			// The panel column's starting width is kept so a later show can restore it after the
 			// data-area-only view collapses the column to zero.
-			fVisiblePanels.colWidth = this.Grid.mainGrid.ColumnDefinitions[0].Width;
+			if (this.Grid.mainGrid.ColumnDefinitions[0].Width.Value != 0)
+				fVisiblePanels.colWidth = this.Grid.mainGrid.ColumnDefinitions[0].Width;
 		}
 
 		private void AddExportItem(TConvertType AConvertType)
