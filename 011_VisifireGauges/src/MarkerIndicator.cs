@@ -426,7 +426,7 @@ namespace Visifire.Gauges
                     }
                     else
                     {
-                        _labelBorder.Opacity = 1;
+                        if (_labelBorder != null) _labelBorder.Opacity = 1;
                     }
 
                     // The handler removes itself when it runs, so repeated layouts do not stack up
@@ -439,7 +439,7 @@ namespace Visifire.Gauges
                     {
                         _markerShape.SetValue(Canvas.LeftProperty, left - (_markerShape.Width / 2));
                         _markerShape.SetValue(Canvas.TopProperty, top - (_markerShape.Height / 2));
-                        _labelBorder.Opacity = 1;
+                        if (_labelBorder != null) _labelBorder.Opacity = 1;
                         Storyboard.Completed -= new EventHandler(onAnimationComplete);
                     };
 
@@ -642,7 +642,7 @@ namespace Visifire.Gauges
                     }
                     else
                     {   
-                        _labelBorder.Opacity = 1;
+                        if (_labelBorder != null) _labelBorder.Opacity = 1;
                     }
 
                     Action<object, EventArgs> onAnimationComplete = null;
@@ -665,7 +665,7 @@ namespace Visifire.Gauges
                             _markerShape.SetValue(Canvas.TopProperty, left);
                         }
                            
-                        _labelBorder.Opacity = 1;
+                        if (_labelBorder != null) _labelBorder.Opacity = 1;
                         Storyboard.Completed -= new EventHandler(onAnimationComplete);
                     };
 
@@ -742,8 +742,8 @@ namespace Visifire.Gauges
                     minValue -= _markerShape.Height / 2;
                     maxValue -= _markerShape.Height / 2;
 
-                    minValAsLeftValue = minValAsLeftValue - _labelBorder.DesiredSize.Height / 2;
-                    maxValAsLeftValue = maxValAsLeftValue - _labelBorder.DesiredSize.Height / 2;
+                    minValAsLeftValue = minValAsLeftValue - (_labelBorder != null ? _labelBorder.DesiredSize.Height : 0) / 2;
+                    maxValAsLeftValue = maxValAsLeftValue - (_labelBorder != null ? _labelBorder.DesiredSize.Height : 0) / 2;
 
                     animatingProperty = "(Canvas.Top)";
                 }
@@ -760,8 +760,8 @@ namespace Visifire.Gauges
                         maxValue -= _markerShape.Width / 2;
                     }
 
-                    minValAsLeftValue = minValAsLeftValue - _labelBorder.DesiredSize.Width / 2;
-                    maxValAsLeftValue = maxValAsLeftValue - _labelBorder.DesiredSize.Width / 2;
+                    minValAsLeftValue = minValAsLeftValue - (_labelBorder != null ? _labelBorder.DesiredSize.Width : 0) / 2;
+                    maxValAsLeftValue = maxValAsLeftValue - (_labelBorder != null ? _labelBorder.DesiredSize.Width : 0) / 2;
 
                     animatingProperty = "(Canvas.Left)";
                 }
@@ -771,7 +771,7 @@ namespace Visifire.Gauges
                 Storyboard.Children.Clear();                
                 AnimationHelper.ApplyPropertyAnimation(_markerShape, animatingProperty, this, Storyboard, begintimeForValue, endtimeForValue, new double[2] { 0, 1 }, new double[2] { minValue, maxValue });
 
-                if (LabelEnabled)
+                if (LabelEnabled && _labelBorder != null)
                 {
                     // On first show the label fades in; afterwards it slides along with the
                     // marker.
@@ -997,7 +997,7 @@ namespace Visifire.Gauges
                 }
                 else
                 {
-                    _labelBorder.Opacity = 1;
+                    if (_labelBorder != null) _labelBorder.Opacity = 1;
                 }
 
                 // Removes itself after it runs, so repeated layouts leave only one handler on the
@@ -1011,7 +1011,7 @@ namespace Visifire.Gauges
                     _markerShape.SetValue(Canvas.LeftProperty, left - (_markerShape.Width / 2));
                     _markerShape.SetValue(Canvas.TopProperty, top - (_markerShape.Height / 2));
                     transform.Angle = 180 + angleIndegree;
-                    _labelBorder.Opacity = 1;
+                    if (_labelBorder != null) _labelBorder.Opacity = 1;
                     Storyboard.Completed -= new EventHandler(onAnimationComplete);
                 };
 
@@ -1158,8 +1158,8 @@ namespace Visifire.Gauges
                                 leftValue = (wholeValue - angleContribution) * Math.Cos(retentionValue) + center.X;
                                 topValue = (wholeValue - angleContribution) * Math.Sin(retentionValue) + center.Y;
                             }
-                            leftCollForLabel.Add(leftValue - (_labelBorder.DesiredSize.Width / 2));
-                            topCollForLabel.Add(topValue - (_labelBorder.DesiredSize.Height / 2));
+                            leftCollForLabel.Add(leftValue - ((_labelBorder != null ? _labelBorder.DesiredSize.Width : 0) / 2));
+                            topCollForLabel.Add(topValue - ((_labelBorder != null ? _labelBorder.DesiredSize.Height : 0) / 2));
                         }
                     }
                 }
@@ -1193,7 +1193,7 @@ namespace Visifire.Gauges
                         angle = Graphics.GetAngleInDegree(retentionValue);
                         angleCollForMarker.Add(angle + 180);
 
-                        if (LabelEnabled)
+                        if (LabelEnabled && _labelBorder != null)
                         {
                             double angleContribution = _markerShape.Width / 2;
                             double wholeValue;
@@ -1236,7 +1236,7 @@ namespace Visifire.Gauges
 
                 angleCollForMarker.Add(angle + 180);
 
-                if (LabelEnabled)
+                if (LabelEnabled && _labelBorder != null)
                 {
                     double angleContribution = _markerShape.Width / 2;
                     double wholeValue;
@@ -1282,7 +1282,7 @@ namespace Visifire.Gauges
 
                 AnimationHelper.ApplyPropertyAnimation(_markerShape, leftPropertyName, topPropertyName, anglePropertyName, this, Storyboard, begintimeForValue, endtimeForValue, keyTimesForMarker, leftCollForMarker, topCollForMarker, angleCollForMarker);
 
-                if (LabelEnabled)
+                if (LabelEnabled && _labelBorder != null)
                 {
                     if (Double.IsNaN(_oldValue))
                     {
