@@ -277,8 +277,8 @@ namespace Visifire.Gauges
 
         /// <summary>
         /// Rebuilds all ticks from scratch. The canvas is cleared before the parent is checked, so
-        /// an invalid parent leaves no ticks on screen. ShapeElements is not cleared here, so it
-        /// keeps shapes that have been removed from the canvas.
+        /// an invalid parent leaves no ticks on screen. ShapeElements is cleared along with the
+        /// canvas.
         /// </summary>
         internal void UpdateTicksVisual()
         {
@@ -286,6 +286,7 @@ namespace Visifire.Gauges
                 return;
 
             _minorTicksCanvas.Children.Clear();
+            ShapeElements.Clear();
 
             // If it returns false then there is no ticks to draw
             if (!Parent.ValidateParent())
@@ -305,6 +306,9 @@ namespace Visifire.Gauges
             // stays 0, and the loop bound divides by zero.
             if (Parent.MajorTicks != null)
                 majorTicksInterval = (double)Parent.MajorTicks.Interval;
+
+            if (length <= 0)
+                return;
 
             // A zero-width range would draw nothing useful, so no ticks are drawn.
             if (minVal != maxVal)
@@ -352,8 +356,7 @@ namespace Visifire.Gauges
                 {
                     decimal width = minVal;
                     // Ticks run from minVal to maxVal inclusive, at multiples of the interval from
-                    // minVal. An interval of zero or less never passes maxVal, so the loop does
-                    // not end.
+                    // minVal.
                     while (width <= maxVal)
                     {
                         if (Parent.Gauge.Type == GaugeTypes.Circular)
