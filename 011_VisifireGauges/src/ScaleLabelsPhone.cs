@@ -95,6 +95,9 @@ namespace Visifire.Gauges
                 LabelValues.Add(Parent.InternalScaleMinimum);
                 _scaleLabelsCanvas.Children.Add(label);
 
+                if (step <= 0)
+                    return;
+
                 // Intermediate labels stop half a step before the maximum. With min 0, max 10 and
                 // step 3, labels 3 and 6 are made in the loop, 9 stops it and 9 is added
                 // afterwards; with step 4, 4 and 8 are made, 12 stops it and is not added.
@@ -138,6 +141,9 @@ namespace Visifire.Gauges
                 LabelList.Add(label);
                 LabelValues.Add(Parent.InternalScaleMinimum);
                 _scaleLabelsCanvas.Children.Add(label);
+
+                if (step <= 0)
+                    return;
 
                 maxValue = (decimal)(Parent.InternalScaleMaximum - interval / 2);
 
@@ -358,7 +364,10 @@ namespace Visifire.Gauges
                 // placement code uses to centre labels.
                 label.Measure(new Size(Double.MaxValue , Double.MaxValue));
 
-                // Parent.Gauge is dereferenced here without the null check used above.
+                // Positioning needs the gauge, so it waits until Parent.Gauge is set.
+                if (Parent.Gauge == null)
+                    continue;
+
                 if (Parent.Gauge.Type == GaugeTypes.Circular)
                 {
                     CircularScale scale = Parent as CircularScale;
