@@ -122,6 +122,15 @@ namespace Tests.FileAdapter
             Assert.Contains("2 Records Been Loaded", System.IO.File.ReadAllText(Path.Combine(dir, "MsFileAdapterLog.txt")));
         }
 
+        [Fact]
+        public void Utf8FileWithByteOrderMarkIsImported()
+        {
+            string src = dir + "\\Sales.txt";
+            System.IO.File.WriteAllText(src, Data, new UTF8Encoding(true));
+            Assert.Contains("2 Records Been Loaded", ClientControl.ImportFileToDatabase(SalesXml(src)));
+            AssertLoaded();
+        }
+
         [Theory]
         [InlineData("bcp", "false")]
         [InlineData("externalbcp", "true")]
