@@ -131,6 +131,18 @@ namespace Tests.FileAdapter
             AssertLoaded();
         }
 
+        [Fact]
+        public void BulkTableKeepsIdenticalRows()
+        {
+            var p = new Parameter(SalesXml(Path.Combine(dir, "Sales.txt")));
+            SqlResourceHelper.Execute(SqlResourceHelper.GetConnectionString(p), "CREATE TABLE Stage.dbo.Sales (Id NVARCHAR(MAX) NULL, Name NVARCHAR(MAX) NULL, City NVARCHAR(MAX) NULL)");
+            var source = new DataTable();
+            source.Columns.Add("Id"); source.Columns.Add("Name"); source.Columns.Add("City");
+            source.Rows.Add("1", "Ann", "Oslo");
+            source.Rows.Add("1", "Ann", "Oslo");
+            Assert.Equal(2, SqlResourceHelper.SetBulkTable(source, "Sales", p).Rows.Count);
+        }
+
         [Theory]
         [InlineData("bcp", "false")]
         [InlineData("externalbcp", "true")]
