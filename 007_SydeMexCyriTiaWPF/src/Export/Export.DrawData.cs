@@ -55,13 +55,12 @@ namespace SydeMex.CyriTia.WPF.Export {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override object Clone(bool ResetToDefault) {      
       TDrawDataChangeAbleAdvanced DCA = new TDrawDataChangeAbleAdvanced(this.CCS);      
-      // The source is captured before any reset, and the reset applies to this instance, not the
-      // new clone; the clone is then loaded from the source after ResetToDefault has taken effect.
+      // When a reset is requested, the edited values are not copied, so the clone keeps the
+      // values its constructor read from the settings and this instance keeps its edits.
       IDrawData SourceDrawData = (object)this as IDrawData;
-      if (ResetToDefault) {        
-        this.ResetChanges();
-      }      
-      TDrawDataChangeAble.LoadToClone(DCA, SourceDrawData);
+      if (!ResetToDefault) {
+        TDrawDataChangeAble.LoadToClone(DCA, SourceDrawData);
+      }
       return DCA;
     }        
   }
