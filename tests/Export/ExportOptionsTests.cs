@@ -1,5 +1,6 @@
 using System.Drawing;
 using SydeMex.CyriTia.WPF;
+using SydeMex.CyriTia.WPF.Export;
 using Xunit;
 
 namespace Tests.Export
@@ -15,6 +16,24 @@ namespace Tests.Export
             Assert.Equal(new Size(595, 841), o.SizePageInPixels);
             o.PageOrientation = TPageOrientation.poLandscape;
             Assert.Equal(new Size(841, 595), o.SizePageInPixels);
+        }
+
+        // A copied cell view (each exported cell gets one) keeps the alignment of the view it copies.
+        [Fact]
+        public void CellViewCopyKeepsTextAlignment()
+        {
+            TCellView v = new TCellView();
+            v.AlignText = StringAlignment.Far;
+            Assert.Equal(StringAlignment.Far, v.Clone().AlignText);
+        }
+
+        // ... and its corner radii.
+        [Fact]
+        public void CellViewCopyKeepsRadii()
+        {
+            TCellView v = new TCellView();
+            ((ISettingsSizing)v).Radiuses = new TRadiuses(5);
+            Assert.Equal(5, ((ISettingsSizing)v.Clone()).Radiuses.LeftTop);
         }
     }
 }
