@@ -35,5 +35,14 @@ namespace Tests.Export
             ((ISettingsSizing)v).Radiuses = new TRadiuses(5);
             Assert.Equal(5, ((ISettingsSizing)v.Clone()).Radiuses.LeftTop);
         }
+
+        [Fact]
+        public void LegendFlagIsKept()
+        {
+            TExportOptions o = new TExportOptions();
+            Assert.True(o.ShowLegend);
+            o.ShowLegend = false;
+            Assert.False(o.ShowLegend);
+        }
     }
 }
