@@ -178,6 +178,33 @@ namespace Tests.Cube
             copy.Active = false;
         }
 
+        // An index tree over a table of an unattached data set, with small pages so that keys
+        // split leaves and inner pages.
+        static TIndexTree IndexTree(TDataSet ds, out TDataIndex index)
+        {
+            ds.fWorkingDirectory.CreateDatasetDirectory();
+            index = new TDataIndex("Key") { fTable = ds.Tables.Add("Rows"), fOrdinal = 0 };
+            var tree = new TIndexTree(index, 128);
+            tree.Open();
+            return tree;
+        }
+
+        [Fact]
+        public void IndexTreeFindsEveryKeyInsertedInMixedOrder()
+        {
+            var ds = new TDataSet(null);
+            TDataIndex index;
+            var tree = IndexTree(ds, out index);
+            var rnd = new Random(1);
+            int[] keys = Enumerable.Range(0, 600).OrderBy(i => rnd.Next()).ToArray();
+            foreach (int k in keys)
+                tree.Insert("k" + k.ToString("D4"), (uint)k);
+            TBookmark found;
+            Assert.DoesNotContain(keys, k => !tree.LocateKey("k" + k.ToString("D4"), out found) || found.fValue != k);
+            index.CloseFiles();
+            ds.fWorkingDirectory.DeleteDatasetDirectory();
+        }
+
         [Fact]
         public void EmptyFactTableNameIsRefused()
         {
