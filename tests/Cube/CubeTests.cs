@@ -206,6 +206,23 @@ namespace Tests.Cube
         }
 
         [Fact]
+        public void IndexTreeFlushedBeforeOpeningStillTakesKeys()
+        {
+            var ds = new TDataSet(null);
+            TDataIndex index;
+            var tree = IndexTree(ds, out index);
+            tree.Close();
+            tree.Flush();
+            tree.Open();
+            tree.Insert("a", 7);
+            TBookmark found;
+            Assert.True(tree.LocateKey("a", out found));
+            Assert.Equal(7u, found.fValue);
+            index.CloseFiles();
+            ds.fWorkingDirectory.DeleteDatasetDirectory();
+        }
+
+        [Fact]
         public void EmptyFactTableNameIsRefused()
         {
             var cube = Cube();
