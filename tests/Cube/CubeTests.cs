@@ -223,6 +223,17 @@ namespace Tests.Cube
         }
 
         [Fact]
+        public void UnnamedTablesGetGeneratedNames()
+        {
+            var tables = new TDataSet(null).Tables;
+            tables.Add("Table0");
+            TDataTable t = tables.Add();
+            Assert.Equal("Table1", t.TableName);
+            Assert.Same(t, tables["Table1"]);
+            Assert.Equal(2, tables.Count);
+        }
+
+        [Fact]
         public void EmptyFactTableNameIsRefused()
         {
             var cube = Cube();
