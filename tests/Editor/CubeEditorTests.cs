@@ -127,5 +127,16 @@ namespace Tests.Editor
             Assert.Equal(DialogResult.Cancel, result);
             Assert.Equal(before, Structure(cube));
         }
+
+        [Fact]
+        public void Editor_OnActiveCube_LeavesItActiveWhenClosed()
+        {
+            TOLAPCube cube = NewCube();
+            TCubeEditor.AutoFillCubeStructure(cube, "Sales", new[] { "SaleID" });
+            cube.Active = true;
+            RunEditor(cube, ed => Click(ed, "tsbCancel"));
+            Assert.True(cube.Active);
+            cube.Active = false;
+        }
     }
 }
