@@ -122,6 +122,27 @@ namespace Tests.FileAdapter
             Assert.Contains("2 Records Been Loaded", System.IO.File.ReadAllText(Path.Combine(dir, "MsFileAdapterLog.txt")));
         }
 
+        [Fact]
+        public void Utf8FileWithByteOrderMarkIsImported()
+        {
+            string src = dir + "\\Sales.txt";
+            System.IO.File.WriteAllText(src, Data, new UTF8Encoding(true));
+            Assert.Contains("2 Records Been Loaded", ClientControl.ImportFileToDatabase(SalesXml(src)));
+            AssertLoaded();
+        }
+
+        [Fact]
+        public void BulkTableKeepsIdenticalRows()
+        {
+            var p = new Parameter(SalesXml(Path.Combine(dir, "Sales.txt")));
+            SqlResourceHelper.Execute(SqlResourceHelper.GetConnectionString(p), "CREATE TABLE Stage.dbo.Sales (Id NVARCHAR(MAX) NULL, Name NVARCHAR(MAX) NULL, City NVARCHAR(MAX) NULL)");
+            var source = new DataTable();
+            source.Columns.Add("Id"); source.Columns.Add("Name"); source.Columns.Add("City");
+            source.Rows.Add("1", "Ann", "Oslo");
+            source.Rows.Add("1", "Ann", "Oslo");
+            Assert.Equal(2, SqlResourceHelper.SetBulkTable(source, "Sales", p).Rows.Count);
+        }
+
         [Theory]
         [InlineData("bcp", "false")]
         [InlineData("externalbcp", "true")]
