@@ -1,14 +1,18 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
 
 namespace Telerik.Examples.WP.Tooltip
 {
-    /// <summary>
-    /// Plain data for station tooltips, with no change notification.
-    /// </summary>
-    public class SubwayStationInfo
+    public partial class FirstLook : UserControl
     {
-        public string StationName { get; set; }
-        public string CarPark { get; set; }
-        public string BusConnections { get; set; }
+        /// <summary>
+        /// Introductory page; holds no logic beyond loading its XAML layout.
+        /// </summary>
+        public FirstLook()
+        {
+            InitializeComponent();
+        }
     }
 }
