@@ -1438,7 +1438,7 @@ namespace Visifire.Gauges
             {
                 // A gauge with no parent is treated as already loaded, since no Loaded event is
                 // expected to arrive first.
-                if (Gauge != null && (Gauge as FrameworkElement).Parent == null)
+                if (Gauge != null && Gauge.Parent == null)
                 {
                     _isLoaded = true;
                 }
