@@ -138,7 +138,7 @@ namespace SydeMex.CyriTia.WPF
             // A measure can sit in several folders: DisplayFolder is split on ';' and the measure
             // is listed under each resulting folder key.
             var allmeasures = grid.Measures.Where(item => !item.IsKPI && item.VisibleInTree)
-                .SelectMany(item => item.DisplayFolder.Split(';').Select(g1 => new ck<string, TMeasure>(g1, item)))
+                .SelectMany(item => item.DisplayFolder.Split(';').Select(g1 => new GroupedItem<string, TMeasure>(g1, item)))
                 .ToLookup(item => item.Grp, item2 => item2.Measure).OrderBy(item => item.Key, new SmartStringComparer());
 
             Dictionary<string, TreeViewItem> dictionary = new Dictionary<string, TreeViewItem>();

@@ -1,13 +1,13 @@
 namespace SydeMex.CyriTia.WPF.Common
 {
     /// <summary>A group key with the item filed under it (a measure under one of its display folders).</summary>
-    public class ck<TGrp, TItem>
+    public class GroupedItem<TGrp, TItem>
     {
         public TGrp Grp { get; private set; }
 
         public TItem Measure { get; private set; }
 
-        public ck(TGrp grp, TItem item)
+        public GroupedItem(TGrp grp, TItem item)
         {
             Grp = grp;
             Measure = item;
