@@ -13,7 +13,7 @@ namespace SydeMex.CyriTia.WPF
     /// <summary>
     /// Filter bar over a TOLAPGridGeneric. Each slider thumb position runs from 0 to
     /// rSlider.Maximum and is sent to the grid as a fraction of that Maximum. For display, a
-    /// position is mapped linearly onto the grid range Grid.D (Item1 to Item2).
+    /// position is mapped linearly onto the grid range Grid.QuickFilterRange (Item1 to Item2).
     /// </summary>
     public class QuickFilter : Control
     {
@@ -151,21 +151,21 @@ namespace SydeMex.CyriTia.WPF
                     // receives 0.25 and 0.75.
                     Grid.ApplyQuickFilter(Grid.Measures.Find(SelectedMeasure), rSlider.LowerValue / (double)rSlider.Maximum, rSlider.UpperValue / (double)rSlider.Maximum);
 
-                    // Grid.D is the data range of the filtered measure. Without it no value can be
+                    // Grid.QuickFilterRange is the data range of the filtered measure. Without it no value can be
                     // shown, so the tooltips and bounds keep their old text.
-                    if (Grid.D != null)
+                    if (Grid.QuickFilterRange != null)
                     {
 
-                    // Position to value example: D = (100, 300), Maximum 10000, position 2500
+                    // Position to value example: QuickFilterRange = (100, 300), Maximum 10000, position 2500
                     // gives 200/10000*2500 + 100 = 150.
-                    tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2-Grid.D.Item1)/rSlider.Maximum)*rSlider.LowerValue+Grid.D.Item1,
+                    tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2-Grid.QuickFilterRange.Item1)/rSlider.Maximum)*rSlider.LowerValue+Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,
                                                          "");
                     rSlider.LowerSlider.ToolTip = tmp;
 
-                    tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                    tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,
@@ -268,7 +268,7 @@ namespace SydeMex.CyriTia.WPF
         string tmp;
         string format;
         /// <summary>
-        /// Ends an edit. A parsed value inside Grid.D moves the thumb. A value outside it, or empty
+        /// Ends an edit. A parsed value inside Grid.QuickFilterRange moves the thumb. A value outside it, or empty
         /// text, puts the thumb back to the position saved in Tag. The box always goes back to a
         /// thin grey, read-only look.
         /// </summary>
@@ -282,18 +282,18 @@ namespace SydeMex.CyriTia.WPF
                 if (e != null) {
                     if (tbDataMin.Text != "") {
                         num = Double.Parse(tbDataMin.Text);
-                        if ((num >= Grid.D.Item1) && (num <= Grid.D.Item2)) {
-                            // Value to position, the reverse of the display mapping. With D =
+                        if ((num >= Grid.QuickFilterRange.Item1) && (num <= Grid.QuickFilterRange.Item2)) {
+                            // Value to position, the reverse of the display mapping. With QuickFilterRange =
                             // (100, 300) and Maximum 10000, the value 150 gives (50)*10000/200 =
                             // 2500.
-                            rSlider.LowerSlider.Value = (num - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
+                            rSlider.LowerSlider.Value = (num - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
 
-                            tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                            tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                      format,
                                                      format,
                                                      Grid.FCurrencyFormatString,
                                                      "");
-                            tbDataMin.Tag = (num - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
+                            tbDataMin.Tag = (num - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
                             rSlider.LowerSlider.ToolTip = tmp;
                             // The box shows the formatted value of the thumb's final position, not
                             // the raw typed text.
@@ -302,7 +302,7 @@ namespace SydeMex.CyriTia.WPF
                         else {
                             rSlider.LowerSlider.Value = (double)tbDataMin.Tag;
 
-                            tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                            tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                                   format,
                                                                   format,
                                                                   Grid.FCurrencyFormatString,
@@ -313,7 +313,7 @@ namespace SydeMex.CyriTia.WPF
                     }
                     else {
                         rSlider.LowerSlider.Value = (double)tbDataMin.Tag;
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                                  format,
                                                                  format,
                                                                  Grid.FCurrencyFormatString,
@@ -340,22 +340,22 @@ namespace SydeMex.CyriTia.WPF
         /// </summary>
         private void tbDataMin_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.D != null)//enter
+            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.QuickFilterRange != null)//enter
             {
                 EditMode = false;
                 if (tbDataMin.Text != "")
                 {
                     double val = Double.Parse(tbDataMin.Text);
-                    if (val >= Grid.D.Item1 && val <= Grid.D.Item2)
+                    if (val >= Grid.QuickFilterRange.Item1 && val <= Grid.QuickFilterRange.Item2)
                     {
-                        rSlider.LowerSlider.Value = (val - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
+                        rSlider.LowerSlider.Value = (val - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
 
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                  format,
                                                  format,
                                                  Grid.FCurrencyFormatString,
                                                  "");
-                        tbDataMin.Tag = (val - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
+                        tbDataMin.Tag = (val - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
                         rSlider.LowerSlider.ToolTip = tmp;
                         tbDataMin.Text = rSlider.LowerSlider.ToolTip.ToString();
 
@@ -364,7 +364,7 @@ namespace SydeMex.CyriTia.WPF
                     {
                         rSlider.LowerSlider.Value = (double)tbDataMin.Tag;
 
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                               format,
                                                               format,
                                                               Grid.FCurrencyFormatString,
@@ -376,7 +376,7 @@ namespace SydeMex.CyriTia.WPF
                 else
                 {
                     rSlider.LowerSlider.Value = (double)tbDataMin.Tag;
-                    tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                    tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                              format,
                                                              format,
                                                              Grid.FCurrencyFormatString,
@@ -392,7 +392,7 @@ namespace SydeMex.CyriTia.WPF
                 EditMode = false;
                 rSlider.LowerSlider.Value = (double)tbDataMin.Tag;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                               format,
                                                               format,
                                                               Grid.FCurrencyFormatString,
@@ -414,7 +414,7 @@ namespace SydeMex.CyriTia.WPF
         private void tbDataMin_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (Grid == null) return;
-            if ((Grid.D == null) || (Double.IsNaN(Grid.D.Item1)) || (Double.IsNaN(Grid.D.Item2)))
+            if ((Grid.QuickFilterRange == null) || (Double.IsNaN(Grid.QuickFilterRange.Item1)) || (Double.IsNaN(Grid.QuickFilterRange.Item2)))
                 return;
             if (cbMeasures.SelectedIndex == -1) {
                 tbDataMin.Text = "";
@@ -426,11 +426,11 @@ namespace SydeMex.CyriTia.WPF
             // Length of the whole-number part of the maximum plus 4. For example, 12345.6 formats
             // as "12346" (5 characters), giving a limit of 9 characters. That leaves room for a
             // sign, a point and two decimals.
-            tbDataMin.MaxLength = string.Format("{0:F0}", Grid.D.Item2).Length + 4;
+            tbDataMin.MaxLength = string.Format("{0:F0}", Grid.QuickFilterRange.Item2).Length + 4;
             tbDataMin.Tag = rSlider.LowerSlider.Value;
             // Raw text with two decimals rather than the measure format, so the value can be
             // parsed back with Double.Parse.
-            tbDataMin.Text = string.Format("{0:F2}", ((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1);
+            tbDataMin.Text = string.Format("{0:F2}", ((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1);
             tbDataMin.IsReadOnly = false;
             EditMode = true;
         }
@@ -447,20 +447,20 @@ namespace SydeMex.CyriTia.WPF
                 if (e != null) {
                     if (tbDataMax.Text != "") {
                         num = Double.Parse(tbDataMax.Text);
-                        if ((num >= Grid.D.Item1) && (num <= Grid.D.Item2)) {
-                            rSlider.UpperSlider.Value = (num - Grid.D.Item1) * rSlider.Maximum / (Grid.D.Item2 - Grid.D.Item1);
-                            tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                        if ((num >= Grid.QuickFilterRange.Item1) && (num <= Grid.QuickFilterRange.Item2)) {
+                            rSlider.UpperSlider.Value = (num - Grid.QuickFilterRange.Item1) * rSlider.Maximum / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
+                            tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                                  format,
                                                                  format,
                                                                  Grid.FCurrencyFormatString,
                                                                  "");
-                            tbDataMax.Tag = (num - Grid.D.Item1) * rSlider.Maximum / (Grid.D.Item2 - Grid.D.Item1);
+                            tbDataMax.Tag = (num - Grid.QuickFilterRange.Item1) * rSlider.Maximum / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
                             rSlider.UpperSlider.ToolTip = tmp;
                             tbDataMax.Text = rSlider.UpperSlider.ToolTip.ToString();
                         }
                         else {
                             rSlider.UpperSlider.Value = (double)tbDataMax.Tag;
-                            tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                            tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                                   format,
                                                                   format,
                                                                   Grid.FCurrencyFormatString,
@@ -471,7 +471,7 @@ namespace SydeMex.CyriTia.WPF
                     }
                     else {
                         rSlider.UpperSlider.Value = (double)tbDataMax.Tag;
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                                 format,
                                                                 format,
                                                                 Grid.FCurrencyFormatString,
@@ -494,21 +494,21 @@ namespace SydeMex.CyriTia.WPF
         /// </summary>
         private void tbDataMax_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.D != null)//enter
+            if (e.Key == System.Windows.Input.Key.Return && EditMode && Grid.QuickFilterRange != null)//enter
             {
                 EditMode = false;
                 if (tbDataMax.Text != "")
                 {
                     double val = Double.Parse(tbDataMax.Text);
-                    if (val >= Grid.D.Item1 && val <= Grid.D.Item2)
+                    if (val >= Grid.QuickFilterRange.Item1 && val <= Grid.QuickFilterRange.Item2)
                     {
-                        rSlider.UpperSlider.Value = (val - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                        rSlider.UpperSlider.Value = (val - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                  format,
                                                  format,
                                                  Grid.FCurrencyFormatString,
                                                  "");
-                        tbDataMax.Tag = (val - Grid.D.Item1) * (rSlider.Maximum) / (Grid.D.Item2 - Grid.D.Item1);
+                        tbDataMax.Tag = (val - Grid.QuickFilterRange.Item1) * (rSlider.Maximum) / (Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1);
                         rSlider.UpperSlider.ToolTip = tmp;
                         tbDataMax.Text = rSlider.UpperSlider.ToolTip.ToString();
                     }
@@ -516,7 +516,7 @@ namespace SydeMex.CyriTia.WPF
                     {
                         rSlider.UpperSlider.Value = (double)tbDataMax.Tag;
 
-                        tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                        tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                               format,
                                                               format,
                                                               Grid.FCurrencyFormatString,
@@ -528,7 +528,7 @@ namespace SydeMex.CyriTia.WPF
                 else
                 {
                     rSlider.UpperSlider.Value = (double)tbDataMax.Tag;
-                    tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                    tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                              format,
                                                              format,
                                                              Grid.FCurrencyFormatString,
@@ -543,7 +543,7 @@ namespace SydeMex.CyriTia.WPF
                 EditMode = false;
                 rSlider.UpperSlider.Value = (double)tbDataMax.Tag;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                               format,
                                                               format,
                                                               Grid.FCurrencyFormatString,
@@ -562,7 +562,7 @@ namespace SydeMex.CyriTia.WPF
         private void tbDataMax_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (Grid == null) return;
-            if ((Grid.D == null) || (Double.IsNaN(Grid.D.Item1)) || (Double.IsNaN(Grid.D.Item2)))
+            if ((Grid.QuickFilterRange == null) || (Double.IsNaN(Grid.QuickFilterRange.Item1)) || (Double.IsNaN(Grid.QuickFilterRange.Item2)))
                 return;
             if (cbMeasures.SelectedIndex == -1)
             {
@@ -571,9 +571,9 @@ namespace SydeMex.CyriTia.WPF
             }
             tbDataMax.BorderThickness = new Thickness(2);
             tbDataMax.BorderBrush = Brushes.SkyBlue;
-            tbDataMax.MaxLength = string.Format("{0:F0}", Grid.D.Item2).Length + 4;
+            tbDataMax.MaxLength = string.Format("{0:F0}", Grid.QuickFilterRange.Item2).Length + 4;
             tbDataMax.Tag = rSlider.UpperSlider.Value;
-            tbDataMax.Text = string.Format("{0:F2}", ((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1);
+            tbDataMax.Text = string.Format("{0:F2}", ((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1);
             tbDataMax.IsReadOnly = false;
             EditMode = true;
         }
@@ -602,10 +602,10 @@ namespace SydeMex.CyriTia.WPF
                 data.Item2 = (long)rSlider.UpperValue;
                 Grid.ApplyQuickFilter(Grid.Measures.Find(SelectedMeasure), rSlider.LowerValue/(double)rSlider.Maximum,rSlider.UpperValue/(double)rSlider.Maximum);
 
-                if (Grid.D == null)
+                if (Grid.QuickFilterRange == null)
                     return;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                      format,
                                      format,
                                      Grid.FCurrencyFormatString,
@@ -629,10 +629,10 @@ namespace SydeMex.CyriTia.WPF
                 data.Item2 = (long)rSlider.UpperValue;
                 Grid.ApplyQuickFilter(Grid.Measures.Find(SelectedMeasure), rSlider.LowerValue / (double)rSlider.Maximum, rSlider.UpperValue / (double)rSlider.Maximum);
 
-                if (Grid.D == null)
+                if (Grid.QuickFilterRange == null)
                     return;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,
@@ -668,17 +668,17 @@ namespace SydeMex.CyriTia.WPF
                     format = Grid.Measures.Find((string)((ComboBoxItem)cbMeasures.SelectedItem).Tag).DefaultFormat;
                 Grid.ApplyQuickFilter(Grid.Measures.Find(SelectedMeasure), rSlider.LowerValue / (double)rSlider.Maximum, rSlider.UpperValue / (double)rSlider.Maximum);
 
-                if (Grid.D == null)
+                if (Grid.QuickFilterRange == null)
                     return;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,
                                                          "");
                 rSlider.LowerSlider.ToolTip = tmp;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                      format,
                                      format,
                                      Grid.FCurrencyFormatString,
@@ -732,17 +732,17 @@ namespace SydeMex.CyriTia.WPF
                 }
                 Grid.ApplyQuickFilter(Grid.Measures.Find(SelectedMeasure), rSlider.LowerValue / (double)rSlider.Maximum, rSlider.UpperValue / (double)rSlider.Maximum);
 
-                if (Grid.D == null)
+                if (Grid.QuickFilterRange == null)
                     return;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.LowerValue + Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,
                                                          "");
                 rSlider.LowerSlider.ToolTip = tmp;
 
-                tmp = RadarUtils.InternalFormatValue(((Grid.D.Item2 - Grid.D.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.D.Item1,
+                tmp = RadarUtils.InternalFormatValue(((Grid.QuickFilterRange.Item2 - Grid.QuickFilterRange.Item1) / rSlider.Maximum) * rSlider.UpperValue + Grid.QuickFilterRange.Item1,
                                                          format,
                                                          format,
                                                          Grid.FCurrencyFormatString,

@@ -313,20 +313,20 @@ namespace SydeMex.CyriTia.WPF
 
 		#endregion
 
-		#region d
+		#region QuickFilterRange
 
 		/// <summary>
-		/// Backing field of D. Only this class and its subclasses can set it.
+		/// Backing field of QuickFilterRange. Only this class and its subclasses can set it.
 		/// </summary>
-		private Dual<double> d;
+		private Dual<double> quickFilterRange;
 
 	  
-		public Dual<double> D
+		public Dual<double> QuickFilterRange
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return d; }
+			get { return quickFilterRange; }
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			protected set { d = value; }
+			protected set { quickFilterRange = value; }
 		}
 	  
 		#endregion

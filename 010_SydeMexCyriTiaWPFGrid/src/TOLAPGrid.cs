@@ -132,7 +132,7 @@ namespace SydeMex.CyriTia.WPF.Grid
         }
 
         /// <summary>
-        /// Sets D to the least and greatest value of measure m in the cell set and dims the shown
+        /// Sets QuickFilterRange to the least and greatest value of measure m in the cell set and dims the shown
         /// cells of m whose value lies outside [minRange, maxRange] (fractions of that span).
         /// </summary>
         internal override void ApplyQuickFilter(TMeasure m, double minRange, double maxRange)
@@ -149,10 +149,10 @@ namespace SydeMex.CyriTia.WPF.Grid
                     }
             if (min > max)
             {
-                D = null;
+                QuickFilterRange = null;
                 return;
             }
-            D = new Dual<double>(min, max);
+            QuickFilterRange = new Dual<double>(min, max);
             if (iGrid == null) return;
             double length = max - min;
             foreach (Cell cell in iGrid.cells)
