@@ -17,7 +17,7 @@ namespace SydeMex.CyriTia.WPF
       memberCell = cell as IMemberCell;
       // Pages are numbered from 1, as the first and previous handlers show.
       CurrentPage = memberCell.CurrentPage;
-      ItemsInPage = ((T_MemberCell) memberCell).fM.FLevel.FLevel.PagerSettings.LinesInPage;
+      ItemsInPage = ((T_MemberCell) memberCell).FNode.FLevel.FLevel.PagerSettings.LinesInPage;
       // Ceiling division: 25 siblings at 10 lines per page give 2 full pages plus a remainder, so
       // 3 pages.
       PagesCount = memberCell.SiblingsCount/ItemsInPage;

@@ -8,65 +8,65 @@ namespace SydeMex.CyriTia.WPF
     public class T_MemberCell : IMemberCell, ICommentable
     {
         internal TCellSet FCellSet;
-        internal TCellsetMember fM;
+        internal TCellsetMember FNode;
 
         internal T_MemberCell(TCellSet ACellSet, TCellsetMember ANode)
         {
             FCellSet = ACellSet;
-            fM = ANode;
+            FNode = ANode;
         }
 
         public TCellType CellType { get { return TCellType.ctMember; } }
         public TCellSet CellSet { get { return FCellSet; } }
-        public int StartColumn { get { return fM.FStartColumn; } }
-        public int StartRow { get { return fM.FStartRow; } }
-        public int ColSpan { get { return fM.FColSpan; } }
-        public int RowSpan { get { return fM.FRowSpan; } }
+        public int StartColumn { get { return FNode.FStartColumn; } }
+        public int StartRow { get { return FNode.FStartRow; } }
+        public int ColSpan { get { return FNode.FColSpan; } }
+        public int RowSpan { get { return FNode.FRowSpan; } }
         public int PagedStartColumn { get { return FCellSet.PagedColumn(StartColumn); } }
         public int PagedStartRow { get { return FCellSet.PagedRow(StartRow); } }
-        public TMember Member { get { return fM.FMember; } }
-        public TCellsetLevel Level { get { return fM.FLevel; } }
+        public TMember Member { get { return FNode.FMember; } }
+        public TCellsetLevel Level { get { return FNode.FLevel; } }
 
         public IMemberCell HierarchyMemberCell
         {
             get
             {
-                TCellsetMember n = fM;
+                TCellsetMember n = FNode;
                 while (n != null && (n.FIsPager || n.FMember == null)) n = n.FParent;
-                return n == null ? null : n == fM ? this : FCellSet.Cells(n.FStartColumn, n.FStartRow) as IMemberCell;
+                return n == null ? null : n == FNode ? this : FCellSet.Cells(n.FStartColumn, n.FStartRow) as IMemberCell;
             }
         }
-        public bool IsTotal { get { return fM.FIsTotal; } }
-        public bool IsGroup { get { return fM.FMember is TGroupMember && !fM.FIsTotal; } }
-        public bool IsPager { get { return fM.FIsPager; } }
-        public byte Indent { get { return fM.FIndent; } }
+        public bool IsTotal { get { return FNode.FIsTotal; } }
+        public bool IsGroup { get { return FNode.FMember is TGroupMember && !FNode.FIsTotal; } }
+        public bool IsPager { get { return FNode.FIsPager; } }
+        public byte Indent { get { return FNode.FIndent; } }
 
         public string Value
         {
             get
             {
-                if (fM.FIsPager) return FCellSet.CurrentPage(fM.FLevel.FLevel, fM.FMember).ToString();
-                if (fM.FIsTotal && fM.FMember != null) return fM.FMember.DisplayName + " " + RadarUtils.GetResStr("rsTotal");
-                if (fM.FIsTotal && fM.FParent == null) return RadarUtils.GetResStr("rsGrandTotal");
-                return fM.DisplayName;
+                if (FNode.FIsPager) return FCellSet.CurrentPage(FNode.FLevel.FLevel, FNode.FMember).ToString();
+                if (FNode.FIsTotal && FNode.FMember != null) return FNode.FMember.DisplayName + " " + RadarUtils.GetResStr("rsTotal");
+                if (FNode.FIsTotal && FNode.FParent == null) return RadarUtils.GetResStr("rsGrandTotal");
+                return FNode.DisplayName;
             }
         }
 
         public string Description
         {
-            get { return fM.FMember != null && !string.IsNullOrEmpty(fM.FMember.Description) ? fM.FMember.Description : Value; }
+            get { return FNode.FMember != null && !string.IsNullOrEmpty(FNode.FMember.Description) ? FNode.FMember.Description : Value; }
         }
 
-        public ICubeAddress Address { get { return fM.GetAddress(); } }
+        public ICubeAddress Address { get { return FNode.GetAddress(); } }
 
         private List<TCellsetMember> SiblingNodes()
         {
-            return fM.GetList().Where(x => !x.FIsTotal && !x.FIsPager).ToList();
+            return FNode.GetList().Where(x => !x.FIsTotal && !x.FIsPager).ToList();
         }
 
         /// <summary>The siblings shown; on a pager the members of all its pages (FSiblingsCount), which its page count comes from.</summary>
-        public int SiblingsCount { get { return fM.FIsPager ? fM.GetList().FSiblingsCount : SiblingNodes().Count; } }
-        public int SiblingsOrder { get { return SiblingNodes().IndexOf(fM); } }
+        public int SiblingsCount { get { return FNode.FIsPager ? FNode.GetList().FSiblingsCount : SiblingNodes().Count; } }
+        public int SiblingsOrder { get { return SiblingNodes().IndexOf(FNode); } }
 
         public IMemberCell Siblings(int Index)
         {
@@ -77,29 +77,29 @@ namespace SydeMex.CyriTia.WPF
         public IMemberCell NextMember { get { int i = SiblingsOrder; return i < 0 ? null : Siblings(i + 1); } }
         public IMemberCell PrevMember { get { int i = SiblingsOrder; return i < 0 ? null : Siblings(i - 1); } }
 
-        public int CurrentPage { get { return FCellSet.CurrentPage(fM.FLevel.FLevel, fM.FIsPager ? fM.FMember : (fM.FParent == null ? null : fM.FParent.FMember)); } }
+        public int CurrentPage { get { return FCellSet.CurrentPage(FNode.FLevel.FLevel, FNode.FIsPager ? FNode.FMember : (FNode.FParent == null ? null : FNode.FParent.FMember)); } }
 
         /// <summary>On a pager cell: shows the given page of its members.</summary>
         public void PageTo(int Page)
         {
-            fM.PageTo(Page);
+            FNode.PageTo(Page);
         }
 
         public TPossibleDrillActions PossibleDrillActions
         {
             get
             {
-                TMember m = fM.FMember;
-                if (m == null || fM.FIsTotal || fM.FIsPager || m.MemberType == TMemberType.mtMeasure || m.MemberType == TMemberType.mtMeasureMode)
+                TMember m = FNode.FMember;
+                if (m == null || FNode.FIsTotal || FNode.FIsPager || m.MemberType == TMemberType.mtMeasure || m.MemberType == TMemberType.mtMeasureMode)
                     return TPossibleDrillActions.esNone;
-                TPossibleDrillActions s = fM.FExpandStatus, r = TPossibleDrillActions.esNone;
+                TPossibleDrillActions s = FNode.FExpandStatus, r = TPossibleDrillActions.esNone;
                 if (s != TPossibleDrillActions.esCollapsed) r |= TPossibleDrillActions.esCollapsed;
                 bool hasNextLevel = m.FLevel.FHierarchy.Levels != null && m.FLevel.FIndex + 1 < m.FLevel.FHierarchy.Levels.Count && m.FNextLevelChildren.Count > 0;
                 if (s != TPossibleDrillActions.esNextLevel && (hasNextLevel || (m is TGroupMember && ((TGroupMember)m).FGroupedMembers.Count > 0)))
                     r |= TPossibleDrillActions.esNextLevel;
                 if (s != TPossibleDrillActions.esParentChild && m.FChildren.Count > 0 && !(m is TGroupMember))
                     r |= TPossibleDrillActions.esParentChild;
-                if (s != TPossibleDrillActions.esNextHierarchy && FCellSet.FHasNextStage.Contains(fM))
+                if (s != TPossibleDrillActions.esNextHierarchy && FCellSet.FHasNextStage.Contains(FNode))
                     r |= TPossibleDrillActions.esNextHierarchy;
                 return r;
             }
@@ -108,15 +108,15 @@ namespace SydeMex.CyriTia.WPF
         /// <summary>Drills the member: down a level, on to the next hierarchy, or back (esCollapsed, MemberUp).</summary>
         public void DrillAction(TPossibleDrillActions Mode)
         {
-            if (fM.FMember == null) return;
+            if (FNode.FMember == null) return;
             if (Mode == TPossibleDrillActions.MemberUp) Mode = TPossibleDrillActions.esCollapsed;
-            FCellSet.SetState(fM, Mode);
+            FCellSet.SetState(FNode, Mode);
             FCellSet.FGrid.EndChange(TGridEventType.geDrillAction, this);
         }
 
         private string CommentKey
         {
-            get { return "M|" + (fM.FIsRow ? "R|" : "C|") + Address + (fM.FIsTotal ? "|T" : ""); }
+            get { return "M|" + (FNode.FIsRow ? "R|" : "C|") + Address + (FNode.FIsTotal ? "|T" : ""); }
         }
 
         public string Comment
