@@ -357,11 +357,11 @@ namespace SydeMex.CyriTia.WPF
             MergeRequests(probes);
             // Only measures calculated by the server are fetched here; for other measures the
             // probes are built and discarded.
-            if (line.fM.Grid.Engine.CalculatedByServer(line.Measure))
+            if (line.FMetaLine.Grid.Engine.CalculatedByServer(line.Measure))
             {
                 foreach (Dictionary<TLevel, List<TMember>> p in probes)
                 {
-                    line.fM.FGrid.Engine.RetrieveLine2(p, line);
+                    line.FMetaLine.FGrid.Engine.RetrieveLine2(p, line);
                 }
             }
             // Folds the pending requests into map so FindRequest treats them as covered from now

@@ -122,7 +122,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
                         if (m.FDepth > line.fDepthes[j]) break;
                         members.Add(m);
                     }
-                    if (members.Count == line.Levels.Count) Put(line, line.fM.GetLineIdx(members), cs.Cells[0, i].Value);
+                    if (members.Count == line.Levels.Count) Put(line, line.FMetaLine.GetLineIdx(members), cs.Cells[0, i].Value);
                 }
             }
             line.EndMergeSeries();

@@ -39,7 +39,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
             {
                 double? d = TCubeEngine.ToDouble(p.Value);
                 if (d == null) continue;
-                int[] ids = fM.DecodeLineIdx(p.Key);
+                int[] ids = FMetaLine.DecodeLineIdx(p.Key);
                 if (restriction != null && restriction.Any(m => Levels.IndexOf(m.Level) >= 0 && ids[Levels.IndexOf(m.Level)] != m.ID)) continue;
                 r.Add(new TCubeDataNumeric { MemberIDs = ids, LineIdx = p.Key, Value = d.Value, FormattedValue = Measure.FormatValue(p.Value, Measure.DefaultFormat) });
             }

@@ -12,7 +12,7 @@ namespace SydeMex.CyriTia.WPF
     [Serializable]
     public class TLine
     {
-        [NonSerialized] internal TMetaLine fM;
+        [NonSerialized] internal TMetaLine FMetaLine;
         internal string fID;
         internal string fMeasureID;
         [NonSerialized] internal TMeasure Measure;
@@ -29,7 +29,7 @@ namespace SydeMex.CyriTia.WPF
 
         internal TLine(TMetaLine MetaLine, string ID, string MeasureID, TMeasureShowMode Mode, int HierID)
         {
-            fM = MetaLine;
+            FMetaLine = MetaLine;
             fID = ID;
             fMeasureID = MeasureID;
             fMode = Mode;
@@ -42,7 +42,7 @@ namespace SydeMex.CyriTia.WPF
         public string ID { get { return fID; } }
 
         /// <summary>The levels of the line's metaline, in cell-number order.</summary>
-        internal List<TLevel> Levels { get { return fM.fLevels; } }
+        internal List<TLevel> Levels { get { return FMetaLine.fLevels; } }
 
         /// <summary>The value of the address's cell; false when the line has none.</summary>
         internal virtual bool GetCell(ICubeAddress Address, out object Value)
@@ -55,7 +55,7 @@ namespace SydeMex.CyriTia.WPF
         {
             object v;
             data = 0;
-            ICubeAddress a = new ICubeAddress(fM.FGrid, fM.fID, fHierID, lineIdx, fMeasureID, 0, 0);
+            ICubeAddress a = new ICubeAddress(FMetaLine.FGrid, FMetaLine.fID, fHierID, lineIdx, fMeasureID, 0, 0);
             if (!GetCell(a, out v) || v == null) return false;
             try { data = Convert.ToDouble(v); } catch (Exception) { return false; }
             return true;
@@ -91,7 +91,7 @@ namespace SydeMex.CyriTia.WPF
                 double d;
                 string f;
                 if (!GetNumericData(i, out d, out f)) continue;
-                int[] ids = fM.DecodeLineIdx(i);
+                int[] ids = FMetaLine.DecodeLineIdx(i);
                 if (restriction != null && !Matches(ids, restriction)) continue;
                 r.Add(new TCubeDataNumeric { MemberIDs = ids, LineIdx = i, Value = d, FormattedValue = f });
             }

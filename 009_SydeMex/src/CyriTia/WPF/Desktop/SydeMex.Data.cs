@@ -108,7 +108,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
 			{
 				foreach( Int64 li in fLineData.Keys )
 				{
-					int[] idx = fM.DecodeLineIdx( li );
+					int[] idx = FMetaLine.DecodeLineIdx( li );
 					Int64 memberIDX = 0;
 					int lID = -1;
 					for( int i = 0;  i < a.LevelsCount; i++ )
@@ -150,12 +150,12 @@ namespace SydeMex.CyriTia.WPF.Desktop
 			int[] indexes = null;
 			if (restriction != null)
 			{
-				indexes = new int[fM.fLevels.Count];
+				indexes = new int[FMetaLine.fLevels.Count];
 				for (int i = 0; i < indexes.Length; i++)
 					indexes[i] = -1;
 				foreach (TMember m in restriction)
 				{
-					int lvlIdx = fM.fLevels.IndexOf(m.Level);
+					int lvlIdx = FMetaLine.fLevels.IndexOf(m.Level);
 					if (lvlIdx >= 0)
 						indexes[lvlIdx] = m.ID;
 				}
@@ -175,7 +175,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
 					// out.
 					continue;
 				}
-				int[] idxs = fM.DecodeLineIdx(kvp.Key);
+				int[] idxs = FMetaLine.DecodeLineIdx(kvp.Key);
 				if (indexes != null)
 				{
 					bool ok = true;
@@ -687,7 +687,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
 		/// </summary>
 		private void Merge( IList<TMember> MembersArray, int From, object Value, TDataColumn Column, Dictionary< Int64, object> CalculatedIndexes )
 		{
-			Merge( fM.GetLineIdx( MembersArray ), Value, Column, CalculatedIndexes );
+			Merge( FMetaLine.GetLineIdx( MembersArray ), Value, Column, CalculatedIndexes );
 			for( int i = From; i < MembersArray.Count; i++ )
 				if( MembersArray[ i ].FGroup != null )
 				{
@@ -781,7 +781,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
 			}
 			else if( Measure.FFunction == TFunction.Array )
 			{
-				TOLAPCube cube = ( TOLAPCube )fM.FGrid.Cube;
+				TOLAPCube cube = ( TOLAPCube )FMetaLine.FGrid.Cube;
 				#region cube.fOnAggregate - not assigned
 				// An Array measure cannot be finalized without a handler, so the series fails here
 				// instead of leaving cells with null values.
