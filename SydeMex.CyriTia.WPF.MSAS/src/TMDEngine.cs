@@ -70,7 +70,7 @@ namespace SydeMex.CyriTia.WPF.MSAS
                     if (m.FParent == null) AddVisible(m, names);
                 r.Add(names);
             }
-            foreach (TLevel l in FGrid.FFilteredHierarchies2)
+            foreach (TLevel l in FGrid.FFilteredLevels)
             {
                 string set = l.Hierarchy.FTakeFiltersIntoCalculations ? TMDXBuilder.FilterSet(l.Filter.MDXLevelName ?? l.UniqueName,
                     l.Filter.FilterType, l.Filter.FilterCondition, l.Filter.FirstValue, l.Filter.SecondValue) : null;

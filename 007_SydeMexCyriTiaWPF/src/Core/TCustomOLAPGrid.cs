@@ -23,7 +23,7 @@ namespace SydeMex.CyriTia.WPF
         internal TAxesLayout FLayout;
         internal string FCurrencyFormatString = "$#,0.00";
         internal List<THierarchy> FFilteredHierarchies = new List<THierarchy>();
-        internal List<TLevel> FFilteredHierarchies2 = new List<TLevel>();
+        internal List<TLevel> FFilteredLevels = new List<TLevel>();
         private Dictionary<int, TLevel> fLevelsByID = new Dictionary<int, TLevel>();
         private int fUpdateCounter;
         private bool fChanged;
@@ -93,7 +93,7 @@ namespace SydeMex.CyriTia.WPF
                 FMeasures.Add(new TMeasure(this, m));
             FLayout.Clear();
             FFilteredHierarchies.Clear();
-            FFilteredHierarchies2.Clear();
+            FFilteredLevels.Clear();
             FEngine = cube.CreateEngine(this);
             FEngine.SetActive(true);
             FCellSet = CreateCellset();
@@ -114,7 +114,7 @@ namespace SydeMex.CyriTia.WPF
             fLevelsByID.Clear();
             FLayout.Clear();
             FFilteredHierarchies.Clear();
-            FFilteredHierarchies2.Clear();
+            FFilteredLevels.Clear();
             if (!was) return;
             CellsRebuilt();
             EndChange(TGridEventType.geActiveChanged);
@@ -308,7 +308,7 @@ namespace SydeMex.CyriTia.WPF
         internal void UpdateFilteredLevels()
         {
             FFilteredHierarchies.Clear();
-            FFilteredHierarchies2.Clear();
+            FFilteredLevels.Clear();
             if (FDimensions == null) return;
             foreach (TDimension d in FDimensions)
                 foreach (THierarchy h in d.Hierarchies)
@@ -316,7 +316,7 @@ namespace SydeMex.CyriTia.WPF
                     if (h.Levels == null) continue;
                     if (h.Filtered) FFilteredHierarchies.Add(h);
                     foreach (TLevel l in h.Levels)
-                        if (l.FFilter != null && l.FFilter.FilterType != TOLAPFilterType.ftOnValue) FFilteredHierarchies2.Add(l);
+                        if (l.FFilter != null && l.FFilter.FilterType != TOLAPFilterType.ftOnValue) FFilteredLevels.Add(l);
                 }
         }
 

@@ -156,7 +156,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             }
             // Levels with context filters (member or date) are checked only when their hierarchy
             // takes filters into calculations.
-            foreach (TLevel FilteredLevel in base.FGrid.FFilteredHierarchies2)
+            foreach (TLevel FilteredLevel in base.FGrid.FFilteredLevels)
             {
                 if (FilteredLevel.Hierarchy.FTakeFiltersIntoCalculations)
                 {
@@ -232,7 +232,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
                     }
                 }
             }
-            foreach (TLevel FilteredLevel in base.FGrid.FFilteredHierarchies2)
+            foreach (TLevel FilteredLevel in base.FGrid.FFilteredLevels)
             {
                 if (FilteredLevel.Hierarchy.FTakeFiltersIntoCalculations)
                 {
