@@ -6,15 +6,15 @@ using System.ComponentModel.Design.Serialization;
 namespace SydeMex.CyriTia.WPF.Export {
   internal class TDrawData<T> : TDrawDataBase where T : ISettings {
 #region TFieldBox
-   private T FCCS;
-   internal T CCS {
+   private T FSettings;
+   internal T Settings {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-     get { return this.FCCS; }
+     get { return this.FSettings; }
    }
 #endregion
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    protected TDrawData(T ACCS, TDrawDataChangeAble ADrawDataChangeAble):base() {
-      this.FCCS = ACCS;      
+    protected TDrawData(T ASettings, TDrawDataChangeAble ADrawDataChangeAble):base() {
+      this.FSettings = ASettings;      
       this.DrawDataChangeble = ADrawDataChangeAble;
     }
 
@@ -28,8 +28,8 @@ namespace SydeMex.CyriTia.WPF.Export {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     override protected void Close() {      
       base.Close();
-      // The settings reference is cleared after the base close, so base cleanup still sees CCS.
-      this.FCCS = default(T);
+      // The settings reference is cleared after the base close, so base cleanup still sees Settings.
+      this.FSettings = default(T);
     }  
   }
 
@@ -38,13 +38,13 @@ namespace SydeMex.CyriTia.WPF.Export {
   /// </summary>
   internal class TDrawData : TDrawData<ISettings>{
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public TDrawData(ISettings ACCS):this(ACCS,true){      
+    public TDrawData(ISettings ASettings):this(ASettings,true){      
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public TDrawData(ISettings ACCS, bool ACreateDrawData):base(ACCS, null){
+    public TDrawData(ISettings ASettings, bool ACreateDrawData):base(ASettings, null){
       if (ACreateDrawData) {
-        this.DrawDataChangeble = new TDrawDataChangeAbleCell(ACCS);
+        this.DrawDataChangeble = new TDrawDataChangeAbleCell(ASettings);
       }
     }
   }
@@ -54,7 +54,7 @@ namespace SydeMex.CyriTia.WPF.Export {
     public TDrawDataChangeAbleAdvanced(ISettings AT):base(AT){ }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override object Clone(bool ResetToDefault) {      
-      TDrawDataChangeAbleAdvanced DCA = new TDrawDataChangeAbleAdvanced(this.CCS);      
+      TDrawDataChangeAbleAdvanced DCA = new TDrawDataChangeAbleAdvanced(this.Settings);      
       // When a reset is requested, the edited values are not copied, so the clone keeps the
       // values its constructor read from the settings and this instance keeps its edits.
       IDrawData SourceDrawData = (object)this as IDrawData;
@@ -67,16 +67,16 @@ namespace SydeMex.CyriTia.WPF.Export {
 
   internal class TDrawDataAdvanced : TDrawData<ISettings>{
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public TDrawDataAdvanced(ISettings ACCS):this(ACCS,true){}
+    public TDrawDataAdvanced(ISettings ASettings):this(ASettings,true){}
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public TDrawDataAdvanced(ISettings ACCS, bool ACreateDrawData):base(ACCS, null){
+    public TDrawDataAdvanced(ISettings ASettings, bool ACreateDrawData):base(ASettings, null){
       if (ACreateDrawData) {
-        this.DrawDataChangeble = new TDrawDataChangeAbleAdvanced(ACCS);
+        this.DrawDataChangeble = new TDrawDataChangeAbleAdvanced(ASettings);
       }
     }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public TDrawDataAdvanced(ISettings ACCS, TDrawDataChangeAbleAdvanced ADrawChangable):base(ACCS, ADrawChangable){}
+    public TDrawDataAdvanced(ISettings ASettings, TDrawDataChangeAbleAdvanced ADrawChangable):base(ASettings, ADrawChangable){}
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void DoAfterTextChanged() {

@@ -1061,17 +1061,17 @@ namespace SydeMex.CyriTia.WPF.Export
         void IDrawData.Stored()
         {
             // Keeps the current source and installs a fresh one of the same kind built from the
-            // same CCS. Changes made until Restored go to the fresh copy. Calling this twice
+            // same Settings. Changes made until Restored go to the fresh copy. Calling this twice
             // overwrites the saved source.
             _changeable = _DrawDataChangeble;
             if(_DrawDataChangeble is TDrawDataChangeAbleAdvanced)
             {
                 // Any source that is not TDrawDataChangeAbleAdvanced is cast to
                 // TDrawDataChangeAbleCell. Another type throws InvalidCastException.
-                _DrawDataChangeble = new TDrawDataChangeAbleAdvanced(((TDrawDataChangeAbleAdvanced)_DrawDataChangeble).CCS);
+                _DrawDataChangeble = new TDrawDataChangeAbleAdvanced(((TDrawDataChangeAbleAdvanced)_DrawDataChangeble).Settings);
             } else
             {
-                _DrawDataChangeble = new TDrawDataChangeAbleCell(((TDrawDataChangeAbleCell)_DrawDataChangeble).CCS);
+                _DrawDataChangeble = new TDrawDataChangeAbleCell(((TDrawDataChangeAbleCell)_DrawDataChangeble).Settings);
             }
         }
 

@@ -24,16 +24,16 @@ namespace SydeMex.CyriTia.WPF.Export
 		
 		public abstract Object Clone(Boolean ResetToDefault);
 		
-		#region ccs
+		#region Settings
 		/// <summary>
 		/// Gives access to the settings object that the tracked values were read from.
 		/// </summary>
-		internal T CCS
+		internal T Settings
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get  {return FSettings;}
 		}
-		#endregion ccs		
+		#endregion Settings		
 
 		#region SettingChanged
 		/// <summary>
@@ -250,15 +250,15 @@ namespace SydeMex.CyriTia.WPF.Export
 
 		#region TDrawDataChangeAble
 		/// <summary>
-		/// ACCS must not be null, because every tracked property reads from it straight away.
+		/// ASettings must not be null, because every tracked property reads from it straight away.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public TDrawDataChangeAble(T ACCS): base()
+		public TDrawDataChangeAble(T ASettings): base()
 		{
 				// The list is emptied before any property is created, so it holds only the
 				// properties built below, in this order.
 				ListPropertyes.Clear();
-				FSettings = ACCS;
+				FSettings = ASettings;
 
 			// Each property takes its starting value from the settings and adds itself to
 			// ListPropertyes, which the base class uses to reset or copy all of them together.
@@ -325,7 +325,7 @@ namespace SydeMex.CyriTia.WPF.Export
 		{
 			// The copy is built over the same settings object as this instance, so both start from
 			// identical base values before the tracked state is copied across.
-			TDrawDataChangeAbleCell res=new TDrawDataChangeAbleCell(CCS);
+			TDrawDataChangeAbleCell res=new TDrawDataChangeAbleCell(Settings);
 			ISettings AT=this;
 			// When a reset is requested, the edited values are not copied, so the copy keeps the
 			// values its constructor read from the settings and this instance keeps its edits.
