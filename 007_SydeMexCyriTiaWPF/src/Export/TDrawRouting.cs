@@ -155,66 +155,66 @@ namespace SydeMex.CyriTia.WPF.Export {
                 ARS.RightTop = 0;
             }
 
-            int num = 0;
+            int diameter = 0;
             TCornersRound corners = ARS.CornersRound;
             gp.Reset();
-            Rectangle rectangle = new Rectangle(ARect.Location, new SD.Size(num, num));
+            Rectangle rectangle = new Rectangle(ARect.Location, new SD.Size(diameter, diameter));
             Point location = ARect.Location;
             Point point = ARect.Location;
-            bool flag = (corners & TCornersRound.crLeftBottom) == TCornersRound.crLeftBottom;
-            bool flag2 = (corners & TCornersRound.crLeftTop) == TCornersRound.crLeftTop;
-            bool flag3 = (corners & TCornersRound.crRightTop) == TCornersRound.crRightTop;
-            bool flag4 = (corners & TCornersRound.crRightBottom) == TCornersRound.crRightBottom;
-            // An arc of radius r needs a bounding square of side 2r, so num is the diameter of the
+            bool roundLeftBottom = (corners & TCornersRound.crLeftBottom) == TCornersRound.crLeftBottom;
+            bool roundLeftTop = (corners & TCornersRound.crLeftTop) == TCornersRound.crLeftTop;
+            bool roundRightTop = (corners & TCornersRound.crRightTop) == TCornersRound.crRightTop;
+            bool roundRightBottom = (corners & TCornersRound.crRightBottom) == TCornersRound.crRightBottom;
+            // An arc of radius r needs a bounding square of side 2r, so diameter is that side for the
             // current corner.
-            num = 2 * ARS.LeftTop;
-            rectangle.Width = num;
-            rectangle.Height = num;
-            if (flag2) {
+            diameter = 2 * ARS.LeftTop;
+            rectangle.Width = diameter;
+            rectangle.Height = diameter;
+            if (roundLeftTop) {
                 gp.AddArc(rectangle, 180f, 90f);
-                location.X += num;
+                location.X += diameter;
             }
             // The straight edge stops where the next arc begins, or at the corner itself when that
             // corner is not rounded.
-            point.X = flag3 ? ARect.Right - ARS.RightTop : ARect.Right;
+            point.X = roundRightTop ? ARect.Right - ARS.RightTop : ARect.Right;
             gp.AddLine(location, point);
-            num = 2 * ARS.RightTop;
-            rectangle.Width = num;
-            rectangle.Height = num;
-            if (flag3) {
-                rectangle.X = ARect.Right - num;
+            diameter = 2 * ARS.RightTop;
+            rectangle.Width = diameter;
+            rectangle.Height = diameter;
+            if (roundRightTop) {
+                rectangle.X = ARect.Right - diameter;
                 gp.AddArc(rectangle, 270f, 90f);
             }
             location.X = ARect.Right;
-            location.Y = flag3 ? ARect.Top + ARS.RightTop : ARect.Top;
+            location.Y = roundRightTop ? ARect.Top + ARS.RightTop : ARect.Top;
             point.X = ARect.Right;
-            point.Y = flag4 ? ARect.Bottom - ARS.RightBottom : ARect.Bottom;
+            point.Y = roundRightBottom ? ARect.Bottom - ARS.RightBottom : ARect.Bottom;
             gp.AddLine(location, point);
-            num = 2 * ARS.RightBottom;
-            rectangle.Width = num;
-            rectangle.Height = num;
-            if (flag4) {
-                rectangle.X = ARect.Right - num;
-                rectangle.Y = ARect.Bottom - num;
+            diameter = 2 * ARS.RightBottom;
+            rectangle.Width = diameter;
+            rectangle.Height = diameter;
+            if (roundRightBottom) {
+                rectangle.X = ARect.Right - diameter;
+                rectangle.Y = ARect.Bottom - diameter;
                 gp.AddArc(rectangle, 0f, 90f);
             }
             location.Y = ARect.Bottom;
-            location.X = flag4 ? ARect.Right - ARS.RightBottom : ARect.Right;
+            location.X = roundRightBottom ? ARect.Right - ARS.RightBottom : ARect.Right;
             point.Y = ARect.Bottom;
-            point.X = flag ? ARect.Left + ARS.LeftBottom : ARect.Left;
+            point.X = roundLeftBottom ? ARect.Left + ARS.LeftBottom : ARect.Left;
             gp.AddLine(location, point);
-            num = 2 * ARS.LeftBottom;
-            rectangle.Width = num;
-            rectangle.Height = num;
-            if (flag) {
+            diameter = 2 * ARS.LeftBottom;
+            rectangle.Width = diameter;
+            rectangle.Height = diameter;
+            if (roundLeftBottom) {
                 rectangle.X = ARect.Left;
-                rectangle.Y = ARect.Bottom - num;
+                rectangle.Y = ARect.Bottom - diameter;
                 gp.AddArc(rectangle, 90f, 90f);
             }
             location.X = ARect.Left;
-            location.Y = flag ? ARect.Bottom - ARS.LeftBottom : ARect.Bottom;
+            location.Y = roundLeftBottom ? ARect.Bottom - ARS.LeftBottom : ARect.Bottom;
             point.X = ARect.Left;
-            point.Y = flag2 ? ARect.Top + ARS.LeftTop : ARect.Top;
+            point.Y = roundLeftTop ? ARect.Top + ARS.LeftTop : ARect.Top;
             gp.AddLine(location, point);
             return gp;
         }
