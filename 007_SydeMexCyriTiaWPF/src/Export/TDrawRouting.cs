@@ -736,15 +736,15 @@ namespace SydeMex.CyriTia.WPF.Export {
                 DrawBack.GraphicsPath.AddRectangle(DrawBack.Rect);
                 break;
             case TMarkerType.DiamondBorder:
-                var znach = DrawBack.Rect;
-                znach.Location = new Point(znach.X + rectUsial.Width / 2, znach.Y - (int)Math.Round((Math.Sqrt(2) - 1) / 2 * znach.Height));
+                var diamondRect = DrawBack.Rect;
+                diamondRect.Location = new Point(diamondRect.X + rectUsial.Width / 2, diamondRect.Y - (int)Math.Round((Math.Sqrt(2) - 1) / 2 * diamondRect.Height));
                 // This reuses the shared path field, so the diamond outline is overwritten by the
                 // next shared-path call. Its figures are copied into DrawBack.GraphicsPath below.
-                gp = GetGraphicsPath(znach, new TRadiuses(0), TMarkerType.Square);
+                gp = GetGraphicsPath(diamondRect, new TRadiuses(0), TMarkerType.Square);
                 SD2.Matrix mtrx = new SD2.Matrix();
                 var cntr = gp.PointCount;
                 var vertexes = gp.PathPoints;
-                mtrx.RotateAt(45, znach.Location);
+                mtrx.RotateAt(45, diamondRect.Location);
                 gp.Transform(mtrx);
                 g.DrawPath(blackPen, gp);
                 DrawBack.GraphicsPath.AddPath(gp, false);
