@@ -250,8 +250,6 @@ namespace SydeMex.CyriTia.WPF.Export {
                 ARect.Location = new Point(ARect.X + ARect.Width / 2, ARect.Y - Convert.ToInt32((Math.Sqrt(2.0) - 1) / 2 * (double)ARect.Height));
                 gp = GetGraphicsPath(ARect, ARS, TMarkerType.Square);
                 var matrix = new SD2.Matrix();
-                var b = gp.PointCount;
-                var o = gp.PathPoints;
                 matrix.RotateAt(45.0f, ARect.Location);
                 gp.Transform(matrix);
                 break;
@@ -742,8 +740,6 @@ namespace SydeMex.CyriTia.WPF.Export {
                 // next shared-path call. Its figures are copied into DrawBack.GraphicsPath below.
                 gp = GetGraphicsPath(diamondRect, new TRadiuses(0), TMarkerType.Square);
                 SD2.Matrix mtrx = new SD2.Matrix();
-                var cntr = gp.PointCount;
-                var vertexes = gp.PathPoints;
                 mtrx.RotateAt(45, diamondRect.Location);
                 gp.Transform(mtrx);
                 g.DrawPath(blackPen, gp);
@@ -985,7 +981,6 @@ namespace SydeMex.CyriTia.WPF.Export {
             SD2.Matrix mtx = g.Transform.Clone() as SD2.Matrix;
             SD2.Matrix source = g.Transform;
             source.RotateAt(-90, new SD.PointF(importText.X, importText.Y));
-            var size = g.MeasureString(ADrawData.DrawingText, ADrawData.Font);
             Brush oRedBrush = new SD.SolidBrush(ADrawData.ForeColor);
             g.Transform = source;
             g.DrawString(ADrawData.DrawingText, ADrawData.Font, oRedBrush, importText, Sf);
