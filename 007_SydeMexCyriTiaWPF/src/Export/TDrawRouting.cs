@@ -303,7 +303,7 @@ namespace SydeMex.CyriTia.WPF.Export {
                         // positions 0, 0.5 and 1 with a bounds width of 100 give two 50 px bands.
                         // The clip keeps the bands inside the shape, and ResetClip afterwards
                         // clears any clip the caller had set.
-                        var num = (int)ADraw.Gradient.Positions.Length - 2;
+                        var num = ADraw.Gradient.Positions.Length - 2;
 				for ( var i = 0; i <= num; i += 1 ) {
                             var rectangleF = new RectangleF(bounds.X + ADraw.Gradient.Positions[i] * bounds.Width, bounds.Y, (ADraw.Gradient.Positions[i + 1] - ADraw.Gradient.Positions[i]) * bounds.Width, bounds.Height);
                             g.FillRectangle(new SD.SolidBrush(ADraw.Gradient.Colors[i]), rectangleF);
