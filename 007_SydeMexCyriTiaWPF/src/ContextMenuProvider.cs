@@ -544,30 +544,30 @@ namespace SydeMex.CyriTia.WPF
                     mi.Tag = 10;
                     mi.Click += PMShowBottomPercentM;
 
-                    MenuItem miii = new MenuItem();
-                    m.Items.Add(miii);
-                    miii.Header = "25%";
-                    miii.Tag = 25;
-                    miii.Click += PMShowBottomPercentM;
+                    MenuItem menuItem = new MenuItem();
+                    m.Items.Add(menuItem);
+                    menuItem.Header = "25%";
+                    menuItem.Tag = 25;
+                    menuItem.Click += PMShowBottomPercentM;
 
-                    miii = new MenuItem();
-                    m.Items.Add(miii);
-                    miii.Header = "50%";
-                    miii.Tag = 50;
-                    miii.Click += PMShowBottomPercentM;
+                    menuItem = new MenuItem();
+                    m.Items.Add(menuItem);
+                    menuItem.Header = "50%";
+                    menuItem.Tag = 50;
+                    menuItem.Click += PMShowBottomPercentM;
 
-                    miii = new MenuItem();
-                    m.Items.Add(miii);
-                    miii.Header = "75%";
-                    miii.Tag = 75;
-                    miii.Click += PMShowBottomPercentM;
+                    menuItem = new MenuItem();
+                    m.Items.Add(menuItem);
+                    menuItem.Header = "75%";
+                    menuItem.Tag = 75;
+                    menuItem.Click += PMShowBottomPercentM;
 
                     AddSeparator(m);
 
-                    miii = new MenuItem();
-                    m.Items.Add(miii);
-                    miii.Header = RadarUtils.GetResStr("repOther");
-                    miii.Click +=
+                    menuItem = new MenuItem();
+                    m.Items.Add(menuItem);
+                    menuItem.Header = RadarUtils.GetResStr("repOther");
+                    menuItem.Click +=
                         delegate(object sender, RoutedEventArgs e)
                         {
                             string s = "1";
