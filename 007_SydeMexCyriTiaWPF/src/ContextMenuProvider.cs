@@ -885,7 +885,6 @@ namespace SydeMex.CyriTia.WPF
             if (SS == null)
                 return;
 
-            int Count = SS.List.Count;
             double range = SS.Max - SS.Min;
             double val = sender.ConvertTag<int>() / 100d;
             // Example: Min 10, Max 110 and Tag 25 give below = 10 + 0.25 * 100 = 35.
@@ -924,8 +923,6 @@ namespace SydeMex.CyriTia.WPF
             if (SS == null)
                 return;
 
-
-            int Count = SS.List.Count;
 
             double range = SS.Max - SS.Min;
             double val = sender.ConvertTag<int>()/ 100d;
