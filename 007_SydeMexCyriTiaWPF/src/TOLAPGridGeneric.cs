@@ -383,15 +383,15 @@ namespace SydeMex.CyriTia.WPF
 				{
 					draggedPopup = new TPopup() { Child = dragObject.CloneForDrag() };
 					//MainWindow is null! Added for Silverlight
-					System.Windows.Media.Visual zerov = this;
-					System.Windows.IInputElement zeroi = this;
+					System.Windows.Media.Visual rootVisual = this;
+					System.Windows.IInputElement rootInput = this;
 					if (Application.Current != null && Application.Current.MainWindow != null)
 					{
-						zerov = Application.Current.MainWindow;
-						zeroi = Application.Current.MainWindow;
+						rootVisual = Application.Current.MainWindow;
+						rootInput = Application.Current.MainWindow;
 					}
 
-					var mainWindowPoint = zerov.PointToScreen(e.GetPosition(zeroi));
+					var mainWindowPoint = rootVisual.PointToScreen(e.GetPosition(rootInput));
 					var mousePoint = Mouse.GetPosition(this);
 					// The 2 px offset keeps the popup off the cursor. The popup is also not
 					// hit-test visible, so the mouse-up hit test in EndDrag finds the receiver
@@ -451,15 +451,15 @@ namespace SydeMex.CyriTia.WPF
 		private void DragAction_MouseMove(object sender, MouseEventArgs e)
 		{
 			//MainWindow is null! Added for Silverlight
-			System.Windows.Media.Visual zerov = this;
-			System.Windows.IInputElement zeroi = this;
+			System.Windows.Media.Visual rootVisual = this;
+			System.Windows.IInputElement rootInput = this;
 			if (Application.Current != null && Application.Current.MainWindow != null)
 			{
-				zerov = Application.Current.MainWindow;
-				zeroi = Application.Current.MainWindow;
+				rootVisual = Application.Current.MainWindow;
+				rootInput = Application.Current.MainWindow;
 			}
 
-			var mainWindowPoint = zerov.PointToScreen(e.GetPosition(zeroi));
+			var mainWindowPoint = rootVisual.PointToScreen(e.GetPosition(rootInput));
 			var mousePoint = Mouse.GetPosition(this);
 			draggedPopup.HorizontalOffset = mousePoint.X + 2;
 			draggedPopup.VerticalOffset = mousePoint.Y + 2;
