@@ -73,8 +73,8 @@ namespace SydeMex.CyriTia.WPF.Export
             // source, are copied into in place. Keys found only in the source are not added.
             foreach ( System.Collections.Generic.KeyValuePair<Tenum, Tsettings> v in _PProperties ) if ( (object)v.Value != null ) if ( source.Properties.ContainsKey(v.Key) )
                     {
-						IAssignable _v_ = (IAssignable)source[v.Key];
-						((IAssignable)(v.Value)).Assign(_v_);
+						IAssignable sourceValue = (IAssignable)source[v.Key];
+						((IAssignable)(v.Value)).Assign(sourceValue);
                     }
 
             // Standalone is taken from the source, and Changed fires once per Assign, even when no
