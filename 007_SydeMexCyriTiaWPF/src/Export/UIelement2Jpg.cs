@@ -40,8 +40,8 @@ namespace SydeMex.CyriTia.WPF.Export
       if (actualWidth == 0 && source is FrameworkElement)
         actualWidth = ((FrameworkElement)source).Width;
 
-      actualWidth = Math.Max(double.IsNaN(actualWidth) ? 0 : actualWidth, (double)source.RenderSize.Width);
-      actualHeight = Math.Max(double.IsNaN(actualHeight) ? 0 : actualHeight, (double)source.RenderSize.Height);
+      actualWidth = Math.Max(double.IsNaN(actualWidth) ? 0 : actualWidth, source.RenderSize.Width);
+      actualHeight = Math.Max(double.IsNaN(actualHeight) ? 0 : actualHeight, source.RenderSize.Height);
 
       // With a 200x100 element and a scale of 2, the bitmap is 400x200 at 96 dpi. The casts below
       // truncate, so 100.7 becomes 100.
