@@ -183,7 +183,7 @@ namespace SydeMex.CyriTia.WPF
 
             // применяем фильтры для всех ранее существовавших мер
             foreach (var item in filters)
-                Grid.ApplyQuickFilter(Grid.Measures.Find(item.Key), item.Value.Item1 / (double)10000, item.Value.Item2 / (double)10000);
+                Grid.ApplyQuickFilter(Grid.Measures.Find(item.Key), item.Value.Item1 / 10000d, item.Value.Item2 / 10000d);
 
             cbMeasures.SelectionChanged += cbMeasures_SelectionChanged;
         }
