@@ -19,16 +19,16 @@ namespace SydeMex.CyriTia.WPF.Grid
 			internal GridLength colWidth;
 		}
 		private TCyriTia.ProgressHelper progressHelper;
-		private TOLAPGrid aw;		
+		private TOLAPGrid fGrid;		
 		public TOLAPGrid Grid
 		{
 			get
 			{
-				return aw;
+				return fGrid;
 			}
 			set
 			{
-				aw = value;
+				fGrid = value;
 			}
 		}
 		
