@@ -524,8 +524,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal CellsPanel cXAxis;
 		internal CellsPanel cYAxis;
 		internal TCellSet cellset;
-		private double[] li;
-		private double[] lj;
+		private double[] colWidths;
+		private double[] rowHeights;
 		internal double[] li_start;
 		internal double[] lj_start;
 		private double yAxisWidth;
@@ -544,12 +544,12 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void PerfomLayout(bool clearCurrentLayout)
 		{
-			// When li and lj are null, CopyLengthArray must run again; ApplyLayout always does
+			// When colWidths and rowHeights are null, CopyLengthArray must run again; ApplyLayout always does
 			// this.
 			if (clearCurrentLayout)
 			{
-				this.li = null;
-				this.lj = null;
+				this.colWidths = null;
+				this.rowHeights = null;
 			}
 			if ((this.Grid as TOLAPChart).ChartSet != null)
 			{
@@ -821,22 +821,22 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyLengthArray() 
 		{
-			// li shares the array with li_start, so shrinking it here also changes the cached
+			// colWidths shares the array with li_start, so shrinking it here also changes the cached
 			// maxima used by later ApplyLayout calls.
-			this.li = this.li_start;
-			this.lj = this.lj_start;
+			this.colWidths = this.li_start;
+			this.rowHeights = this.lj_start;
 
-			if (this.li.Sum() > this.ActualWidth && this.ActualWidth > 0)
+			if (this.colWidths.Sum() > this.ActualWidth && this.ActualWidth > 0)
 			{
 				double lft = 0;
 				double flexwidth = 0;
 				int count = 0;
 				for (int i = 0; i < this.cellset.FixedColumns; i++)
 				{
-					lft = lft + li[i];
+					lft = lft + colWidths[i];
 					if (colSizes.ContainsKey(i) == false)
 					{
-						flexwidth = flexwidth + li[i];
+						flexwidth = flexwidth + colWidths[i];
 						count++;
 					}
 				}
@@ -852,7 +852,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 					{
 						if (!colSizes.ContainsKey(i))
 						{
-							li[i] = Math.Max(32, li[i] * t);
+							colWidths[i] = Math.Max(32, colWidths[i] * t);
 						}
 					}
 				}
@@ -976,8 +976,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 							}
 							System.Windows.Controls.Canvas.SetLeft(cell, left);
 							System.Windows.Controls.Canvas.SetTop(cell, startRow);
-							cell.Width = (1 * this.PartialSum(this.li, i, cell.OLAPCell.ColSpan)) + startCol - left;
-							cell.Height = (1 * this.PartialSum(this.lj, j, cell.OLAPCell.RowSpan)) + top - startRow;
+							cell.Width = (1 * this.PartialSum(this.colWidths, i, cell.OLAPCell.ColSpan)) + startCol - left;
+							cell.Height = (1 * this.PartialSum(this.rowHeights, j, cell.OLAPCell.RowSpan)) + top - startRow;
 							startRow = startRow + this.GetLJ(j);
 						}
 					}
@@ -993,18 +993,18 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 		/// <summary>
 		/// Places the X headers after the fixed columns and the Y band, and the Y headers after the
-		/// fixed rows, using the same li and lj sums as the cells so they line up.
+		/// fixed rows, using the same colWidths and rowHeights sums as the cells so they line up.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CorrectSizeAxis(double xAxisHeight, double yAxisWidth)
 		{
-            double startCol = this.PartialSum(this.li, 0, this.cellset.FixedColumns) +  yAxisWidth ;
+            double startCol = this.PartialSum(this.colWidths, 0, this.cellset.FixedColumns) +  yAxisWidth ;
 			int fixedCol = this.cellset.FixedColumns;
 			foreach (AxisGrid axis in this.cXAxis.Children)
 			{
 				System.Windows.Controls.Canvas.SetLeft(axis, startCol);
 				// The index advances by ColSpan per header, so each header reads its own columns.
-				double width = 1 * this.PartialSum(this.li, fixedCol, axis.fCell.OLAPCell.ColSpan);
+				double width = 1 * this.PartialSum(this.colWidths, fixedCol, axis.fCell.OLAPCell.ColSpan);
 				fixedCol = fixedCol + axis.fCell.OLAPCell.ColSpan;
 				axis.Width = width;
 				axis.Height = xAxisHeight;
@@ -1015,12 +1015,12 @@ namespace SydeMex.CyriTia.WPF.Chart
 			cXAxis.Width = (cData.Width);
 
 			{
-                double startRow = this.PartialSum(this.lj, 0, this.cellset.FixedRows) ;
+                double startRow = this.PartialSum(this.rowHeights, 0, this.cellset.FixedRows) ;
 				int fixedRow = this.cellset.FixedRows;
 				foreach (AxisGrid asix in this.cYAxis.Children)
 				{
 					System.Windows.Controls.Canvas.SetTop(asix, startRow);
-					double height = 1 * this.PartialSum(this.lj, fixedRow, asix.fCell.OLAPCell.RowSpan);
+					double height = 1 * this.PartialSum(this.rowHeights, fixedRow, asix.fCell.OLAPCell.RowSpan);
 					fixedRow = fixedRow + asix.fCell.OLAPCell.RowSpan;
 					asix.Height = height;
 					asix.Width = yAxisWidth;
@@ -1051,13 +1051,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double GetLJ(int index)
 		{
-			return this.lj[index];
+			return this.rowHeights[index];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double GetLI(int index)
 		{
-			return this.li[index];
+			return this.colWidths[index];
 		}
 
 		internal event System.EventHandler RebuildFinished;
