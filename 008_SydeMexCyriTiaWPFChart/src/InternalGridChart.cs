@@ -526,8 +526,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal TCellSet cellset;
 		private double[] colWidths;
 		private double[] rowHeights;
-		internal double[] li_start;
-		internal double[] lj_start;
+		internal double[] measuredColWidths;
+		internal double[] measuredRowHeights;
 		private double yAxisWidth;
 		private double xAxisHeight;
 		internal Cell[,] data;
@@ -580,7 +580,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		}
 
 		/// <summary>
-		/// li_start and lj_start are recomputed only when Rebuild has nulled them. Otherwise the
+		/// measuredColWidths and measuredRowHeights are recomputed only when Rebuild has nulled them. Otherwise the
 		/// cached maxima are reused, and only copying and positioning run.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -589,18 +589,18 @@ namespace SydeMex.CyriTia.WPF.Chart
 			if (this.IsDesignMode())
 				return;
 
-			bool MaxDoing = this.li_start == null || this.lj_start == null;
+			bool MaxDoing = this.measuredColWidths == null || this.measuredRowHeights == null;
 			if (MaxDoing)
 			{
 				this.yAxisWidth = 0;
 				this.xAxisHeight = 0;
-				this.li_start = new double[this.cellset.ColumnCount];
-				this.lj_start = new double[this.cellset.RowCount];
+				this.measuredColWidths = new double[this.cellset.ColumnCount];
+				this.measuredRowHeights = new double[this.cellset.RowCount];
 				// These lambdas assign to a copy and have no effect; new double arrays already
 				// start at zero.
-				Array.ForEach(this.li_start, item =>
+				Array.ForEach(this.measuredColWidths, item =>
 					item = 0);
-				Array.ForEach(this.lj_start, item =>
+				Array.ForEach(this.measuredRowHeights, item =>
 					item = 0);
 				// Order matters here: the cell maxima come first, then the axis headers can only
 				// widen or heighten the non-fixed lengths.
@@ -691,7 +691,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 		/// <summary>
 		/// Measures every cell at its natural size and records the maximum width per column in
-		/// li_start and the maximum height per row in lj_start. A cell spanning several rows then
+		/// measuredColWidths and the maximum height per row in measuredRowHeights. A cell spanning several rows then
 		/// scales up its rows proportionally.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -727,7 +727,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 							if (MaxDoing)
 							{
 								double lj_start2 = Math.Max(cell.ActualHeight, (double.IsNaN(cell.Height) ? 0 : cell.Height));
-								lj_start[j] = Math.Max(lj_start[j], lj_start2);
+								measuredRowHeights[j] = Math.Max(measuredRowHeights[j], lj_start2);
 							}
 						}
 
@@ -749,7 +749,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 							if (MaxDoing)
 							{
 								double li_start2 = Math.Max(cell.ActualWidth, (double.IsNaN(cell.Width) ? 0 : cell.Width));
-								li_start[i] = Math.Max(li_start[i], li_start2);
+								measuredColWidths[i] = Math.Max(measuredColWidths[i], li_start2);
 							}
 						}
 					}
@@ -778,12 +778,12 @@ namespace SydeMex.CyriTia.WPF.Chart
 						// example, a 90-pixel cell over two 30-pixel rows gives 1.5, so each row
 						// becomes 45. If the spanned rows sum to zero, the ratio is infinity or
 						// NaN.
-						double num4 = num3 / this.PartialSum(this.lj_start, j, cell.OLAPCell.RowSpan);
+						double num4 = num3 / this.PartialSum(this.measuredRowHeights, j, cell.OLAPCell.RowSpan);
 						if (num4 > 1)
 						{
 							for (int m = j; m < (j + cell.OLAPCell.RowSpan); m++)
 							{
-								this.lj_start[m] *=  num4;
+								this.measuredRowHeights[m] *=  num4;
 							}
 						}
 					}
@@ -821,10 +821,10 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CopyLengthArray() 
 		{
-			// colWidths shares the array with li_start, so shrinking it here also changes the cached
+			// colWidths shares the array with measuredColWidths, so shrinking it here also changes the cached
 			// maxima used by later ApplyLayout calls.
-			this.colWidths = this.li_start;
-			this.rowHeights = this.lj_start;
+			this.colWidths = this.measuredColWidths;
+			this.rowHeights = this.measuredRowHeights;
 
 			if (this.colWidths.Sum() > this.ActualWidth && this.ActualWidth > 0)
 			{
@@ -873,8 +873,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 			{
 				if (asix.fCell.OLAPCell.ColSpan == 1)
 				{
-					this.li_start[num] =  Math.Max(this.li_start[num], asix.DesiredSize.Width);
-					this.li_start[num] =  Math.Max(this.li_start[num], asix.MinWidth);
+					this.measuredColWidths[num] =  Math.Max(this.measuredColWidths[num], asix.DesiredSize.Width);
+					this.measuredColWidths[num] =  Math.Max(this.measuredColWidths[num], asix.MinWidth);
 				}
 				// The index advances by the span, so the next header lands on its own first
 				// column. A spanning header's width comes from the cells, not from the header.
@@ -893,8 +893,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 				{
 					if (asix.fCell.OLAPCell.RowSpan == 1)
 					{
-						this.lj_start[rowIndex] =  Math.Max(this.lj_start[rowIndex], asix.DesiredSize.Height);
-						this.lj_start[rowIndex] =  Math.Max(this.lj_start[rowIndex], asix.MinHeight);
+						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], asix.DesiredSize.Height);
+						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], asix.MinHeight);
 					}
 					rowIndex = rowIndex +  asix.fCell.OLAPCell.RowSpan;
 					yAxisWidth =  Math.Max(yAxisWidth, asix.DesiredSize.Width);
@@ -1112,8 +1112,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 				return;
 			}
 
-			this.li_start = null;
-			this.lj_start = null;
+			this.measuredColWidths = null;
+			this.measuredRowHeights = null;
 
 			this.Batch.BeginInit();
 			TAxesLayout FLayout = (this.Grid as TCustomOLAPGrid).FLayout;
