@@ -950,13 +950,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 						// row offset.
 						if ((cell.OLAPCell.StartColumn != i) || (cell.OLAPCell.StartRow != j))
 						{
-							startRow =  startRow + this.GetLJ(j);
+							startRow =  startRow + this.GetRowHeight(j);
 						}
 						else
 						{
 							if ((j < this.cellset.FixedRows) && (i < this.cellset.FixedColumns))
 							{
-								num4 =  num4 + this.GetLJ(j);
+								num4 =  num4 + this.GetRowHeight(j);
 							}
 							totalFixedHeight =  Math.Max(num4, totalFixedHeight);
 							double left = startCol;
@@ -978,11 +978,11 @@ namespace SydeMex.CyriTia.WPF.Chart
 							System.Windows.Controls.Canvas.SetTop(cell, startRow);
 							cell.Width = (1 * this.PartialSum(this.colWidths, i, cell.OLAPCell.ColSpan)) + startCol - left;
 							cell.Height = (1 * this.PartialSum(this.rowHeights, j, cell.OLAPCell.RowSpan)) + top - startRow;
-							startRow = startRow + this.GetLJ(j);
+							startRow = startRow + this.GetRowHeight(j);
 						}
 					}
 				}
-				startCol = startCol + this.GetLI(i);
+				startCol = startCol + this.GetColWidth(i);
 			}
 
 			// cLevels takes the height of the tallest fixed-corner column stack.
@@ -1049,13 +1049,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private double GetLJ(int index)
+		private double GetRowHeight(int index)
 		{
 			return this.rowHeights[index];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private double GetLI(int index)
+		private double GetColWidth(int index)
 		{
 			return this.colWidths[index];
 		}
