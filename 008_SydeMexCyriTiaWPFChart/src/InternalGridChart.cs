@@ -726,8 +726,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 							}
 							if (MaxDoing)
 							{
-								double lj_start2 = Math.Max(cell.ActualHeight, (double.IsNaN(cell.Height) ? 0 : cell.Height));
-								measuredRowHeights[j] = Math.Max(measuredRowHeights[j], lj_start2);
+								double cellHeight = Math.Max(cell.ActualHeight, (double.IsNaN(cell.Height) ? 0 : cell.Height));
+								measuredRowHeights[j] = Math.Max(measuredRowHeights[j], cellHeight);
 							}
 						}
 
@@ -748,8 +748,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 							}
 							if (MaxDoing)
 							{
-								double li_start2 = Math.Max(cell.ActualWidth, (double.IsNaN(cell.Width) ? 0 : cell.Width));
-								measuredColWidths[i] = Math.Max(measuredColWidths[i], li_start2);
+								double cellWidth = Math.Max(cell.ActualWidth, (double.IsNaN(cell.Width) ? 0 : cell.Width));
+								measuredColWidths[i] = Math.Max(measuredColWidths[i], cellWidth);
 							}
 						}
 					}
