@@ -773,17 +773,17 @@ namespace SydeMex.CyriTia.WPF.Chart
 								cell.Width = Double.NaN;
 							cell.UpdateLayout();
 						}
-						double num3 = Math.Max(cell.ActualHeight, (double.IsNaN(cell.Height) ? 0 : cell.Height));
+						double spanHeight = Math.Max(cell.ActualHeight, (double.IsNaN(cell.Height) ? 0 : cell.Height));
 						// The ratio is the cell height over the sum of the rows it spans. For
 						// example, a 90-pixel cell over two 30-pixel rows gives 1.5, so each row
 						// becomes 45. If the spanned rows sum to zero, the ratio is infinity or
 						// NaN.
-						double num4 = num3 / this.PartialSum(this.measuredRowHeights, j, cell.OLAPCell.RowSpan);
-						if (num4 > 1)
+						double scale = spanHeight / this.PartialSum(this.measuredRowHeights, j, cell.OLAPCell.RowSpan);
+						if (scale > 1)
 						{
 							for (int m = j; m < (j + cell.OLAPCell.RowSpan); m++)
 							{
-								this.measuredRowHeights[m] *=  num4;
+								this.measuredRowHeights[m] *=  scale;
 							}
 						}
 					}
