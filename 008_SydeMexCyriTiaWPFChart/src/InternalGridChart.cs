@@ -936,7 +936,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			for (int i = 0; i < this.cellset.ColumnCount; i++)
 			{
 				startRow = 0;
-				double num4 = 0;
+				double fixedHeight = 0;
 				if (i == this.cellset.FixedColumns)
 				{
 					startCol =  startCol + yAxisWidth;
@@ -956,9 +956,9 @@ namespace SydeMex.CyriTia.WPF.Chart
 						{
 							if ((j < this.cellset.FixedRows) && (i < this.cellset.FixedColumns))
 							{
-								num4 =  num4 + this.GetRowHeight(j);
+								fixedHeight =  fixedHeight + this.GetRowHeight(j);
 							}
-							totalFixedHeight =  Math.Max(num4, totalFixedHeight);
+							totalFixedHeight =  Math.Max(fixedHeight, totalFixedHeight);
 							double left = startCol;
 							double top = startRow;
 							
