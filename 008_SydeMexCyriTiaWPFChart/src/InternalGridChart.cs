@@ -868,17 +868,17 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal void MaximizeByAxis(ref double xAxisHeight, ref double yAxisWidth)
 		{
 			xAxisHeight = 0;
-			int num = this.cellset.FixedColumns;
+			int colIndex = this.cellset.FixedColumns;
 			foreach (AxisGrid asix in this.cXAxis.Children)
 			{
 				if (asix.fCell.OLAPCell.ColSpan == 1)
 				{
-					this.measuredColWidths[num] =  Math.Max(this.measuredColWidths[num], asix.DesiredSize.Width);
-					this.measuredColWidths[num] =  Math.Max(this.measuredColWidths[num], asix.MinWidth);
+					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], asix.DesiredSize.Width);
+					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], asix.MinWidth);
 				}
 				// The index advances by the span, so the next header lands on its own first
 				// column. A spanning header's width comes from the cells, not from the header.
-				num = num +  asix.fCell.OLAPCell.ColSpan;
+				colIndex = colIndex +  asix.fCell.OLAPCell.ColSpan;
 				xAxisHeight =  Math.Max(xAxisHeight, asix.DesiredSize.Height);
 			}
 
