@@ -794,13 +794,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 			// so the MinWidth and MinHeight lambdas below have no effect.
 			Action<CellsPanel, Action<AxisGrid>> action = delegate(CellsPanel c, Action<AxisGrid> actiongrid)
 			{
-				foreach (AxisGrid asix in c.Children)
+				foreach (AxisGrid axis in c.Children)
 				{
 					if (needMeasure)
 					{
-						asix.Height = Double.NaN;
-						asix.Width = Double.NaN;
-						asix.UpdateLayout();
+						axis.Height = Double.NaN;
+						axis.Width = Double.NaN;
+						axis.UpdateLayout();
 					}
 				}
 			};
@@ -869,17 +869,17 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 			xAxisHeight = 0;
 			int colIndex = this.cellset.FixedColumns;
-			foreach (AxisGrid asix in this.cXAxis.Children)
+			foreach (AxisGrid axis in this.cXAxis.Children)
 			{
-				if (asix.fCell.OLAPCell.ColSpan == 1)
+				if (axis.fCell.OLAPCell.ColSpan == 1)
 				{
-					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], asix.DesiredSize.Width);
-					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], asix.MinWidth);
+					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], axis.DesiredSize.Width);
+					this.measuredColWidths[colIndex] =  Math.Max(this.measuredColWidths[colIndex], axis.MinWidth);
 				}
 				// The index advances by the span, so the next header lands on its own first
 				// column. A spanning header's width comes from the cells, not from the header.
-				colIndex = colIndex +  asix.fCell.OLAPCell.ColSpan;
-				xAxisHeight =  Math.Max(xAxisHeight, asix.DesiredSize.Height);
+				colIndex = colIndex +  axis.fCell.OLAPCell.ColSpan;
+				xAxisHeight =  Math.Max(xAxisHeight, axis.DesiredSize.Height);
 			}
 
 			if (this.IsPieState == TPieState.IsAllPie)
@@ -889,15 +889,15 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 			{
 				int rowIndex = this.cellset.FixedRows;
-				foreach (AxisGrid asix in this.cYAxis.Children)
+				foreach (AxisGrid axis in this.cYAxis.Children)
 				{
-					if (asix.fCell.OLAPCell.RowSpan == 1)
+					if (axis.fCell.OLAPCell.RowSpan == 1)
 					{
-						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], asix.DesiredSize.Height);
-						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], asix.MinHeight);
+						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], axis.DesiredSize.Height);
+						this.measuredRowHeights[rowIndex] =  Math.Max(this.measuredRowHeights[rowIndex], axis.MinHeight);
 					}
-					rowIndex = rowIndex +  asix.fCell.OLAPCell.RowSpan;
-					yAxisWidth =  Math.Max(yAxisWidth, asix.DesiredSize.Width);
+					rowIndex = rowIndex +  axis.fCell.OLAPCell.RowSpan;
+					yAxisWidth =  Math.Max(yAxisWidth, axis.DesiredSize.Width);
 				}
 				if (this.IsPieState == TPieState.IsAllPie)
 					yAxisWidth = 0;
@@ -1017,13 +1017,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 			{
                 double startRow = this.PartialSum(this.rowHeights, 0, this.cellset.FixedRows) ;
 				int fixedRow = this.cellset.FixedRows;
-				foreach (AxisGrid asix in this.cYAxis.Children)
+				foreach (AxisGrid axis in this.cYAxis.Children)
 				{
-					System.Windows.Controls.Canvas.SetTop(asix, startRow);
-					double height = 1 * this.PartialSum(this.rowHeights, fixedRow, asix.fCell.OLAPCell.RowSpan);
-					fixedRow = fixedRow + asix.fCell.OLAPCell.RowSpan;
-					asix.Height = height;
-					asix.Width = yAxisWidth;
+					System.Windows.Controls.Canvas.SetTop(axis, startRow);
+					double height = 1 * this.PartialSum(this.rowHeights, fixedRow, axis.fCell.OLAPCell.RowSpan);
+					fixedRow = fixedRow + axis.fCell.OLAPCell.RowSpan;
+					axis.Height = height;
+					axis.Width = yAxisWidth;
 					startRow = startRow + height;
 				}
 
@@ -1032,10 +1032,10 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 				// Stacks the first child of each inner canvas down the header, offset right by the
 				// band width.
-				foreach (AxisGrid ageo in this.cYAxis.Children)
+				foreach (AxisGrid axis in this.cYAxis.Children)
 				{
 					double heightSummator = 0;
-					foreach (UIElement fel in ageo.Children)
+					foreach (UIElement fel in axis.Children)
 					{
 						if ((fel is Canvas) && (fel as Canvas).Children.Count > 0)
 						{
@@ -1295,28 +1295,28 @@ namespace SydeMex.CyriTia.WPF.Chart
 			double overallHeight = 0;
 			for (int i = 0; i < cYAxis.Children.Count; i++)
 			{
-				AxisGrid ageo = (AxisGrid)cYAxis.Children[i];
-				overallHeight = overallHeight + ageo.Height;
+				AxisGrid axis = (AxisGrid)cYAxis.Children[i];
+				overallHeight = overallHeight + axis.Height;
 				double curcHeight = 0;
-				for (int j = 0; j < ageo.Children.Count; j++)
+				for (int j = 0; j < axis.Children.Count; j++)
 				{
-					if (ageo.Children[j] is Canvas) {
-						Canvas scrollingCanvas = (Canvas)ageo.Children[j];
+					if (axis.Children[j] is Canvas) {
+						Canvas scrollingCanvas = (Canvas)axis.Children[j];
 						// Assumes the first child of every inner canvas is a ToolboxForChart;
 						// anything else throws here.
 						ToolboxForChart toolbox = (ToolboxForChart)scrollingCanvas.Children[0];
 						toolbox.Visibility = System.Windows.Visibility.Visible;
 						if (this.sv.VerticalOffset != 0 && 
 							overallHeight >= this.sv.VerticalOffset && 
-							overallHeight - ageo.Height <= this.sv.VerticalOffset && 
-							overallHeight - ageo.Height + curcHeight <= this.sv.VerticalOffset)
+							overallHeight - axis.Height <= this.sv.VerticalOffset && 
+							overallHeight - axis.Height + curcHeight <= this.sv.VerticalOffset)
 						{
-							if (((overallHeight - ageo.Height) + curcHeight + scrollingCanvas.ActualHeight) - this.sv.VerticalOffset < toolbox.ActualHeight)
+							if (((overallHeight - axis.Height) + curcHeight + scrollingCanvas.ActualHeight) - this.sv.VerticalOffset < toolbox.ActualHeight)
 							{
 								Canvas.SetTop(toolbox, this.sv.VerticalOffset - (2 * toolbox.ActualHeight));
 							} else 
-								Canvas.SetTop(toolbox, this.sv.VerticalOffset - overallHeight + ageo.Height);
-						} else if (Canvas.GetTop(ageo) + toolbox.ActualHeight > Canvas.GetTop(cXAxis))
+								Canvas.SetTop(toolbox, this.sv.VerticalOffset - overallHeight + axis.Height);
+						} else if (Canvas.GetTop(axis) + toolbox.ActualHeight > Canvas.GetTop(cXAxis))
 						{
 							Canvas.SetTop(toolbox, 2 * toolbox.ActualHeight);
 						} else
