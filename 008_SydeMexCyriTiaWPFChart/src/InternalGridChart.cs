@@ -1035,13 +1035,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 				foreach (AxisGrid axis in this.cYAxis.Children)
 				{
 					double heightSummator = 0;
-					foreach (UIElement fel in axis.Children)
+					foreach (UIElement child in axis.Children)
 					{
-						if ((fel is Canvas) && (fel as Canvas).Children.Count > 0)
+						if ((child is Canvas) && (child as Canvas).Children.Count > 0)
 						{
-							Canvas.SetLeft((fel as Canvas).Children[0], yAxisWidth);
-							Canvas.SetTop((fel as Canvas).Children[0], heightSummator);
-							heightSummator =  heightSummator + (fel as Canvas).DesiredSize.Height;
+							Canvas.SetLeft((child as Canvas).Children[0], yAxisWidth);
+							Canvas.SetTop((child as Canvas).Children[0], heightSummator);
+							heightSummator =  heightSummator + (child as Canvas).DesiredSize.Height;
 						}
 					}
 				}
