@@ -46,7 +46,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             TrendWrapper sw;
             if (iGrid.States.trends.TryGetValue(s, out sw))
             {
-                sw.Value2 = trendtype;
+                sw.TrendType = trendtype;
                 return;
             }
 
@@ -62,7 +62,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             TrendWrapper sw;
             if (iGrid.States.trends.TryGetValue(s, out sw))
             {
-                sw.Value1 = color;
+                sw.Color = color;
             }
         }
 
@@ -75,8 +75,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             return new TTrend(iGrid) 
             { 
-                TrendType = (TTrendType)tw.Value2, 
-                Color = tw.Value1 
+                TrendType = (TTrendType)tw.TrendType, 
+                Color = tw.Color 
             };
         }
     }

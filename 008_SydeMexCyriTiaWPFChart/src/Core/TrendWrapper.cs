@@ -2,16 +2,16 @@ using System.Windows.Media;
 
 namespace SydeMex.CyriTia.WPF.Chart
 {
-    /// <summary>A remembered trend: its color (Value1) and kind (Value2), changed in place.</summary>
+    /// <summary>A remembered trend: its color and kind, changed in place.</summary>
     internal class TrendWrapper
     {
         internal TrendWrapper(Color AColor, TrendType ATrendType)
         {
-            Value1 = AColor;
-            Value2 = ATrendType;
+            Color = AColor;
+            TrendType = ATrendType;
         }
 
-        public Color Value1 { get; set; }
-        public TrendType Value2 { get; set; }
+        public Color Color { get; set; }
+        public TrendType TrendType { get; set; }
     }
 }
