@@ -140,7 +140,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             base.ChangeSeriesTypeState(ASeriesType);
 
-            RefreshMinMax2();
+            RefreshCategoryAxes();
             // The index of this area selects its measure list; this assumes fYAxisMeasures has one
             // entry per chart area.
             var i = this._OLAPChartSetMain.ChartSets.IndexOf(this);

@@ -220,7 +220,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         /// A WPF element can have only one parent panel, so the axis is taken out of its old panel
         /// before it is added to a new one. X axes are appended to their column's panel. Y axes are
         /// inserted at the front, so the newest Y axis becomes Children[0], which is the only child
-        /// AxisY() and RefreshMinMax2 read.
+        /// AxisY() and RefreshCategoryAxes read.
         /// </summary>
         internal virtual void value_AxisReplaced(TChart sender, EventAxisReplacedArg e)
         {
@@ -276,7 +276,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         /// of the first column and the first row decides the type for all of them, and only
         /// category axes are refreshed.
         /// </summary>
-        internal void RefreshMinMax2()
+        internal void RefreshCategoryAxes()
         {
             if (AxisesY.Count == 0 || AxisesX.Count == 0)
                 return;
