@@ -143,7 +143,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             InitMeasureLegendData();
 
             if (initCompleted)
-                progressHelper.Progress(hs, _grid.Grid.Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
+                progressHelper.Progress(RebuildAfterStepsCountChange, _grid.Grid.Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
         }
 
 
@@ -363,15 +363,15 @@ namespace SydeMex.CyriTia.WPF.Chart
             InitMeasureLegendData();
 
             if (initCompleted)
-                progressHelper.Progress(ht, _grid.Grid.Cube.FShowProgress, SydeMex.CyriTia.WPF.Common.RadarUtils.GetResStr("rsWaitMsg"));
+                progressHelper.Progress(RebuildAfterSteppedChange, _grid.Grid.Cube.FShowProgress, SydeMex.CyriTia.WPF.Common.RadarUtils.GetResStr("rsWaitMsg"));
         }
 
-        private void ht()
+        private void RebuildAfterSteppedChange()
         {
             _grid.Rebuild();
         }
 
-        private void hs()
+        private void RebuildAfterStepsCountChange()
         {
             _grid.Rebuild();
         }
