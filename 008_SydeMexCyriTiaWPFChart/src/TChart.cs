@@ -32,7 +32,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
     internal int Col = -1, Row = -1;
 
-    private double k = 1;
+    private double pieDiameterFactor = 1;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public TChart() {
@@ -116,7 +116,7 @@ namespace SydeMex.CyriTia.WPF.Chart
       // Existing series are discarded, so each call fully replaces the chart content. Every items
       // source of every mediator becomes its own series.
       this.Series.Clear();
-      k = 1;
+      pieDiameterFactor = 1;
       TrendWrapper w;
       // If no trend is stored for uniquename, w stays null and TrendManager receives null.
       IGrid.States.trends.TryGetValue(uniquename, out w);
@@ -136,16 +136,16 @@ namespace SydeMex.CyriTia.WPF.Chart
             temp.HandlerValueBinding = mediator.HandlerValueBinding;
             if (temp is PieSeries)
             {
-              // The pie diameter factor is assigned before k is reduced, so the first pie series
-              // always gets the current k at full size.
+              // DiamKoef is assigned before pieDiameterFactor is reduced, so the first pie series
+              // always gets the current factor at full size.
               double standart = 0.2;
-              ((PieSeries)temp).DiamKoef = k;
+              ((PieSeries)temp).DiamKoef = pieDiameterFactor;
               // Each pie series after the first is drawn at a smaller diameter factor so the pies
               // nest. With five or fewer mediators the factor drops by 0.2 per series (1, 0.8,
               // 0.6, 0.4, 0.2). With more it drops by 0.8/(n-1), so with 9 mediators it steps by
-              // 0.1 from 1 down to 0.2. k is reset to 1 at the start of each FillFrom, so every
+              // 0.1 from 1 down to 0.2. pieDiameterFactor is reset to 1 at the start of each FillFrom, so every
               // call on the same chart starts from full size.
-              k -= AMediator.Count() <= 5 ? standart : 0.8 / (AMediator.Count() - 1);
+              pieDiameterFactor -= AMediator.Count() <= 5 ? standart : 0.8 / (AMediator.Count() - 1);
             }
             this.AddSeries(temp);
           }
