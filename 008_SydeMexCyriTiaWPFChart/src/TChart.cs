@@ -389,10 +389,10 @@ namespace SydeMex.CyriTia.WPF.Chart
 
       // The series are refreshed only after the category factories are set, so the rebuilt points
       // can see the new labels.
-      foreach (ISeries gag in Series)
+      foreach (ISeries series in Series)
       {
-        if (gag is DataPointSeries)
-          ((DataPointSeries)gag).Refresh();
+        if (series is DataPointSeries)
+          ((DataPointSeries)series).Refresh();
       }
     }
 
