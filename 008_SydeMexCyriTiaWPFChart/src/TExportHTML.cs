@@ -118,7 +118,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal class TExportToHTMLChart : TExportToHTMLBase
 		{
 
-			private TExportLegend el;
+			private TExportLegend legend;
 
 			public TExportToHTMLChart(TOLAPGridGeneric AGrid, TOLAPExportBase OE):base(AGrid, OE)
 			{
@@ -185,7 +185,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 					return;
 				}
 				string legendfilename = string.Empty;
-				if ((this.el.Image != null))
+				if ((this.legend.Image != null))
 				{
 					FileInfo fi = new FileInfo(this._FileName);
 					int name_len = fi.Name.IndexOf(fi.Extension);
@@ -200,7 +200,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 					{
 						string savepath = (fi.DirectoryName + ("/" + legendfilename));
 						fs = new System.IO.FileStream(savepath, FileMode.Create);
-						this.el.Image.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
+						this.legend.Image.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
 					}
 					finally
 					{
