@@ -32,7 +32,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         internal ColorPanel lgColor;
         internal SizePanel lgSize;
         internal ShapePanel lgShape;
-        internal MeasureGroupArea _mga;
+        internal MeasureGroupArea _measureGroupArea;
         internal ChartPivotArea pRowArea;
         internal ChartCubeStructureTree pTree;
         private rsToolbox pToolbox;
@@ -321,7 +321,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                 ValuePanel.MinHeight = 0;
             else
                 ValuePanel.MinHeight = 40;
-            if (_mga.Visibility == Visibility.Collapsed)
+            if (_measureGroupArea.Visibility == Visibility.Collapsed)
             {
                 if (dgValueArea.ActualHeight != 0)
                 {
@@ -374,7 +374,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             // example, a row area wanting 100 and a tree wanting 60 get star weights of 120 and
             // 80, which splits the free space 3:2. A collapsed group gets 0.
             var rowSize = rowGridIsCollapsed ? 0 : pRowArea.DesiredSize.Height + headerCorrection;
-            var valueSize = valueChartPivotIsCollapsed ? 0 : _mga.DesiredSize.Height + headerCorrection;
+            var valueSize = valueChartPivotIsCollapsed ? 0 : _measureGroupArea.DesiredSize.Height + headerCorrection;
             var treeSize = treeGridIsCollapsed ? 0 : pTree.DesiredSize.Height + headerCorrection;
             // Heights are recomputed only when the control height changed, a row is currently
             // zero, or a group is header-only. Otherwise the existing row heights are kept.
@@ -644,8 +644,8 @@ namespace SydeMex.CyriTia.WPF.Chart
             if (Cube == null || !Cube.Active)
                 return;
 
-            _mga = (MeasureGroupArea) GetTemplateChild("pMeasureGroupArea");
-            _mga.Init(this);
+            _measureGroupArea = (MeasureGroupArea) GetTemplateChild("pMeasureGroupArea");
+            _measureGroupArea.Init(this);
 
             pRowArea = (ChartPivotArea) GetTemplateChild("pRowArea");
             pTree = (ChartCubeStructureTree) GetTemplateChild("pTree");
@@ -719,9 +719,9 @@ namespace SydeMex.CyriTia.WPF.Chart
                 case TGridEventType.geStructureChanged:
                 case TGridEventType.geFilterChanged:
                     {
-                        if (_mga != null)
+                        if (_measureGroupArea != null)
                         {
-                            _mga.Init(this);
+                            _measureGroupArea.Init(this);
                         }
                     }
                     break;
