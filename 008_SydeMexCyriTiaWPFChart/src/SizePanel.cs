@@ -289,7 +289,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                         }
                     }
                     fMeasure = null;
-                    var ooo = item.Content;
+                    var oldContent = item.Content;
                     cbPresets.Items.Remove(item);
                     var gridCol = Grid.GetColumn(cbPresets);
                     var gridRow = Grid.GetRow(cbPresets);
@@ -298,8 +298,8 @@ namespace SydeMex.CyriTia.WPF.Chart
                     spMeasures.Children.Add(item);
                     Grid.SetRow(item, gridRow);
                     Grid.SetColumn(item, gridCol);
-                    if(item.Content==null && ooo!=null)
-                        item.Content = ooo;
+                    if(item.Content==null && oldContent!=null)
+                        item.Content = oldContent;
                 }
                 return gRoot;
             }
