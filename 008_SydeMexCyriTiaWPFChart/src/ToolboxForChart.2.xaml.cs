@@ -82,14 +82,14 @@ namespace SydeMex.CyriTia.WPF.Chart
 				avalibleTypes.Add(SeriesType.USUAL);
 		   }
 				   
-			var foo = new System.Func<bool, Visibility>(x => x ? Visibility.Visible : Visibility.Collapsed);
+			var toVisibility = new System.Func<bool, Visibility>(x => x ? Visibility.Visible : Visibility.Collapsed);
 	
-			Column.Visibility = foo(avalibleTypes.Contains(SeriesType.Column));
-			Bar.Visibility = foo(avalibleTypes.Contains(SeriesType.Bar));
-			Scatter.Visibility = foo(avalibleTypes.Contains(SeriesType.Scatter));
-			LineUSUAL.Visibility = foo(avalibleTypes.Contains(SeriesType.USUAL));
-			Pie.Visibility = foo(avalibleTypes.Contains(SeriesType.Pie));
-			Area.Visibility = foo(avalibleTypes.Contains(SeriesType.Area));
+			Column.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.Column));
+			Bar.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.Bar));
+			Scatter.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.Scatter));
+			LineUSUAL.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.USUAL));
+			Pie.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.Pie));
+			Area.Visibility = toVisibility(avalibleTypes.Contains(SeriesType.Area));
 
 			this.UpdateLayout();
 		}
