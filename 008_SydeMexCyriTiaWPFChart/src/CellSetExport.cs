@@ -6,7 +6,7 @@ namespace SydeMex.CyriTia.WPF.Chart
     /// Wraps a cell set for export. It adds one column and one row, and it repeats data rows once
     /// per Y-axis measure group when there is more than one.
     /// </summary>
-    internal class TCellSetExportTEMP : ICellSet
+    internal class TCellSetExport : ICellSet
     {
         private TCellSet _CellSet;
         #region ICellSet Members
@@ -14,7 +14,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         {
             get { return _CellSet; }
         }
-        public TCellSetExportTEMP(TCellSet ACellSet)
+        public TCellSetExport(TCellSet ACellSet)
         {
             if (ACellSet == null)
             {

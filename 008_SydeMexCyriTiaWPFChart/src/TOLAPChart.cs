@@ -780,7 +780,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             }
         }
 
-        private TCellSetExportTEMP _CellSetInterface;
+        private TCellSetExport _CellSetInterface;
         /// <summary>
         /// The wrapper is created around base.CellSet on first access and again whenever the grid
         /// has made a new cell set (each activation does); other reads return the same wrapper.
@@ -790,7 +790,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             get
             {
                 if (_CellSetInterface == null || _CellSetInterface.CellSet != base.CellSet)
-                    _CellSetInterface = new TCellSetExportTEMP(base.CellSet);
+                    _CellSetInterface = new TCellSetExport(base.CellSet);
                 return _CellSetInterface;
             }
         }

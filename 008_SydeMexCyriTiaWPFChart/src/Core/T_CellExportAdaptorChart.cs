@@ -7,7 +7,7 @@ namespace SydeMex.CyriTia.WPF.Chart
     {
         private readonly ICell fCell;
 
-        public T_CellExportAdaptorChart(TCellSetExportTEMP AOwner, ICell ACell, TExportPoints APoints, TChartGridZone AZone)
+        public T_CellExportAdaptorChart(TCellSetExport AOwner, ICell ACell, TExportPoints APoints, TChartGridZone AZone)
             : base(AOwner, APoints, AZone)
         {
             fCell = ACell;

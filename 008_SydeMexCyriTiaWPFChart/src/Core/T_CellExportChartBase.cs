@@ -14,7 +14,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         protected readonly TExportPoints fPoints;
         protected readonly TChartGridZone fZone;
 
-        public T_CellExportChartBase(TCellSetExportTEMP AOwner, TExportPoints APoints, TChartGridZone AZone)
+        public T_CellExportChartBase(TCellSetExport AOwner, TExportPoints APoints, TChartGridZone AZone)
             : this(AOwner.CellSet, APoints, AZone)
         {
         }

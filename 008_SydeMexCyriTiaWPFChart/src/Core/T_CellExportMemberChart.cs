@@ -21,7 +21,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             fRowSpan = ACell.RowSpan;
         }
 
-        public T_CellExportMemberChart(TCellSetExportTEMP AOwner, ICell ACell, TExportPoints APoints, TChartGridZone AZone)
+        public T_CellExportMemberChart(TCellSetExport AOwner, ICell ACell, TExportPoints APoints, TChartGridZone AZone)
             : base(AOwner, APoints, AZone)
         {
             fCell = ACell;
