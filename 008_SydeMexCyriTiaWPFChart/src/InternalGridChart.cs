@@ -10,7 +10,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 	/// <summary>
 	/// Chart variant of the analysis grid: lays out cells and axis headers on canvases, builds
 	/// chart cells and legends, and handles rectangle selection of data points. Grid is cast to
-	/// TOLAPChart and TCustomOLAPGrid throughout, so it must be both.
+	/// TOLAPChart throughout, so it must be one.
 	/// </summary>
 	public class InternalGridChart : InternalGrid
 	{
@@ -124,7 +124,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal void PrepearToPie()
 		{
-			var aDesign = (this.Grid as TCustomOLAPGrid).AxesLayout;
+			var aDesign = this.Grid.AxesLayout;
 			reset = false;
 			if ((this.Grid as TOLAPChart).ChartSet == null)
 				return;
@@ -155,7 +155,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 
 			// если колоноческая панель, то необходимо перетащить поле в цветовую панель
-			var aDesign = (this.Grid as TCustomOLAPGrid).AxesLayout;
+			var aDesign = this.Grid.AxesLayout;
 
 			if (currentColorModifForPie == aDesign.fColorAxisItem)
 				return;
@@ -166,9 +166,9 @@ namespace SydeMex.CyriTia.WPF.Chart
 			// Hierarchies go in at position 999, which appears intended to append at the end;
 			// measures take no position.
 			if (currentColorModifForPie is THierarchy)
-				(this.Grid as TCustomOLAPGrid).PivotingP(currentColorModifForPie as THierarchy, TLayoutArea.ColorLayout, 999, TLayoutArea.ChartLayout);
+				this.Grid.PivotingP(currentColorModifForPie as THierarchy, TLayoutArea.ColorLayout, 999, TLayoutArea.ChartLayout);
 			else
-				(this.Grid as TCustomOLAPGrid).PivotingP(currentColorModifForPie as TMeasure, TLayoutArea.ColorLayout, null, TLayoutArea.ChartLayout);
+				this.Grid.PivotingP(currentColorModifForPie as TMeasure, TLayoutArea.ColorLayout, null, TLayoutArea.ChartLayout);
 
 			// Clears the pending drop column, since the column field has been consumed by the
 			// pivot.
@@ -251,23 +251,23 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal void ResetPieData()
 		{
 			reset = true;
-			var aDesign = (this.Grid as TCustomOLAPGrid).AxesLayout;
+			var aDesign = this.Grid.AxesLayout;
 
 			if (lastColorModifForPie == null)
 			{
 				// If fColorAxisItem is null, the else branch passes a null measure to
 				// PivotingOutP.
 				if (aDesign.fColorAxisItem is THierarchy)
-					(this.Grid as TCustomOLAPGrid).PivotingOutP(aDesign.fColorAxisItem as THierarchy, TLayoutArea.ColorLayout);
+					this.Grid.PivotingOutP(aDesign.fColorAxisItem as THierarchy, TLayoutArea.ColorLayout);
 				else
-					(this.Grid as TCustomOLAPGrid).PivotingOutP(aDesign.fColorAxisItem as TMeasure, false, TLayoutArea.ColorLayout);
+					this.Grid.PivotingOutP(aDesign.fColorAxisItem as TMeasure, false, TLayoutArea.ColorLayout);
 			}
 			else
 			{
 				if (lastColorModifForPie is THierarchy)
-					(this.Grid as TCustomOLAPGrid).PivotingP(lastColorModifForPie as THierarchy, TLayoutArea.ColorLayout, 999, TLayoutArea.ChartLayout);
+					this.Grid.PivotingP(lastColorModifForPie as THierarchy, TLayoutArea.ColorLayout, 999, TLayoutArea.ChartLayout);
 				else
-					(this.Grid as TCustomOLAPGrid).PivotingP(lastColorModifForPie as TMeasure, TLayoutArea.ColorLayout, null, TLayoutArea.ChartLayout);
+					this.Grid.PivotingP(lastColorModifForPie as TMeasure, TLayoutArea.ColorLayout, null, TLayoutArea.ChartLayout);
 			}
 			currentColorModifForPie = null;
 		}
@@ -426,7 +426,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 				if (this.Grid == null)
 					return null;
 
-				return (this.Grid as TCustomOLAPGrid).ChartsType;
+				return this.Grid.ChartsType;
 			}
 		}
 		#endregion
@@ -436,7 +436,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal TLayoutArea GetArea(string item)
 		{
-			var aDesign = (this.Grid as TCustomOLAPGrid).AxesLayout;
+			var aDesign = this.Grid.AxesLayout;
 
 			// 1. Цвет
 			if (aDesign.fColorAxisItem != null && item == aDesign.fColorAxisItem.UniqueName)
@@ -489,7 +489,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			else 
 			{
 				// 11. Вычисляемые меры
-				var aMeasure = (this.Grid as TCustomOLAPGrid).Measures.FirstOrDefault(x => x.UniqueName == item);
+				var aMeasure = this.Grid.Measures.FirstOrDefault(x => x.UniqueName == item);
 				if (aMeasure != null && aMeasure.IsActive)
 					return TLayoutArea.Rows;
 			}
@@ -626,7 +626,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 			var aHierarchies = GetHierarchies();
 			// 1. Цвет
-			var aMeasure = (this.Grid as TCustomOLAPGrid).Measures.FirstOrDefault(x => x == (this.Grid as TCustomOLAPGrid).AxesLayout.fColorAxisItem);
+			var aMeasure = this.Grid.Measures.FirstOrDefault(x => x == this.Grid.AxesLayout.fColorAxisItem);
 			if (aMeasure != null)
 			{
 				AlgColor.Visibility = System.Windows.Visibility.Visible;
@@ -634,8 +634,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 			else 
 			{
-				var aHierarchy = aHierarchies.FirstOrDefault(x => x == (this.Grid as TCustomOLAPGrid).AxesLayout.fColorAxisItem);
-				if (aHierarchies.Contains((this.Grid as TCustomOLAPGrid).AxesLayout.fColorAxisItem)) {
+				var aHierarchy = aHierarchies.FirstOrDefault(x => x == this.Grid.AxesLayout.fColorAxisItem);
+				if (aHierarchies.Contains(this.Grid.AxesLayout.fColorAxisItem)) {
 					AlgColor.Visibility = System.Windows.Visibility.Visible;
 					AlgColor.Init(aHierarchy, this);
 				} else
@@ -643,7 +643,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 
 			// 2. Величины
-			aMeasure = (this.Grid as TCustomOLAPGrid).Measures.FirstOrDefault(x => x == (this.Grid as TCustomOLAPGrid).AxesLayout.fSizeAxisItem);
+			aMeasure = this.Grid.Measures.FirstOrDefault(x => x == this.Grid.AxesLayout.fSizeAxisItem);
 			if (aMeasure != null)
 			{
 				AlgSize.Visibility = System.Windows.Visibility.Visible;
@@ -651,8 +651,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 			else  
 			{
-				var aHierarchy = aHierarchies.FirstOrDefault(x => x == (this.Grid as TCustomOLAPGrid).AxesLayout.fSizeAxisItem);
-				if (aHierarchies.Contains((this.Grid as TCustomOLAPGrid).AxesLayout.fSizeAxisItem)) 
+				var aHierarchy = aHierarchies.FirstOrDefault(x => x == this.Grid.AxesLayout.fSizeAxisItem);
+				if (aHierarchies.Contains(this.Grid.AxesLayout.fSizeAxisItem)) 
 				{
 					AlgSize.Visibility = System.Windows.Visibility.Visible;
 					AlgSize.Init(aHierarchy, this);
@@ -663,8 +663,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 
 			// 3. Условные обозначения
-			var aShapeHier = aHierarchies.FirstOrDefault(x => x == (this.Grid as TCustomOLAPGrid).AxesLayout.fShapeAxisItem);
-			if (aHierarchies.Contains((this.Grid as TCustomOLAPGrid).AxesLayout.fShapeAxisItem))
+			var aShapeHier = aHierarchies.FirstOrDefault(x => x == this.Grid.AxesLayout.fShapeAxisItem);
+			if (aHierarchies.Contains(this.Grid.AxesLayout.fShapeAxisItem))
 			{
 				AlgShape.Visibility = System.Windows.Visibility.Visible;
 				AlgShape.Init(aShapeHier, this);
@@ -678,7 +678,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 		{
 			System.Collections.Generic.List<THierarchy> hierarchies = new List<THierarchy>();
 
-			foreach (SydeMex.CyriTia.WPF.TDimension FDimension in (this.Grid as TCustomOLAPGrid).Dimensions)
+			foreach (SydeMex.CyriTia.WPF.TDimension FDimension in this.Grid.Dimensions)
 			{
 				foreach (THierarchy FHierarchy in FDimension.Hierarchies)
 				{
@@ -1107,7 +1107,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 
 			this.Clear();
-			if (!(this.Grid as TCustomOLAPGrid).Active)
+			if (!this.Grid.Active)
 			{
 				return;
 			}
@@ -1116,13 +1116,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 			this.measuredRowHeights = null;
 
 			this.Batch.BeginInit();
-			TAxesLayout FLayout = (this.Grid as TCustomOLAPGrid).FLayout;
+			TAxesLayout FLayout = this.Grid.FLayout;
 
 			#region ChartSet
 			// Создание chartSet. Он там конечно есть, но ему массивы не назначаются
-			if ((this.Grid as TCustomOLAPGrid).CellsetMode == TCellsetMode.Chart)
+			if (this.Grid.CellsetMode == TCellsetMode.Chart)
 			{
-				TChartCellSet chartCellSet = (this.Grid as TCustomOLAPGrid).CellSet as TChartCellSet;
+				TChartCellSet chartCellSet = this.Grid.CellSet as TChartCellSet;
 
 				// Collects unique members from the row, column, colour, size and shape sets, keyed
 				// by UniqueName. The first member found wins, and only column members are checked
@@ -1172,13 +1172,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 				}
 				// Despite the names, rowVisisble counts visible columns and columnVisible counts
 				// visible rows; they are passed to CreateChartSet in that order.
-				int countMeasures = (this.Grid as TCustomOLAPGrid).AxesLayout.fYAxisMeasures.Count;
+				int countMeasures = this.Grid.AxesLayout.fYAxisMeasures.Count;
 				{
 					int rowVisisble = 0;
 					{
 						int i;
-                        for (i = 0; i <(this.Grid as TCustomOLAPGrid).CellSet.ColumnCount; i++) {
-							if ((this.Grid as TCustomOLAPGrid).CellSet.IsColumnVisible(i)) {
+                        for (i = 0; i <this.Grid.CellSet.ColumnCount; i++) {
+							if (this.Grid.CellSet.IsColumnVisible(i)) {
 								rowVisisble++;
 							}
 						}
@@ -1186,8 +1186,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 							int columnVisible = 0;
 							{
 								int j;
-                                for (j = 0; j <(this.Grid as TCustomOLAPGrid).CellSet.RowCount; j++) {
-									if ((this.Grid as TCustomOLAPGrid).CellSet.IsRowVisible(j)) {
+                                for (j = 0; j <this.Grid.CellSet.RowCount; j++) {
+									if (this.Grid.CellSet.IsRowVisible(j)) {
 										columnVisible++;
 									}
 								}
@@ -1199,7 +1199,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			}
 			#endregion
 			#region Добавление документов в панели
-			this.cellset = (this.Grid as TCustomOLAPGrid).CellSet;
+			this.cellset = this.Grid.CellSet;
 			// The data grid covers every column and row. Slots for hidden cells and merged
 			// duplicates stay null, which the layout loops skip.
 			this.data = new Cell[this.cellset.ColumnCount - 1 + 1, this.cellset.RowCount - 1 + 1];
@@ -1207,14 +1207,14 @@ namespace SydeMex.CyriTia.WPF.Chart
             System.Collections.Generic.HashSet<string> visibleMergedCells = new System.Collections.Generic.HashSet<string>();
 			{
                 int i;
-                for (i = 0; i < (this.Grid as TCustomOLAPGrid).CellSet.ColumnCount; i++) {
-                    if ((this.Grid as TCustomOLAPGrid).CellSet.IsColumnVisible(i)) {
+                for (i = 0; i < this.Grid.CellSet.ColumnCount; i++) {
+                    if (this.Grid.CellSet.IsColumnVisible(i)) {
                         int j;
-						for (j = 0; j <(this.Grid as TCustomOLAPGrid).CellSet.RowCount; j++)
+						for (j = 0; j <this.Grid.CellSet.RowCount; j++)
 							{
-								if ((this.Grid as TCustomOLAPGrid).CellSet.IsRowVisible(j))
+								if (this.Grid.CellSet.IsRowVisible(j))
 								{
-									SydeMex.CyriTia.WPF.ICell cell = (this.Grid as TCustomOLAPGrid).CellSet.Cells(i, j);
+									SydeMex.CyriTia.WPF.ICell cell = this.Grid.CellSet.Cells(i, j);
 									if ((cell.ColSpan >= 1) && (cell.RowSpan >= 1))
 									{
 										// Отображаем в таблице только одну ячейку, по объединённым,
@@ -1236,13 +1236,13 @@ namespace SydeMex.CyriTia.WPF.Chart
 										// The panel is chosen by quadrant: fixed corner to
 										// cLevels, fixed columns to cCols, fixed rows to cRows,
 										// everything else to cData.
-										if (cell.StartColumn < (this.Grid as TCustomOLAPGrid).CellSet.FixedColumns)
+										if (cell.StartColumn < this.Grid.CellSet.FixedColumns)
 										{
-											if (cell.StartRow < (this.Grid as TCustomOLAPGrid).CellSet.FixedRows)
+											if (cell.StartRow < this.Grid.CellSet.FixedRows)
 												this.cLevels.Children.Add(newCell);
 											else
 												this.cCols.Children.Add(newCell);
-										} else if (cell.StartRow < (this.Grid as TCustomOLAPGrid).CellSet.FixedRows)
+										} else if (cell.StartRow < this.Grid.CellSet.FixedRows)
 											this.cRows.Children.Add(newCell);
 										else
 											this.cData.Children.Add(newCell);
