@@ -147,14 +147,14 @@ namespace SydeMex.CyriTia.WPF.Chart
             string measureName = string.Empty;
             // The first Y measure of this area is preferred; the X axis measure is used only when
             // this area has no Y measures. If neither exists, the name stays empty.
-            if ((this.iGrid.Grid as TCustomOLAPGrid).AxesLayout.fYAxisMeasures.Count > 0
-                && (((this.iGrid.Grid as TCustomOLAPGrid).AxesLayout.fYAxisMeasures[i] as List<TMeasure>)).Count > 0)
+            if (this.iGrid.Grid.AxesLayout.fYAxisMeasures.Count > 0
+                && ((this.iGrid.Grid.AxesLayout.fYAxisMeasures[i] as List<TMeasure>)).Count > 0)
             {
-                measureName = (((this.iGrid.Grid as TCustomOLAPGrid).AxesLayout.fYAxisMeasures[i] 
+                measureName = ((this.iGrid.Grid.AxesLayout.fYAxisMeasures[i] 
                     as List<TMeasure>))[0].UniqueName;
             }
-            else if ((this.iGrid.Grid as TCustomOLAPGrid).AxesLayout.fXAxisMeasure != null)
-                measureName = (this.iGrid.Grid as TCustomOLAPGrid).AxesLayout.fXAxisMeasure.UniqueName;
+            else if (this.iGrid.Grid.AxesLayout.fXAxisMeasure != null)
+                measureName = this.iGrid.Grid.AxesLayout.fXAxisMeasure.UniqueName;
             // The type is stored per measure, so the choice survives a rebuild of the view.
             SeriesTypeManager.ChangeSeriesType(measureName, ASeriesType, this.iGrid);
             this.iGrid.Rebuild();
@@ -252,7 +252,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                 // The grid's stored types are cleared even when restoring fails, so a stale array
                 // is never applied twice.
                 if (_InternalGridChart != null && _InternalGridChart.Grid != null)
-                    (_InternalGridChart.Grid as TCustomOLAPGrid).ChartsType = null;
+                    _InternalGridChart.Grid.ChartsType = null;
             }
         }
 
