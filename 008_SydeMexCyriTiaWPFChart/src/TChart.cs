@@ -255,11 +255,11 @@ namespace SydeMex.CyriTia.WPF.Chart
 
       // Every further Y-axis measure in this chart area is forced to the same series type as the
       // first one, because all of them share the single constructor built below.
-      if (((TCustomOLAPGrid)iGrid.Grid).AxesLayout.fYAxisMeasures.Count > 0 && ((TCustomOLAPGrid)iGrid.Grid).AxesLayout.fYAxisMeasures[ChartArea].Count > 1)
+      if (iGrid.Grid.AxesLayout.fYAxisMeasures.Count > 0 && iGrid.Grid.AxesLayout.fYAxisMeasures[ChartArea].Count > 1)
       {
-        for (int i = 1; i < ((TCustomOLAPGrid)iGrid.Grid).AxesLayout.fYAxisMeasures[ChartArea].Count; i++)
+        for (int i = 1; i < iGrid.Grid.AxesLayout.fYAxisMeasures[ChartArea].Count; i++)
         {
-          string s = ((TCustomOLAPGrid)iGrid.Grid).AxesLayout.fYAxisMeasures[ChartArea][i].UniqueName;
+          string s = iGrid.Grid.AxesLayout.fYAxisMeasures[ChartArea][i].UniqueName;
           SeriesTypeManager.ChangeSeriesType(s, state, IGrid);
         }
       }
@@ -356,7 +356,7 @@ namespace SydeMex.CyriTia.WPF.Chart
       IsMeasuresX = ACell.Grid.AxesLayout.fXAxisMeasure != null;
       IsMeasuresY = ACell.Grid.AxesLayout.fYAxisMeasures.Count > 0;
 
-      var cellset = ((TCustomOLAPGrid)ACell.Grid).CellSet as TChartCellSet;
+      var cellset = ACell.Grid.CellSet as TChartCellSet;
       Func<TMember, object> GetMemberText = x => x != null ? x.DisplayName : string.Empty;
 
       // Category labels come from chart members only on an axis that carries no measures. The
