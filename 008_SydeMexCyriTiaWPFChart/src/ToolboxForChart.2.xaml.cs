@@ -46,11 +46,11 @@ namespace SydeMex.CyriTia.WPF.Chart
 					lBeforeTrend.Visibility = Visibility.Collapsed;
 				}
 
-				THierarchy lastCol = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.ColumnAxis.LastOrDefault();
+				THierarchy lastCol = fChart.IGrid.Grid.AxesLayout.ColumnAxis.LastOrDefault();
 
 				// Trends need a date hierarchy as the last column and no measure on the X axis; a
 				// chart with no column hierarchies also hides them.
-				if (((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fXAxisMeasure != null || (lastCol == null || !lastCol.IsDate))
+				if (fChart.IGrid.Grid.AxesLayout.fXAxisMeasure != null || (lastCol == null || !lastCol.IsDate))
 				{
 					spTrendButtons.Visibility = Visibility.Collapsed;
 					lBeforeTrend.Visibility = Visibility.Collapsed;
@@ -71,7 +71,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 	   
 			if (fChart.Series.Count > 0) {
 
-				avalibleTypes.AddRange(SeriesConverter.GetAvalibleTypes(((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout));
+				avalibleTypes.AddRange(SeriesConverter.GetAvalibleTypes(fChart.IGrid.Grid.AxesLayout));
 				   
 			}
 
@@ -190,8 +190,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 
 			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
 
-			if (ind > -1 && ind < ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures.Count) {
-				var measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
+			if (ind > -1 && ind < fChart.IGrid.Grid.AxesLayout.fYAxisMeasures.Count) {
+				var measures = fChart.IGrid.Grid.AxesLayout.fYAxisMeasures[ind];
 				foreach(var measure in measures)
 					TrendManager.RemoveTrend(measure.UniqueName, internalGrid);
 			} 
@@ -215,7 +215,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			InternalGridChart internalGrid = fChart.IGrid;
 
 			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
-			List<TMeasure> measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
+			List<TMeasure> measures = fChart.IGrid.Grid.AxesLayout.fYAxisMeasures[ind];
 
 			foreach (TMeasure measure in measures)
 				internalGrid.States.trends.TryGetValue(measure.UniqueName, out trendWrapper);
@@ -254,7 +254,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			InternalGridChart internalGrid = fChart.IGrid;
 			int ind = ((TOLAPChart)internalGrid.Grid).ChartSet.ChartSets.IndexOf(fChart._ChartSet as TOLAPChartSet);
 
-			List<TMeasure> measures = ((TCustomOLAPGrid)fChart.IGrid.Grid).AxesLayout.fYAxisMeasures[ind];
+			List<TMeasure> measures = fChart.IGrid.Grid.AxesLayout.fYAxisMeasures[ind];
 
 			foreach (TMeasure measure in measures)
 				TrendManager.RemoveTrend(measure.UniqueName, fChart.IGrid);
