@@ -92,13 +92,13 @@ namespace SydeMex.CyriTia.WPF.Chart
             if (series.fMeasure != null && !string.IsNullOrEmpty(series.fMeasure.FUniqueName))
                 return ColorManager.GetColor(series.fMeasure.FUniqueName, grid);
 
-            if (((TCustomOLAPGrid)grid.Grid).AxesLayout.fXAxisMeasure != null &&
+            if (grid.Grid.AxesLayout.fXAxisMeasure != null &&
                 !string.IsNullOrEmpty(
-                    ((TCustomOLAPGrid)grid.Grid).AxesLayout.fXAxisMeasure
+                    grid.Grid.AxesLayout.fXAxisMeasure
                         .FUniqueName))
                 return
                     ColorManager.GetColor(
-                        ((TCustomOLAPGrid)grid.Grid).AxesLayout.fXAxisMeasure.FUniqueName,
+                        grid.Grid.AxesLayout.fXAxisMeasure.FUniqueName,
                         grid);
 
             return Colors.Black;
@@ -184,8 +184,8 @@ namespace SydeMex.CyriTia.WPF.Chart
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static TChartAxis GetAxis(this TMeasure m, InternalGridChart grid)
         {
-            TChartCellSet cellset = ((TCustomOLAPGrid)grid.Grid).CellSet as TChartCellSet;
-            TAxesLayout al = ((TCustomOLAPGrid)grid.Grid).AxesLayout;
+            TChartCellSet cellset = grid.Grid.CellSet as TChartCellSet;
+            TAxesLayout al = grid.Grid.AxesLayout;
 
             // The layout area the measure sits in selects the axis; Y measures search every Y-axis
             // group and use the chart area of the first group that contains the measure.
