@@ -70,8 +70,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             // Grid coordinates are shifted past the fixed header columns and rows to give chart
             // indices.
-            var ac = ARCell.StartColumn - (g.Grid as TCustomOLAPGrid).CellSet.FixedColumns;
-            var ar = ARCell.StartRow - (g.Grid as TCustomOLAPGrid).CellSet.FixedRows;
+            var ac = ARCell.StartColumn - g.Grid.CellSet.FixedColumns;
+            var ar = ARCell.StartRow - g.Grid.CellSet.FixedRows;
 
             var charts = new List<TChart>();
             // это для первого раза - проинициализируем данными
@@ -87,7 +87,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             ACell.Init(charts);
 
             //Axis-ы
-            if (((g.Grid as TCustomOLAPGrid).CellSet.FixedColumns == ARCell.StartColumn)) // ось Y
+            if ((g.Grid.CellSet.FixedColumns == ARCell.StartColumn)) // ось Y
             {
                 List<Panel> laxises = new List<Panel>();
                 foreach (TChartSet s in this._ChartSets)
@@ -98,7 +98,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             }
 
             // A cell in the first data row carries the single shared X axis of its column.
-            if ((g.Grid as TCustomOLAPGrid).CellSet.FixedRows == ARCell.StartRow) // ось X
+            if (g.Grid.CellSet.FixedRows == ARCell.StartRow) // ось X
             {
                 List<Panel> laxises = new List<Panel>();
                 laxises.Add(this._AxisesX[ac]);
