@@ -34,7 +34,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             fHierarchy = ch;
             header.Text = ch.DisplayName;
             spMembers.Children.Clear();
-            var lst = ((grid.Grid as TCustomOLAPGrid).CellSet as
+            var lst = (grid.Grid.CellSet as
                     TChartCellSet).ShapeChartMembers;
             if (lst.Count == 0)
                 return;
