@@ -211,7 +211,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             spMeasures.Visibility = System.Windows.Visibility.Collapsed;
             spMembers.Children.Clear();
             int j = 0;
-            var lst = ((grid.Grid as TCustomOLAPGrid).CellSet as
+            var lst = (grid.Grid.CellSet as
                    TChartCellSet).SizeChartMembers;
             if (lst.Count == 0)
                 return;
@@ -242,7 +242,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                 TCyriTia.ProgressHelper.Progress(ref progressHelper, () =>
                 {
                     _grid.Rebuild();
-                }, ((TCustomOLAPGrid)_grid.Grid).Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
+                }, _grid.Grid.Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
