@@ -116,7 +116,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         {
             var res = base.GetAxisType(AIDataPointHandler);
             var handler = AIDataPointHandler as IDataPointHandler;
-            var axesLayout = (_ChartSet.iGrid.Grid as TCustomOLAPGrid).AxesLayout;
+            var axesLayout = _ChartSet.iGrid.Grid.AxesLayout;
 
             // Y measures only: X becomes the numeric axis and Y the categories.
             if (axesLayout.fYAxisMeasures.Count > 0 && axesLayout.fXAxisMeasure == null)
