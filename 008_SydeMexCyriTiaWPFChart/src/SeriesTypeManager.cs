@@ -11,7 +11,7 @@ namespace SydeMex.CyriTia.WPF.Chart
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static SeriesType PreferredSeriesType(InternalGridChart iGrid)
         {
-            TAxesLayout al = ((TCustomOLAPGrid)iGrid.Grid).AxesLayout;
+            TAxesLayout al = iGrid.Grid.AxesLayout;
 
             // A shape axis item, or an X measure alongside Y measures, selects bubbles; with no Y
             // measures the result is an area type, and a date hierarchy on the last column level
