@@ -46,7 +46,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                     sMarker.MarkerType = (System.Windows.Controls.DataVisualization.Charting.TMarkerType)cbMarker.SelectedIndex;
                     ShapeManager.ChangeShape(fUniqueName, sMarker.MarkerType, _grid);
                     _grid.Rebuild();
-                }, ((TCustomOLAPGrid)_grid.Grid).Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
+                }, _grid.Grid.Cube.FShowProgress, RadarUtils.GetResStr("rsWaitMsg"));
         }
         #region ISelfChanger Members
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
