@@ -96,7 +96,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                     {
                         addrs.Add(item.Address);
                     }
-                    ((TCustomOLAPGrid)grid).FilterPoints(addrs);
+                    grid.FilterPoints(addrs);
                 };
             }
             return Result;
