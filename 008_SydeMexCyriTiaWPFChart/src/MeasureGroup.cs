@@ -57,7 +57,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                 item = new ChartPivotPanel(mes);
                 // The color selector is hidden on each measure panel whenever the chart already
                 // has a color axis item.
-                if (((TCustomOLAPGrid)chart).AxesLayout.fColorAxisItem != null)
+                if (chart.AxesLayout.fColorAxisItem != null)
                     item.ColorVisibility = Visibility.Collapsed;
                 else
                     item.ColorVisibility = Visibility.Visible;
