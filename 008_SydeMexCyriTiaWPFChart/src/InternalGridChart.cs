@@ -976,8 +976,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 							}
 							System.Windows.Controls.Canvas.SetLeft(cell, left);
 							System.Windows.Controls.Canvas.SetTop(cell, startRow);
-							cell.Width = (1 * this.PartialSum(this.colWidths, i, cell.OLAPCell.ColSpan)) + startCol - left;
-							cell.Height = (1 * this.PartialSum(this.rowHeights, j, cell.OLAPCell.RowSpan)) + top - startRow;
+							cell.Width = this.PartialSum(this.colWidths, i, cell.OLAPCell.ColSpan) + startCol - left;
+							cell.Height = this.PartialSum(this.rowHeights, j, cell.OLAPCell.RowSpan) + top - startRow;
 							startRow = startRow + this.GetRowHeight(j);
 						}
 					}
@@ -1004,7 +1004,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 			{
 				System.Windows.Controls.Canvas.SetLeft(axis, startCol);
 				// The index advances by ColSpan per header, so each header reads its own columns.
-				double width = 1 * this.PartialSum(this.colWidths, fixedCol, axis.fCell.OLAPCell.ColSpan);
+				double width = this.PartialSum(this.colWidths, fixedCol, axis.fCell.OLAPCell.ColSpan);
 				fixedCol = fixedCol + axis.fCell.OLAPCell.ColSpan;
 				axis.Width = width;
 				axis.Height = xAxisHeight;
@@ -1020,7 +1020,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 				foreach (AxisGrid axis in this.cYAxis.Children)
 				{
 					System.Windows.Controls.Canvas.SetTop(axis, startRow);
-					double height = 1 * this.PartialSum(this.rowHeights, fixedRow, axis.fCell.OLAPCell.RowSpan);
+					double height = this.PartialSum(this.rowHeights, fixedRow, axis.fCell.OLAPCell.RowSpan);
 					fixedRow = fixedRow + axis.fCell.OLAPCell.RowSpan;
 					axis.Height = height;
 					axis.Width = yAxisWidth;
