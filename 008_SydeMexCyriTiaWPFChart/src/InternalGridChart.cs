@@ -301,10 +301,8 @@ namespace SydeMex.CyriTia.WPF.Chart
 				if (this.SelectionChart != Rect2.Empty) {
 					System.Windows.Point p = RadarExtensions.GetCoord(this.cData, null);
 					System.Windows.Rect rect_SelectionChart = new System.Windows.Rect(this.SelectionChart.ValidX + p.X, this.SelectionChart.ValidY + p.Y, this.SelectionChart.ValidWidth, this.SelectionChart.ValidHeight);
-					List<System.Windows.Controls.DataVisualization.Charting.DataPoint> pts = new List<System.Windows.Controls.DataVisualization.Charting.DataPoint>();
 					foreach (var idp in SydeMex.CyriTia.WPF.Chart.Tools.GetDataPoints(this.cData)) {
 						System.Windows.Controls.DataVisualization.Charting.DataPoint dp = (System.Windows.Controls.DataVisualization.Charting.DataPoint)idp;
-						System.Windows.Point pt = new System.Windows.Point(System.Windows.Controls.Canvas.GetLeft(dp), System.Windows.Controls.Canvas.GetTop(dp));
 						System.Windows.Point p1 = RadarExtensions.GetCoord(dp, null);
 						System.Windows.Rect rect_dp = new System.Windows.Rect(p1, dp.RenderSize);
 						if (rect_SelectionChart.IntersectsWith(rect_dp)) {
@@ -1116,7 +1114,6 @@ namespace SydeMex.CyriTia.WPF.Chart
 			this.measuredRowHeights = null;
 
 			this.Batch.BeginInit();
-			TAxesLayout FLayout = this.Grid.FLayout;
 
 			#region ChartSet
 			// Создание chartSet. Он там конечно есть, но ему массивы не назначаются
@@ -1277,7 +1274,6 @@ namespace SydeMex.CyriTia.WPF.Chart
 		internal override Cell CreateCell(SydeMex.CyriTia.WPF.ICell cell)
 		{
 			if (cell.CellType == SydeMex.CyriTia.WPF.Common.TCellType.Chart) {
-				IChartCell ccell = cell as IChartCell;
 				return new ChartCell(this, cell);
 			}
 			return base.CreateCell(cell);
