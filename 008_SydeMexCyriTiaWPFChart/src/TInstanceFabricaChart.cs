@@ -59,8 +59,7 @@ namespace SydeMex.CyriTia.WPF.Chart
 
             if (AConvertType == TConvertType.ctPDF)
             {
-                var pdf = new SydeMex.CyriTia.WPF.TExportToPDF(Grid, OE);
-                return pdf;
+                return new SydeMex.CyriTia.WPF.TExportToPDF(Grid, OE);
             }
 
             if (AConvertType == TConvertType.ctXLS)
