@@ -807,8 +807,7 @@ namespace SydeMex.CyriTia.WPF.Chart
             TChart c = set.GetAllChart().FirstOrDefault(x => x.Col == ACol && x.Row == ARow);
             if (c == null)
                 return null;
-            System.Drawing.Image img = (c).GetDrawingImage();
-            return img;
+            return c.GetDrawingImage();
         }
 
         /// <summary>
