@@ -17,7 +17,7 @@ namespace SydeMex.CyriTia.WinForms.Common
     /// <summary>
     /// Handlers for OnFilteredChanged, updated without locks.
     /// </summary>
-    event EventHandler gs;
+    event EventHandler _FilteredChangedHandlers;
     internal event EventHandler OnFilteredChanged
       {
       add {
@@ -25,12 +25,12 @@ namespace SydeMex.CyriTia.WinForms.Common
         EventHandler xNewHandler;
         do
           {
-          xHandler = gs;
+          xHandler = _FilteredChangedHandlers;
           xNewHandler = (EventHandler)System.Delegate.Combine(xHandler, value);
           }
-        // If another thread changed gs between the read and the swap, the loop retries, so no
+        // If another thread changed _FilteredChangedHandlers between the read and the swap, the loop retries, so no
         // concurrent add or remove is lost.
-        while (System.Threading.Interlocked.CompareExchange(ref gs, xNewHandler, xHandler) !=
+        while (System.Threading.Interlocked.CompareExchange(ref _FilteredChangedHandlers, xNewHandler, xHandler) !=
         xHandler);
           }
       remove {
@@ -38,10 +38,10 @@ namespace SydeMex.CyriTia.WinForms.Common
         EventHandler xNewHandler;
         do
           {
-          xHandler = gs;
+          xHandler = _FilteredChangedHandlers;
           xNewHandler = (EventHandler) System.Delegate.Remove(xHandler, value);
           }
-        while (System.Threading.Interlocked.CompareExchange(ref gs, xNewHandler, xHandler)
+        while (System.Threading.Interlocked.CompareExchange(ref _FilteredChangedHandlers, xNewHandler, xHandler)
         != xHandler);
         }
       }
@@ -52,8 +52,8 @@ namespace SydeMex.CyriTia.WinForms.Common
     /// </summary>
     internal void FilteredChanged( EventArgs e )
       {
-      if (gs != null)
-        gs(this, e);
+      if (_FilteredChangedHandlers != null)
+        _FilteredChangedHandlers(this, e);
       }
 
 
