@@ -263,7 +263,7 @@ namespace SydeMex.CyriTia.WinForms
         /// <summary>
         /// Backing delegate for OnChangedDrawData; null while nothing is subscribed.
         /// </summary>
-        private EventHandler gr;
+        private EventHandler _ChangedDrawDataHandlers;
         /// <summary>
         /// Срабатывает при инициализации данными формы 
         /// </summary>
@@ -273,14 +273,14 @@ namespace SydeMex.CyriTia.WinForms
             {
                 EventHandler _OnChangedDrawData;
                 // Delegates are immutable, so Combine builds a new list. The swap is retried until
-                // no other add or remove replaced gr between the read and the write.
+                // no other add or remove replaced _ChangedDrawDataHandlers between the read and the write.
                 do
                 {
-                    _OnChangedDrawData = gr;
+                    _OnChangedDrawData = _ChangedDrawDataHandlers;
                     EventHandler _OnChangedDrawData2 =
                         (EventHandler)Delegate.Combine(_OnChangedDrawData, value);
                     if (System.Threading.Interlocked.CompareExchange(
-                        ref gr, _OnChangedDrawData2, _OnChangedDrawData)
+                        ref _ChangedDrawDataHandlers, _OnChangedDrawData2, _OnChangedDrawData)
                         == _OnChangedDrawData)
                         break;
                 } while (true);
@@ -292,11 +292,11 @@ namespace SydeMex.CyriTia.WinForms
                 EventHandler _OnChangedDrawData;
                 do
                 {
-                    _OnChangedDrawData = gr;
+                    _OnChangedDrawData = _ChangedDrawDataHandlers;
                     EventHandler _OnChangedDrawData2 =
                                (EventHandler)Delegate.Remove(_OnChangedDrawData, value);
                     if (System.Threading.Interlocked.CompareExchange(
-                         ref gr, _OnChangedDrawData2, _OnChangedDrawData)
+                         ref _ChangedDrawDataHandlers, _OnChangedDrawData2, _OnChangedDrawData)
                              == _OnChangedDrawData)
                         break;
                 } while (true);
@@ -312,8 +312,8 @@ namespace SydeMex.CyriTia.WinForms
         {
             // Handlers run synchronously on the calling thread; with no subscribers nothing
             // happens.
-            if (gr != null)
-                gr(this, e);
+            if (_ChangedDrawDataHandlers != null)
+                _ChangedDrawDataHandlers(this, e);
         }
 
         #endregion
