@@ -19,7 +19,7 @@ namespace SydeMex.WinForms.Desktop
         private SydeMex.CyriTia.WPF.TCubeDimension _CubeDimension;
         private SydeMex.CyriTia.WPF.TCubeMeasure _CubeMeasure;
         private SydeMex.CyriTia.WPF.TCubeHierarchy _CubeHierarchy;
-        private SydeMex.CyriTia.WPF.TCubeHierarchy _CubeHierarchy2;
+        private SydeMex.CyriTia.WPF.TCubeHierarchy _TargetHierarchy;
         private SydeMex.CyriTia.WPF.TCubeHierarchy _CubeHierarchyUD;
         private Object _Data;
         private TRadarListItem _RadarListItem;
@@ -39,9 +39,9 @@ namespace SydeMex.WinForms.Desktop
             get { return _CubeHierarchy; }
         }
         //
-        public SydeMex.CyriTia.WPF.TCubeHierarchy CubeHierarchy2
+        public SydeMex.CyriTia.WPF.TCubeHierarchy TargetHierarchy
         {
-            get { return _CubeHierarchy2; }
+            get { return _TargetHierarchy; }
         }
         //
         public SydeMex.CyriTia.WPF.TCubeHierarchy CubeHierarchyUD
@@ -90,12 +90,12 @@ namespace SydeMex.WinForms.Desktop
             _CubeDimension = ADim;
         }
         //
-        public TDragManagerArgs(TDragActionType ADragType, SydeMex.CyriTia.WPF.TCubeHierarchy AHier, SydeMex.CyriTia.WPF.TCubeHierarchy AHier2, SydeMex.CyriTia.WPF.TCubeHierarchy AHierUD)
+        public TDragManagerArgs(TDragActionType ADragType, SydeMex.CyriTia.WPF.TCubeHierarchy AHier, SydeMex.CyriTia.WPF.TCubeHierarchy ATargetHier, SydeMex.CyriTia.WPF.TCubeHierarchy AHierUD)
         {
             _DragType = ADragType;
             _CubeHierarchy = AHier;
             _CubeHierarchyUD = AHierUD;
-            _CubeHierarchy2 = AHier2;
+            _TargetHierarchy = ATargetHier;
         }
         //
         public TDragManagerArgs(TDragActionType ADragType, SydeMex.CyriTia.WPF.TCubeHierarchy AHier)

@@ -1728,7 +1728,7 @@ namespace SydeMex.WinForms.Desktop
                     // example, with [A, B, C], dragging C onto A gives index 0 and then [C, A, B].
                     // Dragging A onto C gives index 2, so [B, C] becomes [B, C, A]. If the target
                     // is missing, nothing moves.
-                    int index = args.CubeHierarchyUD.ChildrenList.IndexOf(args.CubeHierarchy2);
+                    int index = args.CubeHierarchyUD.ChildrenList.IndexOf(args.TargetHierarchy);
                     if (index > -1)
                     {
                         args.CubeHierarchyUD.ChildrenList.Remove(args.CubeHierarchy);
