@@ -237,7 +237,7 @@ private bool _KPIFill = false;
 
       MDTreeCasted.BeginUpdate();
 
-      System.Windows.Forms.TreeViewDrawMode dviemmemo = MDTreeCasted.DrawMode ;
+      System.Windows.Forms.TreeViewDrawMode savedDrawMode = MDTreeCasted.DrawMode ;
       MDTreeCasted.DrawMode = System.Windows.Forms.TreeViewDrawMode.Normal;
 
       List<string>  expandedString =new List<string>();
@@ -369,7 +369,7 @@ private bool _KPIFill = false;
       }
       MDTreeCasted.EndUpdate();
       EndUpdate();
-      MDTreeCasted.DrawMode = dviemmemo;
+      MDTreeCasted.DrawMode = savedDrawMode;
     }
 
     protected void LoadExpandedNode(TreeNodeCollection ANodes, List<string> AExpandedList)
