@@ -277,18 +277,18 @@ private bool _KPIFill = false;
           }
           else
           {
-            string[] ss = CurrentMeasure.DisplayFolder.Split(new char[]{';'});
-            foreach (var s in ss)
+            string[] folderPaths = CurrentMeasure.DisplayFolder.Split(new char[]{';'});
+            foreach (var folderPath in folderPaths)
             {
-              var ss1 = s.Split(new char[]{'\\'});
+              var folderNames = folderPath.Split(new char[]{'\\'});
               TTreeCubeViewNode pnode = CurrentNode;
               TTreeCubeViewNode resnode = pnode;
-              foreach (var ss11 in ss1)
+              foreach (var folderName in folderNames)
               {
-                resnode = (TTreeCubeViewNode)MDTreeCasted.FindItemByName(pnode.Nodes, ss11, false);
+                resnode = (TTreeCubeViewNode)MDTreeCasted.FindItemByName(pnode.Nodes, folderName, false);
                 if (resnode == null)
                 {
-                  resnode = new TTreeCubeViewNode(ss11, TOLAPControlGeneral_TImages.Folder,
+                  resnode = new TTreeCubeViewNode(folderName, TOLAPControlGeneral_TImages.Folder,
                                                          TOLAPControlGeneral_TImages.FolderOpened);
                   pnode.Nodes.Add(resnode);
                 }
