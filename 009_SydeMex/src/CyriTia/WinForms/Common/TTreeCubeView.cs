@@ -233,22 +233,21 @@ private bool _KPIFill = false;
       CurrentNode = null;
 
       BeginUpdate();
-      TTreeCubeView MDTreeCasted = this;
 
-      MDTreeCasted.BeginUpdate();
+      this.BeginUpdate();
 
-      System.Windows.Forms.TreeViewDrawMode savedDrawMode = MDTreeCasted.DrawMode ;
-      MDTreeCasted.DrawMode = System.Windows.Forms.TreeViewDrawMode.Normal;
+      System.Windows.Forms.TreeViewDrawMode savedDrawMode = this.DrawMode ;
+      this.DrawMode = System.Windows.Forms.TreeViewDrawMode.Normal;
 
       List<string>  expandedString =new List<string>();
-      SaveExpandedNode(MDTreeCasted.Nodes, expandedString);
+      SaveExpandedNode(this.Nodes, expandedString);
 
-      MDTreeCasted.Nodes.Clear();
+      this.Nodes.Clear();
 
       CurrentNode = new TTreeCubeViewNode(RadarUtils.GetResStr("rsMeasures"),
                                      TOLAPControlGeneral_TImages.MeasuresRoot );
 
-      MDTreeCasted.Nodes.Add(CurrentNode);
+      this.Nodes.Add(CurrentNode);
       TreeNode kpiRoot = null;
       for (i = 0; i < Measures.Count; i++)
       {
@@ -261,7 +260,7 @@ private bool _KPIFill = false;
               kpiRoot = new TTreeCubeViewNode(RadarUtils.GetResStr("rsKPIs"),
                                           TOLAPControlGeneral_TImages.picKPI);
               kpiRoot.Tag = "KPI";
-              MDTreeCasted.Nodes.Add(kpiRoot);
+              this.Nodes.Add(kpiRoot);
             }
             TTreeCubeViewNode MNode0 = new TTreeCubeViewNode( CurrentMeasure.DisplayName,
               TOLAPControlGeneral_TImages.picKPI);
@@ -285,7 +284,7 @@ private bool _KPIFill = false;
               TTreeCubeViewNode resnode = pnode;
               foreach (var folderName in folderNames)
               {
-                resnode = (TTreeCubeViewNode)MDTreeCasted.FindItemByName(pnode.Nodes, folderName, false);
+                resnode = (TTreeCubeViewNode)this.FindItemByName(pnode.Nodes, folderName, false);
                 if (resnode == null)
                 {
                   resnode = new TTreeCubeViewNode(folderName, TOLAPControlGeneral_TImages.Folder,
@@ -310,7 +309,7 @@ private bool _KPIFill = false;
           TmpNode = new TTreeCubeViewNode(CurrentDimension.DisplayName,
                                      TOLAPControlGeneral_TImages.FolderDimen);
           TmpNode.Tag = CurrentDimension;
-          MDTreeCasted.Nodes.Add(TmpNode);
+          this.Nodes.Add(TmpNode);
           CurrentHierarchy = null;
           StoredHierarchy = null;
           for (j = 0; j < CurrentDimension.Hierarchies.Count; j++)
@@ -326,9 +325,9 @@ private bool _KPIFill = false;
               }else
               {
                 if(TmpNode == null){
-                  ParentNode = (TTreeCubeViewNode)MDTreeCasted.FindItemByName(MDTreeCasted.Nodes, CurrentHierarchy.CubeHierarchy.DisplayFolder, false);
+                  ParentNode = (TTreeCubeViewNode)this.FindItemByName(this.Nodes, CurrentHierarchy.CubeHierarchy.DisplayFolder, false);
                 } else {
-                  ParentNode = (TTreeCubeViewNode)MDTreeCasted.FindItemByName(TmpNode.Nodes, CurrentHierarchy.CubeHierarchy.DisplayFolder, false);
+                  ParentNode = (TTreeCubeViewNode)this.FindItemByName(TmpNode.Nodes, CurrentHierarchy.CubeHierarchy.DisplayFolder, false);
                 }
                 if(ParentNode == null)
                 {
@@ -351,25 +350,25 @@ private bool _KPIFill = false;
         }
       }
 
-      LoadExpandedNode(MDTreeCasted.Nodes, expandedString);
+      LoadExpandedNode(this.Nodes, expandedString);
 
       _CountFilteredNode = 0;
       _FilteredNode = null;
-      RemoveByFilter(MDTreeCasted.Nodes, AFilter);
+      RemoveByFilter(this.Nodes, AFilter);
 
-      MDTreeCasted.Sort();
+      this.Sort();
 
       if(_CountFilteredNode == 1 && _FilteredNode != null)
       {
-        MDTreeCasted.SelectedNode = _FilteredNode;
+        this.SelectedNode = _FilteredNode;
         for (var node = _FilteredNode; node != null; node = node.Parent)
         {
           if(!node.IsExpanded){node.Expand();}
         }
       }
-      MDTreeCasted.EndUpdate();
+      this.EndUpdate();
       EndUpdate();
-      MDTreeCasted.DrawMode = savedDrawMode;
+      this.DrawMode = savedDrawMode;
     }
 
     protected void LoadExpandedNode(TreeNodeCollection ANodes, List<string> AExpandedList)
