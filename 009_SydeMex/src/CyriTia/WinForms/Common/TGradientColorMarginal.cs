@@ -315,7 +315,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		void IXmlSerializable.ReadXml(XmlReader reader)
 		{
 			XmlSerializer xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(TxmlColor));
-			XmlSerializer xmlSerializer2 = TxmlSerializator.GetXmlSerializer(typeof(string));
+			XmlSerializer stringSerializer = TxmlSerializator.GetXmlSerializer(typeof(string));
 			// An empty element leaves every field at its current value.
 			if (reader.IsEmptyElement)
 			{
@@ -323,29 +323,29 @@ namespace SydeMex.CyriTia.WinForms.Common
 			}
 			// The element is entered only when it is named TGradientColor; otherwise the reader is
 			// assumed to already sit on the content.
-			bool flag = reader.Name == "TGradientColor";
-			if (flag)
+			bool hasWrapper = reader.Name == "TGradientColor";
+			if (hasWrapper)
 			{
 				reader.ReadStartElement();
 			}
-			List<Color> list = new List<Color>();
+			List<Color> colors = new List<Color>();
 			reader.ReadStartElement("name");
-			_Name = (string)xmlSerializer2.Deserialize(reader);
+			_Name = (string)stringSerializer.Deserialize(reader);
 			reader.ReadEndElement();
 			// Full layout written by WriteXml; the values must be read in exactly the written
 			// order: colors, positions, X, Y, pixel width, percent, unit.
 			if (reader.Name == "ArrayOfTxmlColor")
 			{
 				xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(List<TxmlColor>));
-				List<TxmlColor> list2 = (List<TxmlColor>)xmlSerializer.Deserialize(reader);
-				Data = new Color[list2.Count];
-				for (int i = 0; i < list2.Count; i++)
+				List<TxmlColor> xmlColors = (List<TxmlColor>)xmlSerializer.Deserialize(reader);
+				Data = new Color[xmlColors.Count];
+				for (int i = 0; i < xmlColors.Count; i++)
 				{
-					Data[i] = list2[i].GetBack();
+					Data[i] = xmlColors[i].GetBack();
 				}
 				xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(List<float>));
-				List<float> list3 = (List<float>)xmlSerializer.Deserialize(reader);
-				Positions = list3.ToArray();
+				List<float> positions = (List<float>)xmlSerializer.Deserialize(reader);
+				Positions = positions.ToArray();
 				xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(int));
 				int x = (int)xmlSerializer.Deserialize(reader);
 				int y = (int)xmlSerializer.Deserialize(reader);
@@ -365,12 +365,12 @@ namespace SydeMex.CyriTia.WinForms.Common
 					reader.ReadStartElement("color");
 					TxmlColor txmlColor = (TxmlColor)xmlSerializer.Deserialize(reader);
 					reader.ReadEndElement();
-					list.Add(txmlColor.GetBack());
+					colors.Add(txmlColor.GetBack());
 					reader.MoveToContent();
 				}
-				Data = list.ToArray();
+				Data = colors.ToArray();
 			}
-			if (flag)
+			if (hasWrapper)
 			{
 				reader.ReadEndElement();
 			}
@@ -382,22 +382,22 @@ namespace SydeMex.CyriTia.WinForms.Common
 		void IXmlSerializable.WriteXml(XmlWriter writer)
 		{
 			XmlSerializer xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(TxmlColor));
-			XmlSerializer xmlSerializer2 = TxmlSerializator.GetXmlSerializer(typeof(string));
+			XmlSerializer stringSerializer = TxmlSerializator.GetXmlSerializer(typeof(string));
 			writer.WriteStartElement("name");
-			xmlSerializer2.Serialize(writer, _Name);
+			stringSerializer.Serialize(writer, _Name);
 			writer.WriteEndElement();
-			List<TxmlColor> list = new List<TxmlColor>();
-			List<float> list2 = new List<float>();
+			List<TxmlColor> xmlColors = new List<TxmlColor>();
+			List<float> positions = new List<float>();
 			Color[] data = Data;
 			foreach (Color value in data)
 			{
-				list.Add(new TxmlColor(value));
+				xmlColors.Add(new TxmlColor(value));
 			}
 			xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(List<TxmlColor>));
-			xmlSerializer.Serialize(writer, list);
-			list2.AddRange(Positions);
+			xmlSerializer.Serialize(writer, xmlColors);
+			positions.AddRange(Positions);
 			xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(List<float>));
-			xmlSerializer.Serialize(writer, list2);
+			xmlSerializer.Serialize(writer, positions);
 			xmlSerializer = TxmlSerializator.GetXmlSerializer(typeof(int));
 			xmlSerializer.Serialize(writer, Offset.X);
 			xmlSerializer.Serialize(writer, Offset.Y);
