@@ -250,46 +250,46 @@ namespace SydeMex.WinForms.Desktop
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void _Button_Click(object sender, EventArgs e)
         {
-            bool flag;
+            bool fillDefaults;
             // Rebuilds the grouping set from the date hierarchies already in this hierarchy's
             // dimension tree node. The match is on the same table and display field, attribute
             // origin, and a grouping type other than none.
             this._BIMembersTypeSet.Clear();
-            flag = true;
+            fillDefaults = true;
             if (this.Hierarchy != null)
             {
                 TCubeDimension dimension = this.Hierarchy.Dimension;
-                TCubeDimension dimension2 = null;
-                TCubeEditorTreeItem item = null;
+                TCubeDimension nodeDimension = null;
+                TCubeEditorTreeItem dimensionNode = null;
                 foreach (TreeNode node in this._CubeEditor.CubeEditorTree.Nodes)
                 {
-                    TCubeEditorTreeItem item2 = node as TCubeEditorTreeItem;
-                    dimension2 = item2.Tag as TCubeDimension;
-                    if (ReferenceEquals(dimension, dimension2) && (dimension2 != null))
+                    TCubeEditorTreeItem treeItem = node as TCubeEditorTreeItem;
+                    nodeDimension = treeItem.Tag as TCubeDimension;
+                    if (ReferenceEquals(dimension, nodeDimension) && (nodeDimension != null))
                     {
-                        item = item2;
+                        dimensionNode = treeItem;
                         break;
                     }
                 }
-                if (item != null)
+                if (dimensionNode != null)
                 {
-                    foreach (TreeNode node2 in item.Nodes)
+                    foreach (TreeNode hierarchyNode in dimensionNode.Nodes)
                     {
-                        TCubeHierarchy tag = node2.Tag as TCubeHierarchy;
-                        if ((((tag != null) && (tag.FDataTable == this.Hierarchy.FDataTable)) && (tag.FDisplayField == this.Hierarchy.FDisplayField)) && ((tag.Origin == THierarchyOrigin.itAttribute) && (tag.BIMembersType != TBIMembersType.bimtNone)))
+                        TCubeHierarchy nodeHierarchy = hierarchyNode.Tag as TCubeHierarchy;
+                        if ((((nodeHierarchy != null) && (nodeHierarchy.FDataTable == this.Hierarchy.FDataTable)) && (nodeHierarchy.FDisplayField == this.Hierarchy.FDisplayField)) && ((nodeHierarchy.Origin == THierarchyOrigin.itAttribute) && (nodeHierarchy.BIMembersType != TBIMembersType.bimtNone)))
                         {
-                            TMemberData data = TDefMembers.FindByBIMember(tag.BIMembersType);
+                            TMemberData data = TDefMembers.FindByBIMember(nodeHierarchy.BIMembersType);
                             // The format string of the existing hierarchy is copied onto the
                             // member data, so the editor shows it.
-                            data.FormatString = tag.FormatString;
+                            data.FormatString = nodeHierarchy.FormatString;
                             this._BIMembersTypeSet.AddMemberData(data);
                         }
                         // A user-defined hierarchy on the same field means the date grouping was
                         // configured before. In that case an empty set is not refilled with
                         // defaults.
-                        if (((tag != null) && (tag.FDisplayField == this.Hierarchy.FDisplayField)) && (tag.Origin == THierarchyOrigin.itUserDefined))
+                        if (((nodeHierarchy != null) && (nodeHierarchy.FDisplayField == this.Hierarchy.FDisplayField)) && (nodeHierarchy.Origin == THierarchyOrigin.itUserDefined))
                         {
-                            flag = false;
+                            fillDefaults = false;
                         }
                     }
                 }
@@ -298,18 +298,18 @@ namespace SydeMex.WinForms.Desktop
             // This way a deliberately emptied grouping stays empty.
             if (this._BIMembersTypeSet.Count == 0)
             {
-                if (flag)
+                if (fillDefaults)
                 {
                     TCubeEditorTool.ResetDefaultBIMembers(ref this._BIMembersTypeSet);
                 }
             }
-            rsCubeEditBIList list = new rsCubeEditBIList(this) {
+            rsCubeEditBIList editor = new rsCubeEditBIList(this) {
                 HierExist = this._Hierarchy != null
             };
-            list.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
-            list.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
-            list.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
-            list.ShowEditor();
+            editor.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
+            editor.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
+            editor.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
+            editor.ShowEditor();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
