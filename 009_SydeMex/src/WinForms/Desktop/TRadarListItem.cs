@@ -359,25 +359,25 @@ namespace SydeMex.WinForms.Desktop
             // Double-clicking a date item that is already bound opens the date grouping editor.
             if ((((this.ItemsType == TItemsType.itUDDateTime) && (e.Button == MouseButtons.Left)) && (e.Clicks == 2)) && (this.Data != null))
             {
-                rsCubeEditBIList list = new rsCubeEditBIList(this) {
+                rsCubeEditBIList editor = new rsCubeEditBIList(this) {
                     HierExist = this._Hierarchy != null
                 };
-                list.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
-                list.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
-                list.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
-                list.ShowEditor();
+                editor.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
+                editor.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
+                editor.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
+                editor.ShowEditor();
             }
             // The same condition as the block above, so a qualifying double-click runs the editor
             // code only once.
             else if (((e.Clicks == 2) && ((e.Button == MouseButtons.Left) && (this.ItemsType == TItemsType.itUDDateTime))) && (this.Data != null))
             {
-                rsCubeEditBIList list2 = new rsCubeEditBIList(this) {
+                rsCubeEditBIList editor = new rsCubeEditBIList(this) {
                     HierExist = this._Hierarchy != null
                 };
-                list2.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
-                list2.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
-                list2.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
-                list2.ShowEditor();
+                editor.OnBIChanged += new TEventBIChanged(this.editor_OnBIChanged);
+                editor.OnOkPressed += new TEventBIChanged(this.editor_OnOkPressed);
+                editor.OnResetClick += new TEventBIChanged(this.editor_OnResetClick);
+                editor.ShowEditor();
             }
             this.Focus();
             // Every mouse-down, including right-click, ends by starting a drag of this item.
