@@ -616,22 +616,22 @@ namespace SydeMex.WinForms.Desktop
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FillContextMenu(TContextMenu ACM)
         {
-            bool flag = false;
-            bool flag2 = (this._DataColumn != null) && (this._DataColumn.DataType == typeof(DateTime));
+            bool measureAdded = false;
+            bool isDateColumn = (this._DataColumn != null) && (this._DataColumn.DataType == typeof(DateTime));
             ToolStripMenuItem item = null;
-            if (flag2)
+            if (isDateColumn)
             {
                 // Opening the menu on a DateTime column also resets its icon to the date type.
                 this.ItemsType = TItemsType.itUDDateTime;
             }
             // "Mark as measure" is offered for non-date columns of the fact table, or for any
             // column when no fact table is set. Calculated measures are excluded.
-            if ((!flag2 && ReferenceEquals(this._CubeEditor.CubeTables.FactTable, this._CubeTable)) || (this._CubeEditor.CubeTables.FactTable == null))
+            if ((!isDateColumn && ReferenceEquals(this._CubeEditor.CubeTables.FactTable, this._CubeTable)) || (this._CubeEditor.CubeTables.FactTable == null))
             {
                 if ((this.Measure == null) || !this.Measure.CalculatedByRows)
                 {
                     item = ACM.Add(RadarUtils.GetResStr("d_edMarkMeasure"), new EventHandler(this.CMAddMeasure), this, "MeasuresRoot", Color.White);
-                    flag = true;
+                    measureAdded = true;
                 }
             }
             if (this.ItemsType == TItemsType.itMeasure)
@@ -647,43 +647,43 @@ namespace SydeMex.WinForms.Desktop
             // A separator goes before the hierarchy section only when the measure entry was added
             // above it. It is skipped when arrows exist, for DateTime columns, and when the item
             // is already a measure.
-            bool separator = (flag && !this.ArrowPresent) && (!flag2 && (this.ItemsType != TItemsType.itMeasure));
-            if ((this.ItemsType == TItemsType.itNone) && !flag2)
+            bool separator = (measureAdded && !this.ArrowPresent) && (!isDateColumn && (this.ItemsType != TItemsType.itMeasure));
+            if ((this.ItemsType == TItemsType.itNone) && !isDateColumn)
             {
                 if (separator)
                 {
                     ACM.AddSeparator();
                 }
-                ToolStripMenuItem item2 = ACM.Add(RadarUtils.GetResStr("d_edMarkHierarchyIn"), null, this, null, Color.White);
+                ToolStripMenuItem markHierarchyMenu = ACM.Add(RadarUtils.GetResStr("d_edMarkHierarchyIn"), null, this, null, Color.White);
                 foreach (TCubeDimension Adim in this._CubeEditor.Cube.Dimensions)
                 {
-                    item = ACM.AddDrop(item2, Adim.DisplayName, new EventHandler(this.CMAddHierToOLDDim), Adim, "FolderDimen", Color.White);
+                    item = ACM.AddDrop(markHierarchyMenu, Adim.DisplayName, new EventHandler(this.CMAddHierToOLDDim), Adim, "FolderDimen", Color.White);
                 }
                 if (this._CubeEditor.Cube.Dimensions.Count > 0)
                 {
-                    TPivotManager.AddSeparator(item2.DropDown.Items);
+                    TPivotManager.AddSeparator(markHierarchyMenu.DropDown.Items);
                 }
-                item = ACM.AddDrop(item2, RadarUtils.GetResStr("d_edCreateInNewDim"), new EventHandler(this.CMAddHierToNewDim), this, TCommon.GetResBitmap("NewDocument"), Color.White);
+                item = ACM.AddDrop(markHierarchyMenu, RadarUtils.GetResStr("d_edCreateInNewDim"), new EventHandler(this.CMAddHierToNewDim), this, TCommon.GetResBitmap("NewDocument"), Color.White);
             }
-            if (flag2 && (this._Hierarchy == null))
+            if (isDateColumn && (this._Hierarchy == null))
             {
                 if (separator)
                 {
                     ACM.AddSeparator();
                 }
-                ToolStripMenuItem item3 = ACM.Add(RadarUtils.GetResStr("d_edMarkHierarchyIn"), null, this, null, Color.White);
+                ToolStripMenuItem markDateHierarchyMenu = ACM.Add(RadarUtils.GetResStr("d_edMarkHierarchyIn"), null, this, null, Color.White);
                 foreach (TCubeDimension Adim2 in this._CubeEditor.Cube.Dimensions)
                 {
-                    item = ACM.AddDrop(item3, Adim2.DisplayName, new EventHandler(this.CMAddHierTIMEToOLDDim), Adim2, "FolderDimen", Color.White);
+                    item = ACM.AddDrop(markDateHierarchyMenu, Adim2.DisplayName, new EventHandler(this.CMAddHierTIMEToOLDDim), Adim2, "FolderDimen", Color.White);
                     // A dimension that already holds a date hierarchy is shown disabled, which
                     // allows at most one date hierarchy per dimension.
                     item.Enabled = !this._CubeEditor.Manager.AlreadyPresentDateTime(Adim2);
                 }
                 if (this._CubeEditor.Cube.Dimensions.Count > 0)
                 {
-                    TPivotManager.AddSeparator(item3.DropDown.Items);
+                    TPivotManager.AddSeparator(markDateHierarchyMenu.DropDown.Items);
                 }
-                item = ACM.AddDrop(item3, RadarUtils.GetResStr("d_edCreateInNewDim"), new EventHandler(this.CMAddHierTIMEToNewDim), this, TCommon.GetResBitmap("NewDocument"), Color.White);
+                item = ACM.AddDrop(markDateHierarchyMenu, RadarUtils.GetResStr("d_edCreateInNewDim"), new EventHandler(this.CMAddHierTIMEToNewDim), this, TCommon.GetResBitmap("NewDocument"), Color.White);
             }
             if ((((this.ItemsType == TItemsType.itHierAttribute) || (this.ItemsType == TItemsType.itHierParendChild)) || (this.ItemsType == TItemsType.itUDDateTime)) || (this.ItemsType == TItemsType.itCalcHierarchy))
             {
