@@ -192,13 +192,13 @@ namespace SydeMex.CyriTia.WinForms.Common
 
 		public override int GetHashCode()
 		{
-			int num = 16;
+			int salt = 16;
 			// Each radius is XORed with its own salt, 16 through 19; for example, all radii 0 hash
 			// to 16^17^18^19 = 0.
-			int num2 = num++ ^ FLeftBottom;
-			int num3 = num2 ^ (num++ ^ FLeftTop);
-			int num4 = num3 ^ (num++ ^ FRightBottom);
-			return num4 ^ (num++ ^ FRightTop);
+			int hash = salt++ ^ FLeftBottom;
+			hash = hash ^ (salt++ ^ FLeftTop);
+			hash = hash ^ (salt++ ^ FRightBottom);
+			return hash ^ (salt++ ^ FRightTop);
 		}
 
 		public override string ToString()
