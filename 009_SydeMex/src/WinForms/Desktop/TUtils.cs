@@ -269,8 +269,8 @@ namespace SydeMex.WinForms.Desktop
       // have flipped this side.
       _Anchor1.Location.X = _Anchor1.AnchorSide == TAnchorSide.asToLeft ? _Anchor1._LastRect.Left : _Anchor1._LastRect.Right;
       _Anchor2.Location.X = _Anchor2.AnchorSide == TAnchorSide.asToLeft ? _Anchor2._LastRect.Left : _Anchor2._LastRect.Right;
-      Pen p2 = new Pen(Brushes.Black, 1.0f);
-      Pen pp2 = new Pen(Brushes.Black, 0.75f);
+      Pen linePen = new Pen(Brushes.Black, 1.0f);
+      Pen thinPen = new Pen(Brushes.Black, 0.75f);
 
       if (Anchor1.AnchorSide == TAnchorSide.asToLeft)
         _p1 = Anchor1.Location - _Rack;
@@ -283,9 +283,9 @@ namespace SydeMex.WinForms.Desktop
         _p2 = Anchor2.Location + _Rack;
 
       // The path is drawn as a thin stub, then the connecting line, then a thin stub.
-      AGraphics.DrawLine(pp2, Anchor1.Location, _p1);
-      AGraphics.DrawLine(p2, _p1, _p2);
-      AGraphics.DrawLine(pp2, _p2, Anchor2.Location);
+      AGraphics.DrawLine(thinPen, Anchor1.Location, _p1);
+      AGraphics.DrawLine(linePen, _p1, _p2);
+      AGraphics.DrawLine(thinPen, _p2, Anchor2.Location);
 
       Font newFont = new Font(_CubeEditor.Font.FontFamily, 15);
       // The "1" label sits above the stub at the primary-key end.
@@ -294,24 +294,24 @@ namespace SydeMex.WinForms.Desktop
 
 
 
-      Point p21 = new Point(0, _p1.Y);
-      Point p22 = new Point(0, _p1.Y + 5);
-      Point p23 = new Point(0, _p1.Y - 5);
+      Point markTip = new Point(0, _p1.Y);
+      Point markArmLow = new Point(0, _p1.Y + 5);
+      Point markArmHigh = new Point(0, _p1.Y - 5);
       // This draws the mark at the child end: a tip 7 px out from the box edge, with arms back to
       // the edge 5 px above and below.
       if (Anchor1.AnchorSide == TAnchorSide.asToLeft)
       {
-        p21.X = Math.Max(Anchor1.Location.X, _p1.X) - 7;
-        p22.X = p21.X + 7;
+        markTip.X = Math.Max(Anchor1.Location.X, _p1.X) - 7;
+        markArmLow.X = markTip.X + 7;
       }
       else
       {
-        p21.X = Math.Min(Anchor1.Location.X, _p1.X) + 7;
-        p22.X = p21.X - 7;
+        markTip.X = Math.Min(Anchor1.Location.X, _p1.X) + 7;
+        markArmLow.X = markTip.X - 7;
       }
-      p23.X = p22.X;
-      AGraphics.DrawLine(pp2, p21, p22);
-      AGraphics.DrawLine(pp2, p21, p23);
+      markArmHigh.X = markArmLow.X;
+      AGraphics.DrawLine(thinPen, markTip, markArmLow);
+      AGraphics.DrawLine(thinPen, markTip, markArmHigh);
 
       Anchor1.DrawImage(AGraphics, _p1);
       Anchor2.DrawImage(AGraphics, _p2);
