@@ -226,7 +226,7 @@ namespace SydeMex.WinForms.Desktop
 
     TCubeEditor _CubeEditor;
     TAnchor _Anchor1, _Anchor2;
-    Point _p1 = new Point(), _p2 = new Point();
+    Point _StubEnd1 = new Point(), _StubEnd2 = new Point();
 
     public TArrow(TCubeEditor ACubeEditor) {
       _CubeEditor = ACubeEditor;
@@ -273,48 +273,48 @@ namespace SydeMex.WinForms.Desktop
       Pen thinPen = new Pen(Brushes.Black, 0.75f);
 
       if (Anchor1.AnchorSide == TAnchorSide.asToLeft)
-        _p1 = Anchor1.Location - _Rack;
+        _StubEnd1 = Anchor1.Location - _Rack;
       else
-        _p1 = Anchor1.Location + _Rack;
+        _StubEnd1 = Anchor1.Location + _Rack;
 
       if (Anchor2.AnchorSide == TAnchorSide.asToLeft)
-        _p2 = Anchor2.Location - _Rack;
+        _StubEnd2 = Anchor2.Location - _Rack;
       else
-        _p2 = Anchor2.Location + _Rack;
+        _StubEnd2 = Anchor2.Location + _Rack;
 
       // The path is drawn as a thin stub, then the connecting line, then a thin stub.
-      AGraphics.DrawLine(thinPen, Anchor1.Location, _p1);
-      AGraphics.DrawLine(linePen, _p1, _p2);
-      AGraphics.DrawLine(thinPen, _p2, Anchor2.Location);
+      AGraphics.DrawLine(thinPen, Anchor1.Location, _StubEnd1);
+      AGraphics.DrawLine(linePen, _StubEnd1, _StubEnd2);
+      AGraphics.DrawLine(thinPen, _StubEnd2, Anchor2.Location);
 
       Font newFont = new Font(_CubeEditor.Font.FontFamily, 15);
       // The "1" label sits above the stub at the primary-key end.
-      Rectangle r2 = PlaceCaption(_p2, Anchor2.Location, AGraphics, _CubeEditor.Font, "1");
+      Rectangle r2 = PlaceCaption(_StubEnd2, Anchor2.Location, AGraphics, _CubeEditor.Font, "1");
       AGraphics.DrawString("1", _CubeEditor.Font, Brushes.Black, r2);
 
 
 
-      Point markTip = new Point(0, _p1.Y);
-      Point markArmLow = new Point(0, _p1.Y + 5);
-      Point markArmHigh = new Point(0, _p1.Y - 5);
+      Point markTip = new Point(0, _StubEnd1.Y);
+      Point markArmLow = new Point(0, _StubEnd1.Y + 5);
+      Point markArmHigh = new Point(0, _StubEnd1.Y - 5);
       // This draws the mark at the child end: a tip 7 px out from the box edge, with arms back to
       // the edge 5 px above and below.
       if (Anchor1.AnchorSide == TAnchorSide.asToLeft)
       {
-        markTip.X = Math.Max(Anchor1.Location.X, _p1.X) - 7;
+        markTip.X = Math.Max(Anchor1.Location.X, _StubEnd1.X) - 7;
         markArmLow.X = markTip.X + 7;
       }
       else
       {
-        markTip.X = Math.Min(Anchor1.Location.X, _p1.X) + 7;
+        markTip.X = Math.Min(Anchor1.Location.X, _StubEnd1.X) + 7;
         markArmLow.X = markTip.X - 7;
       }
       markArmHigh.X = markArmLow.X;
       AGraphics.DrawLine(thinPen, markTip, markArmLow);
       AGraphics.DrawLine(thinPen, markTip, markArmHigh);
 
-      Anchor1.DrawImage(AGraphics, _p1);
-      Anchor2.DrawImage(AGraphics, _p2);
+      Anchor1.DrawImage(AGraphics, _StubEnd1);
+      Anchor2.DrawImage(AGraphics, _StubEnd2);
     }
 
 
