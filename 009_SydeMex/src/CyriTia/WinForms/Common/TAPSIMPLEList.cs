@@ -456,24 +456,24 @@ namespace SydeMex.CyriTia.WinForms.Common
     /// <summary>
     /// Stacks visible items top to bottom, inset by one pixel, each as wide as the client width
     /// minus padding and 2. MinSize height is the sum of their heights. With a top padding of 3 and
-    /// items 20 and 20 high, yy ends at 43 and MinSize is (0, 40).
+    /// items 20 and 20 high, position ends at 43 and MinSize is (0, 40).
     /// </summary>
     protected virtual void ReLayoutToBottom()
     {
       Padding P = GetPadding();
-      int yy = P.Top;
-      int yx = Width - P.Horizontal - 2;
+      int position = P.Top;
+      int crossSize = Width - P.Horizontal - 2;
       foreach (IAPContainer c in this.APControls)
         if (c.Visible)
         {
           c.BeginLayout();
           c.Left = P.Left + 1;
-          c.Top = yy + 1; c.Width = yx; c.Height = c.RecomendedSize.Height;
+          c.Top = position + 1; c.Width = crossSize; c.Height = c.RecomendedSize.Height;
           c.EndLayout();
-          yy += c.Height;
+          position += c.Height;
         }
-      yy -= P.Top;
-      MinSize = new Size(0, yy);
+      position -= P.Top;
+      MinSize = new Size(0, position);
     }
 
     /// <summary>
@@ -482,18 +482,18 @@ namespace SydeMex.CyriTia.WinForms.Common
     protected virtual void ReLayoutToRight()
     {
       Padding P = GetPadding();
-      int yy = P.Left;
-      int yx = Height - P.Vertical - 2;
+      int position = P.Left;
+      int crossSize = Height - P.Vertical - 2;
       foreach (IAPContainer c in this.APControls)
       {
         c.BeginLayout();
         c.Top = P.Top + 1;
-        c.Left = yy + 1; c.Height = yx; c.Width = c.RecomendedSize.Width;
+        c.Left = position + 1; c.Height = crossSize; c.Width = c.RecomendedSize.Width;
         c.EndLayout();
-        yy += c.Width;
+        position += c.Width;
       }
-      yy -= P.Left;
-      MinSize = new Size(yy, 0);
+      position -= P.Left;
+      MinSize = new Size(position, 0);
     }
 
     /// <summary>
