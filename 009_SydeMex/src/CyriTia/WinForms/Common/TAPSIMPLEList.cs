@@ -503,16 +503,16 @@ namespace SydeMex.CyriTia.WinForms.Common
     protected internal virtual Size GetPreferredSize()
     {
       Padding P = GetPadding();
-      int yy = P.Top;
-      int yx = P.Left;
+      int totalHeight = P.Top;
+      int totalWidth = P.Left;
       foreach (IAPContainer c in this.APControls)
       {
-        yy += c.RecomendedSize.Height;
-        yx += c.RecomendedSize.Width;
+        totalHeight += c.RecomendedSize.Height;
+        totalWidth += c.RecomendedSize.Width;
       }
-      yy -= P.Top;
-      yx -= P.Left;
-      return new Size(yx, yy);
+      totalHeight -= P.Top;
+      totalWidth -= P.Left;
+      return new Size(totalWidth, totalHeight);
     }
 
     protected virtual void ReLayout()
