@@ -67,12 +67,12 @@ namespace SydeMex.WinForms.Desktop
 			list.Add(AItem);
     }
 
-    internal TRadarListItem FindItemWithText(string p)
+    internal TRadarListItem FindItemWithText(string AText)
     {
       foreach (Control c in Controls)
       {
         TRadarListItem item = c as TRadarListItem;
-        if (item.Text == p)
+        if (item.Text == AText)
           return item;
       }
       return null;
@@ -140,11 +140,11 @@ namespace SydeMex.WinForms.Desktop
 		}
 
 
-    internal bool ContainsField(string p)
+    internal bool ContainsField(string AFieldName)
     {
       foreach (TRadarListItem item in list)
       {
-        if (item.Text == p)
+        if (item.Text == AFieldName)
           return true;
       }
       return false;
