@@ -649,9 +649,9 @@ namespace SydeMex.WinForms.Desktop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal TRadarListItem FindColumn(string p)
+        internal TRadarListItem FindColumn(string AColumnName)
         {
-            return tRadarList1.FindItemWithText(p);
+            return tRadarList1.FindItemWithText(AColumnName);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
