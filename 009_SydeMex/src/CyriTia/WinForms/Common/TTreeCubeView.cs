@@ -529,14 +529,14 @@ public TTreeCubeView (TOLAPGridGeneric AGrid):this()
 
 
 
-    private string GetDescription(object p)
+    private string GetDescription(object ATag)
     {
-      if(p == null) { return string.Empty; }
-      Type t = p.GetType();
+      if(ATag == null) { return string.Empty; }
+      Type t = ATag.GetType();
       var pi = t.GetProperty("Description");
       if( pi == null) { return string.Empty; }
 
-      var s = pi.GetValue(p, null) as string;
+      var s = pi.GetValue(ATag, null) as string;
       return s;
     }
 
