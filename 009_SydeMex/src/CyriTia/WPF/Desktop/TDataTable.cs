@@ -809,7 +809,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
                             writer.Write((Double)data);
                             break;
                         case TypeCode.Decimal:
-                            writer.Write((Decimal)(Decimal)data);
+                            writer.Write((Decimal)data);
                             break;
                         case TypeCode.DateTime:
                             writer.Write(((DateTime)data).ToBinary());
