@@ -457,7 +457,7 @@ namespace MDX
         [MDXFunc(MDXFuncCategoryName.Navigation)]
         internal object lastchild(params object[] pars)
         {
-            SydeMex.CyriTia.WPF.TMember mem = (SydeMex.CyriTia.WPF.TMember)_member(pars[0]);
+            SydeMex.CyriTia.WPF.TMember mem = _member(pars[0]);
             if (mem == null)
             {
                 return null;
@@ -520,7 +520,7 @@ namespace MDX
             {
                 return null;
             }
-            SydeMex.CyriTia.WPF.TMember src = (SydeMex.CyriTia.WPF.TMember)_member(pars[0]);
+            SydeMex.CyriTia.WPF.TMember src = _member(pars[0]);
             if (src == null || src.CubeMember == null)
             {
                 return null;
@@ -2321,7 +2321,7 @@ namespace MDX
         [MDXFunc(MDXFuncCategoryName.Navigation)]
         internal object firstchild(params object[] pars)
         {
-            SydeMex.CyriTia.WPF.TMember mem = (SydeMex.CyriTia.WPF.TMember)_member(pars[0]);
+            SydeMex.CyriTia.WPF.TMember mem = _member(pars[0]);
             if (mem == null)
             {
                 return null;
