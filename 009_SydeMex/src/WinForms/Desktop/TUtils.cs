@@ -478,7 +478,7 @@ namespace SydeMex.WinForms.Desktop
 
     internal TCubeTable this[int index]
     {
-      get { return ((TCubeTable)FList[index]); }
+      get { return FList[index]; }
       set { FList[index] = value; }
     }
   }
