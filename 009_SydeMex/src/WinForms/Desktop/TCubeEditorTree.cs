@@ -61,7 +61,7 @@ namespace SydeMex.WinForms.Desktop {
                 // Matches by reference, returning the first hit in depth-first order.
                 if ( object.ReferenceEquals(node.Tag,AData) ) { return (TCubeEditorTreeItem)node; }
                 var temp  = FindByTag(node.Nodes, AData) ;
-                if (temp!=null) { return (TCubeEditorTreeItem)temp; }
+                if (temp!=null) { return temp; }
             }
             return Result;
         }
