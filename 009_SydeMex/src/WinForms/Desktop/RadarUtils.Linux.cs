@@ -171,7 +171,7 @@ namespace SydeMex.WinForms.Desktop
 			foreach (TMemberData MemberData in _List)
 			{
 				if (MemberData.BIMembersType == arg)
-					return (TMemberData)MemberData.Clone();
+					return MemberData.Clone();
 			}
 			// A type missing from the catalogue gives null, so callers must check for it.
 			return null;
