@@ -140,7 +140,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             {
                 if (FilteredHierarchy.FTakeFiltersIntoCalculations)
                 {
-                    foreach (TLevel LevelA in ((List<TLevel>)FilteredHierarchy.FLevels))
+                    foreach (TLevel LevelA in FilteredHierarchy.FLevels)
                     {
                         // First check members by filters
                         TCubeMember CubeMemberA;
@@ -220,7 +220,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
             {
                 if (FilteredHierarchy.FTakeFiltersIntoCalculations)
                 {
-                    foreach (TLevel LevelA in ((List<TLevel>)FilteredHierarchy.FLevels))
+                    foreach (TLevel LevelA in FilteredHierarchy.FLevels)
                     {
                         // First check members by filters
                         TCubeMember CubeMemberA;
