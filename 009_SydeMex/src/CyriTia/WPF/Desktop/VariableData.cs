@@ -282,8 +282,8 @@ namespace SydeMex.CyriTia.WPF.Desktop
         void IStreamedObject.ReadStream(BinaryReader reader, object options)
         {
             TStreamUtils.CheckTag(reader, Tags.tgOLAPCubeDataVar);
-            ((List<TCubeDimension>)this.fCube.FDimensions).Clear();
-            ((List<TCubeMeasure>)this.fCube.fMeasures).Clear();
+            this.fCube.FDimensions.Clear();
+            this.fCube.fMeasures.Clear();
             this.fCube.FLevelsList.Clear();
             bool finished = false;
             while (!finished)
