@@ -242,7 +242,7 @@ namespace SydeMex.CyriTia.WinForms.Common
 		{
 			// True only when every bit of AParam is set in AllData and AParam is not zero.
 			// ANotZero is not read; a zero AParam is always reported as absent.
-			return ((AllData & AParam) == AParam) && ((int)AParam != 0);
+			return ((AllData & AParam) == AParam) && (AParam != 0);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -357,9 +357,9 @@ namespace SydeMex.CyriTia.WinForms.Common
 
 			// ABright is a percentage of the current brightness: with ABright = 40, R = 200
 			// becomes (int)(200 * 0.4) = 80. Alpha is kept.
-			r = Math.Min(255, (int) (r * ((double) ABright / 100.0)));
-			g = Math.Min(255, (int)(g * ((double)ABright / 100.0)));
-			b = Math.Min(255, (int)(b * ((double)ABright / 100.0))); 
+			r = Math.Min(255, (int) (r * (ABright / 100.0)));
+			g = Math.Min(255, (int)(g * (ABright / 100.0)));
+			b = Math.Min(255, (int)(b * (ABright / 100.0))); 
 
 			return Color.FromArgb(AColor.A, r, g, b);
 		}
