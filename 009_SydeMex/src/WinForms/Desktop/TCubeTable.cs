@@ -158,7 +158,7 @@ namespace SydeMex.WinForms.Desktop
             if (dim == null) return;
 
             hie = _CubeEditor.Manager.AddHierTIMEToOLDDim(_CubeEditor,
-                new TManagerArgs((TRadarListItem)item, dim));
+                new TManagerArgs(item, dim));
             item.Hierarchy = hie;
             item.SetItemType();
             int j = 0;
