@@ -469,7 +469,7 @@ namespace SydeMex.CyriTia.WPF.Desktop
 					if (dataSet.Relations.Count > 0)
 						isOK = DoBuildRelations(dataSet.Relations, tables, columnTables, columns, factTableName) && isOK;
 					else if ((dataSet.fCube.fDataSource != null) && (dataSet.fCube.fDataSource.Relations != null) && (dataSet.fCube.fDataSource.Relations.Count > 0))
-						isOK = DoBuildRelations((IList<GenericDataRelation>)dataSet.fCube.fDataSource.Relations, tables, columnTables, columns, factTableName) && isOK;
+						isOK = DoBuildRelations(dataSet.fCube.fDataSource.Relations, tables, columnTables, columns, factTableName) && isOK;
 					// Копирую рабочий список в пригодную для использования форму.
 					if (tables.Count > 0)
 						this.tables = tables.ToArray();
