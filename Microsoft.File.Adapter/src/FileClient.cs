@@ -306,16 +306,17 @@ namespace Microsoft.File.Adapter
                 p.StartInfo.Arguments = sqlcmd;
                 p.Start();
 
-                p.WaitForExit();
-
-                while(p.StandardOutput.Peek() > 0)
+                string line;
+                while((line = p.StandardOutput.ReadLine()) != null)
                 {
 
                     DataRow dr1 = resultDataTable.NewRow();
-                    dr1["output"] = p.StandardOutput.ReadLine();
+                    dr1["output"] = line;
 
                     resultDataTable.Rows.Add(dr1);
                 }
+
+                p.WaitForExit();
 
                 p.Close();
             }

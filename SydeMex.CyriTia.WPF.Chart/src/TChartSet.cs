@@ -330,7 +330,7 @@ namespace SydeMex.CyriTia.WPF.Chart
                 // default. Any column-like, pie or stacked target then differs from it.
                 SeriesType createdSeriesType = default(SeriesType);
                 if (this[0, 0].Series.Count > 0)
-                    createdSeriesType = ASeriesType;
+                    createdSeriesType = SeriesConverter.GetSeriesType(this[0, 0].Series);
 
                 // The series name comes from the first Y-axis measure when one exists, otherwise
                 // from the X-axis measure, otherwise it stays empty.

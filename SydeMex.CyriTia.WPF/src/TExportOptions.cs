@@ -403,6 +403,10 @@ namespace SydeMex.CyriTia.WPF
       // The export grid reference is shared, not copied.
       _ExportGrid = Item._ExportGrid;
       PageBreakeMode = Item.PageBreakeMode;
+      // The unit is copied by field, so the copied padding is not rescaled.
+      _Unit = Item._Unit;
+      PagePadding = Item.PagePadding;
+      PageOrientation = Item.PageOrientation;
       // Goes through the property so the cached page size is recomputed with the current
       // orientation.
       PageSize = Item.PageSize;

@@ -24,12 +24,12 @@ base.OnMouseLeftButtonUp(e);
 protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e){
 // Cells showing a non-default cursor skip selection handling entirely.
 if(Cursor == null){
-// A drag starts a selection only when none is running, capture succeeds and the grid mode is not
-// None; CaptureMouse runs before the mode check, so capture can be taken even in None mode.
+// A drag starts a selection only when none is running, the grid mode is not None and capture
+// succeeds; the mode is checked first, so no capture is taken in None mode.
 if(e.LeftButton == System.Windows.Input.MouseButtonState.Pressed
 				&& !Grid.iGrid.IsSelectionStarted 
-				&& CaptureMouse()
 				&& Grid.iGrid.Mode != TInternalGridMode.None
+				&& CaptureMouse()
 				){
 Grid.iGrid.StartSelectionProcess(this);
 }

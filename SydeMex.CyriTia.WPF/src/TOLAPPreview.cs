@@ -102,8 +102,8 @@ namespace SydeMex.CyriTia.WPF
             // The last allowed start page is CountPages - 1 - PageViewLast, and PageViewLast is
             // never less than one below the number of pages on screen. With 10 pages in a 2x2
             // view, 10 % 4 = 2 and Max(3, 2) = 3, so paging stops at start page 6, which shows
-            // pages 7 to 10. With one page per view the limit is 9. The StartPage setter uses the
-            // same formula, so change both together.
+            // pages 7 to 10. With one page per view the limit is 9. The StartPage setter and the
+            // last-page button use the same formula, so change them together.
             PageViewLast = Math.Max(PageView-1, PageViewLast);
             tsbPageNext.Enabled = StartPage < _PrintDocument.CountPages - 1 - PageViewLast;
             tsbPageLast.Enabled = tsbPageNext.Enabled;
@@ -440,15 +440,17 @@ namespace SydeMex.CyriTia.WPF
 
         private void tsbPageLast_Click(object sender, EventArgs e)
         {
-            StartPage = _PrintDocument.CountPages - 1;
+            int PageView = ppcPrint.Columns * ppcPrint.Rows;
+            StartPage = _PrintDocument.CountPages - 1 - Math.Max(PageView - 1, _PrintDocument.CountPages % PageView);
         }
 
         private void tsbPageUser_KeyDown(object sender, KeyEventArgs e)
         {
             int pageNumber = -1;
-            // Enter with a number jumps to that page through the index. Any other key, or text
-            // that is not a number, puts the selection back on the current start page.
-            if (int.TryParse(tscbPageUser.Text, out pageNumber) && e.KeyData == Keys.Return)
+            // Enter with a page number jumps to that page through the index. Any other key, or text
+            // that is not a page number, puts the selection back on the current start page.
+            if (int.TryParse(tscbPageUser.Text, out pageNumber) && e.KeyData == Keys.Return
+                && pageNumber > 0 && pageNumber <= tscbPageUser.Items.Count)
             {
                 tscbPageUser.SelectedIndex = pageNumber-1;
             }

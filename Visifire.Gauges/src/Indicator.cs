@@ -521,8 +521,8 @@ namespace Visifire.Gauges
             else
                 percentage = indWidth;
 
-            // The fraction applies along the scale's length: width when horizontal, height
-            // otherwise.
+            // The fraction applies across the scale: width when horizontal (its values run down
+            // the height, as in LinearScale), height otherwise.
             if (Orientation.Horizontal == ((LinearScale)scale).Orientation)
                 indWidthInPixel = percentage * width;
             else

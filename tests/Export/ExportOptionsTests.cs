@@ -16,6 +16,9 @@ namespace Tests.Export
             Assert.Equal(new Size(595, 841), o.SizePageInPixels);
             o.PageOrientation = TPageOrientation.poLandscape;
             Assert.Equal(new Size(841, 595), o.SizePageInPixels);
+            TExportOptions copy = new TExportOptions();
+            copy.Assign(o);
+            Assert.Equal(new Size(841, 595), copy.SizePageInPixels);
         }
 
         // A copied cell view (each exported cell gets one) keeps the alignment of the view it copies.
@@ -34,6 +37,15 @@ namespace Tests.Export
             TCellView v = new TCellView();
             ((ISettingsSizing)v).Radiuses = new TRadiuses(5);
             Assert.Equal(5, ((ISettingsSizing)v.Clone()).Radiuses.LeftTop);
+        }
+
+        // Drawing rounded corners in a cell too small for them leaves the radii set for later cells.
+        [Fact]
+        public void RoundedPathKeepsTheRadii()
+        {
+            TRadiuses r = new TRadiuses(5);
+            TDrawRouting.GetRoundedGraphicsPath(new Rectangle(0, 0, 8, 8), r);
+            Assert.Equal(5, r.LeftTop);
         }
 
         [Fact]

@@ -1863,9 +1863,11 @@ namespace MDX
 
             //Create dataset with values
             List<double> res = _setToValues(q, ctx);
-            // Divides by the full set size, so empty cells count as zero. Example: values 4 and 6
-            // plus one empty cell give 10 / 3.
-            return res.Sum() / q.Count;
+            // Divides by the number of non-empty cells, so empty cells are ignored. Example: values
+            // 4 and 6 plus one empty cell give 10 / 2; a set of empty cells gives an empty result.
+            if (res.Count == 0)
+                return null;
+            return res.Sum() / res.Count;
         }
 
         /// <summary>

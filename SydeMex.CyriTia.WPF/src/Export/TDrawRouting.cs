@@ -137,7 +137,8 @@ namespace SydeMex.CyriTia.WPF.Export {
             // If two radii on the same side would together fill or exceed that side, both of them
             // are dropped to zero instead of being scaled down. For example, width 10 with LeftTop
             // 6 and RightTop 5 gives 11 >= 10, so both top corners become square. These
-            // assignments write into ARS itself, so the caller's radii object is changed.
+            // assignments write into a copy of ARS, so the caller's radii object is kept.
+            ARS = new TRadiuses(ARS);
             if (ARS.LeftTop + ARS.RightTop >= ARect.Width) {
                 ARS.LeftTop = 0;
                 ARS.RightTop = 0;
@@ -360,8 +361,9 @@ namespace SydeMex.CyriTia.WPF.Export {
                     gp.AddRectangle(rectangle2);
                 }
                 // A zero-sized inner area stores an empty path, so later hit testing or clipping
-                // with ADraw.GraphicsPath finds nothing.
-                ADraw.GraphicsPath = gp;
+                // with ADraw.GraphicsPath finds nothing. ADraw keeps a clone, because
+                // DrawFillRegion may reset gp.
+                ADraw.GraphicsPath = (SD2.GraphicsPath)gp.Clone();
                 using (var region2 = new Region(rectangle2)) {
                     Region clip = null;
                     if (ADraw.ClipInPaint) {
@@ -856,9 +858,8 @@ namespace SydeMex.CyriTia.WPF.Export {
                 rect.Bottom = rect.Top + aSTR.Height;
                 break;
             case System.Drawing.StringAlignment.Far:
-                // The far line alignment moves only the top edge, by the text height alone, even
-                // when the image has added height.
-                rect.Top = rect.Bottom - ADraw.StringLimit.Height;
+                // The far line alignment moves only the top edge, by the block height.
+                rect.Top = rect.Bottom - aSTR.Height;
                 break;
             }
             TRectUsial rimage = rect;
